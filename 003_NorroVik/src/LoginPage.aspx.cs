@@ -1,0 +1,77 @@
+using System;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using System.Web.Security;
+using NorroVik;
+using MiveRa.Utils;
+using MiveRa.Controller;
+
+public partial class LoginPage : System.Web.UI.Page
+{
+	protected System.Web.UI.WebControls.Label LoginTitle;
+	protected System.Web.UI.WebControls.Label ErrorMsg;
+	protected System.Web.UI.WebControls.RequiredFieldValidator RequiredFieldValidator1;
+	protected System.Web.UI.WebControls.TextBox txtUserName;
+	protected System.Web.UI.WebControls.TextBox txtPassword;
+	protected System.Web.UI.WebControls.Button btnLogin;
+	protected System.Web.UI.WebControls.CheckBox checkCookie;
+	protected new System.Web.Profile.DefaultProfile Profile { get { return (System.Web.Profile.DefaultProfile)Context.Profile; } }
+	protected new ASP.global_asax ApplicationInstance { get { return (ASP.global_asax)Context.ApplicationInstance; } }
+	
+	protected override void OnInit(EventArgs e)
+	{
+		ErrorMsg.Visible = false;
+		
+		base.OnInit(e);
+	}
+
+	/// <summary>
+	/// Authenticates the user, then issues the forms ticket and caches the user's tabs and allowed
+	/// pages in the session state.
+	/// </summary>
+	protected void btnLogin_Click(object sender, EventArgs e)
+	{
+		try
+		{
+			LoginController lc = new LoginController();
+			AspUserState userState = new AspUserState(this);
+			lc.Init(userState, NorroVik.Utils.Settings);
+			
+			if (lc.Login(txtUserName.Text, txtPassword.Text))
+			{
+				// RedirectFromLoginPage redirects with endResponse true, which throws
+				// ThreadAbortException; the catch below can then show that message, and the tab
+				// and page setup may not run.
+				FormsAuthentication.RedirectFromLoginPage(txtUserName.Text, checkCookie.Checked);
+				userState.SetUserTabs();
+				userState.SetUserAllowedPages();
+			}
+			else
+				ErrorMsg.Visible = true;
+				
+			// Uninit runs only when no exception is thrown; a failed login still reaches it.
+			lc.Uninit();
+			
+		}
+		catch (Exception ex)
+		{
+			ErrorMsg.Visible = true;
+			ErrorMsg.Text = ex.Message;
+			// Only one level of inner exception is shown, joined with an HTML line break because
+			// the label renders raw markup.
+			if (ex.InnerException != null)
+			{
+				ErrorMsg.Text += "<br>";
+				ErrorMsg.Text += ex.InnerException.Message;
+			}
+		}
+	}
+
+	protected override void OnError(EventArgs e)
+	{
+		base.OnError(e);
+	}
+}

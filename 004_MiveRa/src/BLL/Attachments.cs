@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace MiveRa.BLL
+{
+    public class Attachments:List<Attachment>
+    {
+        public Attachments() : base() { }
+    }
+}

@@ -1,0 +1,20 @@
+using MiveRa.Utils;
+
+namespace MiveRa.BLL
+{
+	public class Role : IDName
+	{
+		protected Right _Right;
+		//////////////////////////////////////////////////////////////////////////
+		public Role()
+		{
+		}
+
+		//////////////////////////////////////////////////////////////////////////
+		public Right Right
+		{
+			set{ _Right = value; }
+			get{ return _Right; }
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace MiveRa.BLL
+{
+    public class TaskList:List<Task>
+    {
+        public TaskList() : base() { }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using MiveRa.Utils;
+
+namespace MiveRa.BLL
+{
+	public class Versions : List<Version>
+	{
+		public Versions()
+		{
+		}
+
+		public Versions(Versions vers)
+		{
+			Clear();
+			foreach (Version a in vers)
+			{
+				Version t = new Version();
+				t.ID = a.ID;
+				t.Name = a.Name;
+				t.Description = a.Description;
+				this.Add(t);
+			}
+		}
+
+		public Version GetVersionByID(long ID)
+		{
+			foreach (Version v in this)
+			{
+				if (v.ID == ID)
+				{
+					return v;
+				}
+			}
+			return null;
+		}
+
+		public IDNames AsIdNames()
+		{
+			IDNames  idnames = new IDNames();
+			foreach (Version v in this)
+			{
+				idnames.Add(new IDName(v.ID, v.Name));
+			}
+			return idnames;
+		}
+	}
+}
