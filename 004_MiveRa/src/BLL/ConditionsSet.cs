@@ -22,7 +22,7 @@ namespace MiveRa.BLL
                 {
                     if (i > 0)
                     {
-                        if (cond.Logic == EnumLogic.And)
+                        if (cond.Logic == EnumLogicAndOr.And)
                             sReturn += " AND ";
                         else
                             sReturn += " OR ";

@@ -2,7 +2,6 @@ using MiveRa.BLL;
 using MiveRa.Utils;
 using MiveRa.DAL;
 using MiveRa.UI;
-using MiveRa.SessionState;
 
 namespace MiveRa.Controller
 {

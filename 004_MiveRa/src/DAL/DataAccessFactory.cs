@@ -33,7 +33,7 @@ namespace MiveRa.DAL
 			// before any wrapper is built.
 			DatabaseType dbType = dbparam.DatabaseType;
 
-			if (dbType == DatabaseType.MSSQLSERVER)
+			if (dbType == DatabaseType.MSSQL)
 			{
 				IDatabase dbAccess = new SqlDatabase();
 				dbAccess.Connect(dbparam.ConnectionString);		//connec to the current opened database
@@ -72,7 +72,7 @@ namespace MiveRa.DAL
 		{
 			// Same type switch as CreateDataAccess, but returns the connected database without a
 			// data access wrapper.
-			if (dbparam.DatabaseType == DatabaseType.MSSQLSERVER)
+			if (dbparam.DatabaseType == DatabaseType.MSSQL)
 			{
 				IDatabase dbAccess = new SqlDatabase();
 				dbAccess.Connect(dbparam.ConnectionString);

@@ -43,9 +43,9 @@ namespace MiveRa.UI
         {
             _sortColMetaData = sortColMeta;
             if (isAsc)
-                _EnumSort = EnumSort.Ascending;
+                _EnumSort = EnumSort.Asc;
             else
-                _EnumSort = EnumSort.Descending;
+                _EnumSort = EnumSort.Desc;
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace MiveRa.UI
         /// <returns>In format \"FieldName\" \"Sort\".</returns>
         public override String ToString()
         {
-            if (_EnumSort == EnumSort.Ascending)
+            if (_EnumSort == EnumSort.Asc)
                 return "[" + _sortColMetaData.FieldName + "] ASC";
             else
                 return "[" + _sortColMetaData.FieldName + "] DESC";
