@@ -10,10 +10,6 @@ using MiveRa.Utils;
 
 public partial class About : System.Web.UI.Page
 {
-	protected System.Web.UI.WebControls.Label _lblLicense;
-	protected System.Web.UI.WebControls.Label _lblVersion;
-	protected new System.Web.Profile.DefaultProfile Profile { get { return (System.Web.Profile.DefaultProfile)Context.Profile; } }
-	protected new ASP.global_asax ApplicationInstance { get { return (ASP.global_asax)Context.ApplicationInstance; } }
 	public new SimpleMaster Master { get { return (SimpleMaster)base.Master; } }
 	
 	/// <summary>

@@ -154,7 +154,7 @@ public partial class AddEditBug : System.Web.UI.Page, IFieldValueGroupPopulater
         }
         _groupTable.SetDropListValues(MetaData.BUG_STATUS_FLD, workflows, bug.Status);
 
-        Project project = controller.UserState.GetProjectRight(bug.ReportedInPrj.ID);
+        controller.UserState.GetProjectRight(bug.ReportedInPrj.ID);
         long projectID = controller.UserState.CurProjectID;
         IDNames users = controller.GetUsersInProject(projectID);
         IDName usr = new IDName(controller.UserState.CurUser.ID, controller.UserState.CurUser.UserName);
@@ -463,7 +463,7 @@ public partial class AddEditBug : System.Web.UI.Page, IFieldValueGroupPopulater
                 continue;
             }
 
-            if (meta.DataType != EnumDataType.ForeignKey)
+            if (meta.DataType != EnumDataType.PickList)
             {
                 groupCtrl.CreateAndAddNewFieldValueCtrl(meta);
                 continue;

@@ -12,7 +12,7 @@ namespace NorroVik.Web
 	using MiveRa.UI;
 	using MiveRa.Utils;
 
-	public class AddEditFeature : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState, NorroVik.UserControls.IFieldValueGroupPopulater
+	public partial class AddEditFeature : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState, NorroVik.UserControls.IFieldValueGroupPopulater
 	{
 
 		#region " Web Form Designer Generated Code "
@@ -32,32 +32,7 @@ namespace NorroVik.Web
 
 		#endregion
 
-		protected System.Web.Profile.DefaultProfile Profile {
-			get {
-				return ((System.Web.Profile.DefaultProfile)this.Context.Profile);
-			}
-		}
-
-		protected ASP.global_asax ApplicationInstance {
-			get {
-				return ((ASP.global_asax)this.Context.ApplicationInstance);
-			}
-		}
-
 		#region " Fields "
-		protected System.Web.UI.HtmlControls.HtmlImage Img1;
-
-		protected System.Web.UI.HtmlControls.HtmlImage Img2;
-		protected System.Web.UI.WebControls.Button btnSaveAdd;
-		protected System.Web.UI.WebControls.Button btnSaveClose;
-		protected System.Web.UI.WebControls.Button btnClose;
-		protected System.Web.UI.WebControls.ValidationSummary ValidationSummary1;
-		protected ControlGroupTable _groupTable;
-		protected NorroVik.UserControls.GroupCtrl GroupctrlAtt;
-		protected NorroVik.UserControls.DownloadCtrl ctrlAttachment;
-		protected System.Web.UI.WebControls.Button btnSaveAdd1;
-		protected System.Web.UI.WebControls.Button btnSaveClose1;
-		protected System.Web.UI.WebControls.Button btnClose1;
 		protected FeatureViewController _Controller;
 		#endregion
 
@@ -207,7 +182,7 @@ namespace NorroVik.Web
 			ctrl.SetMetaDataGroup(group);
 			foreach (MetaData field in group) {
 				if (!field.IsID()) {
-					if ((field.DataType != EnumDataType.List)) {
+					if ((field.DataType != EnumDataType.PickList)) {
 						ctrl.CreateAndAddNewFieldValueCtrl(field);
 					}else if ((!field.Customizable)) {
 						Project prj = Controller.CurProject;

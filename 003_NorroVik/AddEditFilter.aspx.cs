@@ -13,6 +13,7 @@ using MiveRa.BLL;
 using MiveRa.Controller;
 using MiveRa.UI;
 using MiveRa.Utils;
+using Filter = MiveRa.BLL.Filter;
 
 public partial class AddEditFilter : Page
 {
@@ -114,13 +115,13 @@ public partial class AddEditFilter : Page
             {
                 object obj = Request.Params["lt"];
                 if (obj == null)
-                    return EnumListType.Issues;
+                    return EnumListType.Bug;
 
                 return (EnumListType)System.Convert.ToInt32(obj);
             }
             catch (Exception)
             {
-                return EnumListType.Issues;
+                return EnumListType.Bug;
             }
         }
     }
@@ -155,7 +156,7 @@ public partial class AddEditFilter : Page
             MetaDatas fldCol;
             EnumListType type = ListType;
 
-            if (type == EnumListType.Issues)
+            if (type == EnumListType.Bug)
                 fldCol = Controller.BugMetaData;
             else if (type == EnumListType.Feature)
                 fldCol = Controller.FeatureMetaData;
@@ -392,8 +393,8 @@ public partial class AddEditFilter : Page
         // text, and other types stay empty.
         switch (fld.DataType)
         {
-            case EnumDataType.Text:
-            case EnumDataType.Memo:
+            case EnumDataType.String:
+            case EnumDataType.BigString:
                 _ConditionCtrl.StringValue = cond.StrValue;
                 break;
 
@@ -405,15 +406,15 @@ public partial class AddEditFilter : Page
                 _ConditionCtrl.DateValue = cond.DateValue;
                 break;
 
-            case EnumDataType.Time:
+            case EnumDataType.Duration:
                 _ConditionCtrl.TimeValue = cond.TimeValue;
                 break;
 
-            case EnumDataType.Integer:
+            case EnumDataType.Int:
                 _ConditionCtrl.StringValue = cond.IntValue.ToString();
                 break;
 
-            case EnumDataType.MultiLevelPickList:
+            case EnumDataType.PickList:
                 _ConditionCtrl.PickListValue = cond.PickListValue;
                 break;
 

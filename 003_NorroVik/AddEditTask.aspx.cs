@@ -9,27 +9,11 @@ using MiveRa.UI;
 using MiveRa.Utils;
 using MiveRa.Controller;
 using MiveRa.BLL;
-using MiveRa.DAO;
 using NorroVik;
 using NorroVik.UserControls;
 
 public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 {
-	protected System.Web.UI.HtmlControls.HtmlImage Img1;
-	protected System.Web.UI.HtmlControls.HtmlImage Img2;
-	protected System.Web.UI.WebControls.Button btnSaveAdd;
-	protected System.Web.UI.WebControls.Button btnSaveClose;
-	protected System.Web.UI.WebControls.Button btnClose;
-	protected System.Web.UI.WebControls.ValidationSummary ValidationSummary1;
-	protected ControlGroupTable _groupTable;
-	protected GroupCtrl GroupctrlAtt;
-	protected DownloadCtrl ctrlAttachment;
-	protected System.Web.UI.WebControls.Button btnSaveAdd1;
-	protected System.Web.UI.WebControls.Button btnSaveClose1;
-	protected System.Web.UI.WebControls.Button btnClose1;
-	
-	protected new System.Web.Profile.DefaultProfile Profile { get { return (System.Web.Profile.DefaultProfile)Context.Profile; } }
-	protected new ASP.global_asax ApplicationInstance { get { return (ASP.global_asax)Context.ApplicationInstance; } }
 	public new SimpleMaster Master { get { return (SimpleMaster)base.Master; } }
 	
 	protected TaskViewController _Controller;
@@ -290,7 +274,7 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 			if (md.IsID())
 				continue;
 
-			if (md.DataType != EnumDataType.Lst)
+			if (md.DataType != EnumDataType.PickList)
 			{
 				ctrl.CreateAndAddNewFieldValueCtrl(md);
 				continue;

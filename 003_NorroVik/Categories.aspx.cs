@@ -9,28 +9,10 @@ namespace NorroVik.Web
 	using MiveRa.Controller;
 	using MiveRa.BLL;
 
-	public class CategoriesPage : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
+	public partial class CategoriesPage : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
 	{
 
-		protected System.Web.Profile.DefaultProfile Profile {
-			get {
-				return ((System.Web.Profile.DefaultProfile)this.Context.Profile);
-			}
-		}
-
-		protected ASP.global_asax ApplicationInstance {
-			get {
-				return ((ASP.global_asax)this.Context.ApplicationInstance);
-			}
-		}
-
 		#region " Fields "
-		protected System.Web.UI.HtmlControls.HtmlImage Img1;
-
-		protected System.Web.UI.HtmlControls.HtmlImage Img2;
-        protected System.Web.UI.WebControls.Label _lblError;
-        protected System.Web.UI.WebControls.GridView _gridCats;
-        protected System.Web.UI.WebControls.Button _btnAdd;
         protected CategoryController _Controller;
 		#endregion
 

@@ -259,7 +259,7 @@ public partial class ConditionCtrl : System.Web.UI.UserControl
             }
             catch (Exception)
             {
-                return EnumLogicAndOr.Add;
+                return EnumLogicAndOr.And;
             }
         }
         set
@@ -296,7 +296,7 @@ public partial class ConditionCtrl : System.Web.UI.UserControl
         IDNames logicNames = new IDNames();
         if (bCreateAndLogc == true)
         {
-            logicNames.Add(new IDName((long)EnumLogicAndOr.Add, "And"));
+            logicNames.Add(new IDName((long)EnumLogicAndOr.And, "And"));
         }
         logicNames.Add(new IDName((long)EnumLogicAndOr.Or, "Or"));
 
@@ -346,12 +346,12 @@ public partial class ConditionCtrl : System.Web.UI.UserControl
                 _ValueDate.Visible = true;
                 VisibleControl = 2;
             }
-            else if (_SelFld.DataType == EnumDataType.Time)
+            else if (_SelFld.DataType == EnumDataType.Duration)
             {
                 _ValueDateTime.Visible = true;    //Select Time
                 VisibleControl = 4;
             }
-            else if (_SelFld.DataType == EnumDataType.Boolean)
+            else if (_SelFld.DataType == EnumDataType.Bool)
             {
                 _valueCheck.Visible = true;
                 VisibleControl = 6;
@@ -360,7 +360,7 @@ public partial class ConditionCtrl : System.Web.UI.UserControl
             {
                 // Number fields keep the text box but enable the range check; the text box is the
                 // only editor that requires a value.
-                RangeValidator1.Enabled = (_SelFld.DataType == EnumDataType.Number)? true : false;
+                RangeValidator1.Enabled = (_SelFld.DataType == EnumDataType.Int || _SelFld.DataType == EnumDataType.BigInt)? true : false;
                 _ValueTxt.Visible = true;
                 _ReqValidator.Enabled = true;
                 VisibleControl = 1;

@@ -11,6 +11,7 @@ using MiveRa.Utils;
 using MiveRa.Controller;
 using NorroVik;
 using NorroVik.UserControls;
+using Filter = MiveRa.BLL.Filter;
 
 public partial class Filters : System.Web.UI.Page
 {
@@ -36,11 +37,11 @@ public partial class Filters : System.Web.UI.Page
     {
         switch (ListType)
         {
-            case EnumListType.BugList:
+            case EnumListType.Bug:
                 return Controller.BugFilters;
-            case EnumListType.FeatureRequestList:
+            case EnumListType.Feature:
                 return Controller.FeatureFilters;
-            case EnumListType.TaskList:
+            case EnumListType.Task:
                 return Controller.TaskFilters;
         }
         // Any list type not handled above falls back to bug filters.
@@ -53,11 +54,11 @@ public partial class Filters : System.Web.UI.Page
             // Values "1", "2" and "3" match the items added in Page_Load; any other value is
             // treated as the task list.
             if (dropFilterList.SelectedValue == "1")
-                return EnumListType.BugList;
+                return EnumListType.Bug;
             else if (dropFilterList.SelectedValue == "2")
-                return EnumListType.FeatureRequestList;
+                return EnumListType.Feature;
             else
-                return EnumListType.TaskList;
+                return EnumListType.Task;
         }
     }
     protected void BindData()

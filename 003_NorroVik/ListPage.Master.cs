@@ -11,6 +11,7 @@ using MiveRa.Controller;
 using NorroVik.UserControls;
 using NorroVik.UserControl;
 using Version = MiveRa.BLL.Version;
+using Filter = NorroVik.UserControls.Filter;
 
 
 public partial class ListPage : System.Web.UI.MasterPage

@@ -11,15 +11,6 @@ using MiveRa.Controller;
 
 public partial class LoginPage : System.Web.UI.Page
 {
-	protected System.Web.UI.WebControls.Label LoginTitle;
-	protected System.Web.UI.WebControls.Label ErrorMsg;
-	protected System.Web.UI.WebControls.RequiredFieldValidator RequiredFieldValidator1;
-	protected System.Web.UI.WebControls.TextBox txtUserName;
-	protected System.Web.UI.WebControls.TextBox txtPassword;
-	protected System.Web.UI.WebControls.Button btnLogin;
-	protected System.Web.UI.WebControls.CheckBox checkCookie;
-	protected new System.Web.Profile.DefaultProfile Profile { get { return (System.Web.Profile.DefaultProfile)Context.Profile; } }
-	protected new ASP.global_asax ApplicationInstance { get { return (ASP.global_asax)Context.ApplicationInstance; } }
 	
 	protected override void OnInit(EventArgs e)
 	{

@@ -65,7 +65,7 @@ public partial class SelColumns : System.Web.UI.Page
         {
             Object obj = ViewState["ListType"];
             if (obj == null)
-                return EnumListType.bug;
+                return EnumListType.Bug;
             return (EnumListType)obj;
         }
         set
@@ -145,9 +145,9 @@ public partial class SelColumns : System.Web.UI.Page
             VisibleColumns = Controller.GetVisibleColumns(type);
 
             _dropListType.Items.Clear();
-            _dropListType.Items.Add(new ListItem(EnumListType.bug.ToString(), ((int)EnumListType.bug).ToString()));
-            _dropListType.Items.Add(new ListItem(EnumListType.feature.ToString(), ((int)EnumListType.feature).ToString()));
-            _dropListType.Items.Add(new ListItem(EnumListType.task.ToString(), ((int)EnumListType.task).ToString()));
+            _dropListType.Items.Add(new ListItem(EnumListType.Bug.ToString(), ((int)EnumListType.Bug).ToString()));
+            _dropListType.Items.Add(new ListItem(EnumListType.Feature.ToString(), ((int)EnumListType.Feature).ToString()));
+            _dropListType.Items.Add(new ListItem(EnumListType.Task.ToString(), ((int)EnumListType.Task).ToString()));
             BindAllCtrl();
         }
     }
@@ -252,9 +252,9 @@ public partial class SelColumns : System.Web.UI.Page
         EnumListType type = ListType;
         switch (type)
         {
-            case EnumListType.bug: mds = Controller.DataAccess.GetSystemBugMetaDatas(); break;
-            case EnumListType.feature: mds = Controller.DataAccess.GetSystemFeatureMetaDatas(); break;
-            case EnumListType.task: mds = Controller.DataAccess.GetSystemTaskMetaDatas(); break;
+            case EnumListType.Bug: mds = Controller.DataAccess.GetSystemBugMetaDatas(); break;
+            case EnumListType.Feature: mds = Controller.DataAccess.GetSystemFeatureMetaDatas(); break;
+            case EnumListType.Task: mds = Controller.DataAccess.GetSystemTaskMetaDatas(); break;
             default: mds = Controller.DataAccess.GetSystemBugMetaDatas(); break;
         }
 

@@ -43,7 +43,7 @@ public partial class Tasks : System.Web.UI.Page
     protected override void OnInit(EventArgs e)
     {
         Master.TabsCtrl.CurrentPage = "Tasks";
-        DataGrid.ListType = EnumListType.TaskList;
+        DataGrid.ListType = EnumListType.Task;
 
         this.Load += new EventHandler(this.Page_Load);
         DataGrid.OnSort += new ClickSortColumn(this.DataGrid_OnSort);
@@ -195,7 +195,7 @@ public partial class Tasks : System.Web.UI.Page
     }
     protected void OnSearch(object sender, EventArgs e)
     {
-        SearchControl ucSearchCtrl = Master.SearchCtrl;
+        NorroVik.UserControl.SearchCtrl ucSearchCtrl = Master.SearchCtrl;
         QuickSearchKeyword quickKeyword = new QuickSearchKeyword(
             ucSearchCtrl.Keyword, ucSearchCtrl.SearchInFld);
 

@@ -4,6 +4,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using NorroVik.UserControls;
+using MiveRa;
 using MiveRa.UI;
 using MiveRa.BLL;
 using System.Web.UI.WebControls.WebParts;
@@ -44,7 +45,7 @@ public partial class Test : System.Web.UI.Page
          // adds it to the form.
          Control form = this.Page.FindControl("form1");
          {
-            MetaData md = new MetaData(1,"Int Field","Int", EnumDataType.Int, EnumListType.RealField,true);
+            MetaData md = new MetaData(1,"Int Field","Int", EnumDataType.Int, EnumListType.Bug,true);
             FieldValueCtrl ctrl = new FieldValueCtrl();
             FieldValue fv	= FieldValue.From(1111);
             // Populate runs before SetValue, so the editor already has the field's type when it
@@ -54,7 +55,7 @@ public partial class Test : System.Web.UI.Page
             form.Controls.Add(ctrl);
          }
          {
-            MetaData md = new MetaData(2,"Big Int Field","BigInt", EnumDataType.Long, EnumListType.RealField,true);
+            MetaData md = new MetaData(2,"Big Int Field","BigInt", EnumDataType.BigInt, EnumListType.Bug,true);
             FieldValueCtrl ctrl = new FieldValueCtrl();
             FieldValue fv	= FieldValue.From(1111L);
             ctrl.Populate(md);
@@ -62,7 +63,7 @@ public partial class Test : System.Web.UI.Page
             form.Controls.Add(ctrl);
          }
          {
-            MetaData md = new MetaData(3,"String Field","StringInt", EnumDataType.String, EnumListType.RealField,true);
+            MetaData md = new MetaData(3,"String Field","StringInt", EnumDataType.String, EnumListType.Bug,true);
             FieldValueCtrl ctrl = new FieldValueCtrl();
             FieldValue fv	= FieldValue.From("String value");
             ctrl.Populate(md);
@@ -72,7 +73,7 @@ public partial class Test : System.Web.UI.Page
          {
             // This block and the ones after it reuse ID 3; nothing on this page looks controls up
             // by that ID.
-            MetaData md = new MetaData(3,"Big String Field","BigString", EnumDataType.BigString, EnumListType.RealField,true);
+            MetaData md = new MetaData(3,"Big String Field","BigString", EnumDataType.BigString, EnumListType.Bug,true);
             FieldValueCtrl ctrl = new FieldValueCtrl();
             FieldValue fv	= FieldValue.FromBigString("String value");
             ctrl.Populate(md);
@@ -80,7 +81,7 @@ public partial class Test : System.Web.UI.Page
             form.Controls.Add(ctrl);
          }
          {
-            MetaData md = new MetaData(3,"Date","Date", EnumDataType.Date, EnumListType.RealField,true);
+            MetaData md = new MetaData(3,"Date","Date", EnumDataType.Date, EnumListType.Bug,true);
             FieldValueCtrl ctrl = new FieldValueCtrl();
             
             FieldValue fv	= FieldValue.From(new Date(2011,6,6));
@@ -89,7 +90,7 @@ public partial class Test : System.Web.UI.Page
             form.Controls.Add(ctrl);
          }          
          {
-            MetaData md = new MetaData(3,"DateTime","DateTime", EnumDataType.DateTime, EnumListType.RealField,true);
+            MetaData md = new MetaData(3,"DateTime","DateTime", EnumDataType.DateTime, EnumListType.Bug,true);
             FieldValueCtrl ctrl = new FieldValueCtrl();
             
             FieldValue fv	= FieldValue.From(DateTime.Now);
@@ -98,7 +99,7 @@ public partial class Test : System.Web.UI.Page
             form.Controls.Add(ctrl);
          }          
          {
-            MetaData md = new MetaData(3,"Duration","Duration", EnumDataType.Duration, EnumListType.RealField,true);
+            MetaData md = new MetaData(3,"Duration","Duration", EnumDataType.Duration, EnumListType.Bug,true);
             FieldValueCtrl ctrl = new FieldValueCtrl();
             
             FieldValue fv	= FieldValue.From(new Duration(1,2,15));

@@ -12,6 +12,7 @@ using MiveRa.BLL;
 using MiveRa.UI;
 using NorroVik.UserControls;
 using MiveRa.Utils;
+using BLL = MiveRa.BLL;
 
 public partial class Test2 : System.Web.UI.Page
 {
@@ -26,7 +27,7 @@ public partial class Test2 : System.Web.UI.Page
 		// These formats are set on shared static members, so they apply to every page in the
 		// application, not just this one.
 		BLL.Date.Format		= "yyyy-MMM-dd";
-        BLL.Time.Format     = BLL.Time.EnumTimeFormat.Format12_WithoutSecond;
+        BLL.Time.Format     = BLL.Time.EnumTimeFormat.HOUR_12;
 
 		Control form = this.Page.FindControl("form1");
 		TestFieldValueGroup(form);
@@ -41,21 +42,21 @@ public partial class Test2 : System.Web.UI.Page
 	private void TestFieldValueGroup(Control form)
 	{
 		MetaDataGroup group = new MetaDataGroup("Test Group 1");
-		MetaData cBug_ID = new MetaData(1, "Id", "Id", EnumDataType.Int, EnumListType.RealField, true);
+		MetaData cBug_ID = new MetaData(1, "Id", "Id", EnumDataType.Int, EnumListType.Bug, true);
 		group.Add(cBug_ID);
-		MetaData md_Summary = new MetaData(2, "Name", "Name", EnumDataType.String, EnumListType.RealField, true);
+		MetaData md_Summary = new MetaData(2, "Name", "Name", EnumDataType.String, EnumListType.Bug, true);
 		group.Add(md_Summary);
-		MetaData md = new MetaData(3, "Description", "Descp", EnumDataType.BigString, EnumListType.RealField, true);
+		MetaData md = new MetaData(3, "Description", "Descp", EnumDataType.BigString, EnumListType.Bug, true);
 		md.Width = 400;
 		md.Height = 150;
 		group.Add(md);
-		md = new MetaData(5, "Duration", "Duration", EnumDataType.Duration, EnumListType.RealField, true);
+		md = new MetaData(5, "Duration", "Duration", EnumDataType.Duration, EnumListType.Bug, true);
 		md.Width = 400;
 		group.Add(md);
-		md = new MetaData(6, "Status", "Status", EnumDataType.Enum, EnumListType.RealField, true);
+		md = new MetaData(6, "Status", "Status", EnumDataType.PickList, EnumListType.Bug, true);
 		md.Width = 400;
 		group.Add(md);
-		md = new MetaData(7, "Last Mod Time", "LastTime", EnumDataType.DateTime, EnumListType.RealField, true);
+		md = new MetaData(7, "Last Mod Time", "LastTime", EnumDataType.DateTime, EnumListType.Bug, true);
 		md.Width = 350;
 		group.Add(md);
 
@@ -77,7 +78,7 @@ public partial class Test2 : System.Web.UI.Page
 		{
 			// Enum fields need an item list; every other type builds its own editor from the
 			// metadata alone.
-			if (md.DataType != EnumDataType.Enum)
+			if (md.DataType != EnumDataType.PickList)
 				grpCtrl.CreateAndAddNewFieldValueCtrl(md);
 			else
 			{
@@ -127,7 +128,7 @@ public partial class Test2 : System.Web.UI.Page
 					case EnumDataType.Int:
 						ctrl.SetValue(FieldValue.From(1234));
 						break;
-					case EnumDataType.Long:
+					case EnumDataType.BigInt:
 						ctrl.SetValue(FieldValue.From(12345L));
 						break;
 					case EnumDataType.String:
@@ -142,7 +143,7 @@ public partial class Test2 : System.Web.UI.Page
 					case EnumDataType.Duration:
 						ctrl.SetValue(FieldValue.From(new BLL.Duration(0, 2, 0)));
 						break;
-					case EnumDataType.Enum:
+					case EnumDataType.PickList:
 						// The ID 3 matches the "Closed" item in the list built in
 						// createFieldValueGroup.
 						ctrl.SetValue(FieldValue.From(new IDName(3, "Closed")));

@@ -394,7 +394,7 @@ public partial class Admin_AddEditPrj : System.Web.UI.Page
             return;
         }
 
-        string strUrl = String.Format("~/admin/ConfigPrj.aspx?id={0}", EditProjectID);
+        string strUrl = String.Format("~/Admin/ConfigPrj.aspx?id={0}", EditProjectID);
         strUrl = this.ResolveUrl(strUrl);
         Response.Redirect(strUrl);
     }

@@ -354,7 +354,7 @@ public partial class Admin_AddEditUser : System.Web.UI.Page
             {
                 // Appended to the label's existing text; this runs only on the first request, so
                 // the hint is added once.
-                _lblRightDisabled.Text += "To enable this function, go to <B><a href='roles.aspx'>Roles</a></B> page and \r\n                        click <i>Enable Rights and Projects Assignments</i> button<br /> <br />";
+                _lblRightDisabled.Text += "To enable this function, go to <B><a href='Roles.aspx'>Roles</a></B> page and \r\n                        click <i>Enable Rights and Projects Assignments</i> button<br /> <br />";
 
                 this._lblRightDisabled.Visible = true;
                 this._gridPrjRole.Enabled = false;
@@ -402,7 +402,7 @@ public partial class Admin_AddEditUser : System.Web.UI.Page
         if (Controller.AllRoles.Count == 0 && Controller.RightsEnabled)
         {
             this._lblRightDisabled.Text = "You cannot assign a project to this user as no roles have been created yet.";
-            this._lblRightDisabled.Text += " <br>Go to <B><a href='roles.aspx'>Roles</a></B> page first to add a new role before assign a project to a user";
+            this._lblRightDisabled.Text += " <br>Go to <B><a href='Roles.aspx'>Roles</a></B> page first to add a new role before assign a project to a user";
             this._lblRightDisabled.Visible = true;
             return;
         }

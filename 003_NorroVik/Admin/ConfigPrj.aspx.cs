@@ -400,7 +400,7 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
             {
                 this._lblRightDisabled.Visible = true;
                 // Appended to the label's text; this runs on the first request only.
-                this._lblRightDisabled.Text += "To enable this function, go to <B><a href='roles.aspx'>Roles</a></B> page and \r\n                        click <i>Enable Rights and Projects Assignments</i> button<br /> <br />";
+                this._lblRightDisabled.Text += "To enable this function, go to <B><a href='Roles.aspx'>Roles</a></B> page and \r\n                        click <i>Enable Rights and Projects Assignments</i> button<br /> <br />";
 
                 this._btnAssignUser.Enabled = false;
                 this._gridPrjRole.Enabled = false;
@@ -413,7 +413,7 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
                 if(Controller.AllRoles.Count==0)
                 {
                     this._lblRightDisabled.Visible = true;
-                    this._lblRightDisabled.Text = "No role is created, go to <B><a href='roles.aspx'>Roles</a></B> page and \r\n                        create a new role first. <br />";
+                    this._lblRightDisabled.Text = "No role is created, go to <B><a href='Roles.aspx'>Roles</a></B> page and \r\n                        create a new role first. <br />";
 
                     this._btnAssignUser.Enabled = false;
                     this._gridPrjRole.Enabled = false;

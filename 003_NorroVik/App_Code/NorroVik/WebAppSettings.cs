@@ -29,7 +29,7 @@ namespace NorroVik
 				throw new Exception("database_type is not found");
 			strValue = strValue.Trim();
 			// Any value other than the SQL Server name, compared ignoring case, selects Access.
-			_dbParam.DatabaseType = strValue.Equals(DBParam.STR_MSSQL, StringComparison.CurrentCultureIgnoreCase) ? DatabaseType.SqlServer : DatabaseType.Access;
+			_dbParam.DatabaseType = strValue.Equals(DBParam.STR_MSSQL, StringComparison.CurrentCultureIgnoreCase) ? DatabaseType.MSSQL : DatabaseType.MSACCESS;
 			_dbParam.ConnectionString = WebConfigurationManager.AppSettings["database_cnn_string"];
 			DataAccessFactory.DBParam = _dbParam;
 
@@ -41,10 +41,10 @@ namespace NorroVik
 			strValue = WebConfigurationManager.AppSettings["time_format"];
 			// Only the exact text "24" picks 24-hour time; anything else gives 12-hour, and a
 			// missing key throws.
-			Time.Format = strValue.Equals("24") ? Time.EnumTimeFormat.Format24 : Time.EnumTimeFormat.Format12;
+			Time.Format = strValue.Equals("24") ? Time.EnumTimeFormat.HOUR_24 : Time.EnumTimeFormat.HOUR_12;
 
 			// The reserved "all" and "unknown" ids are 0 on SQL Server and 1 on Access.
-			if (_dbParam.DatabaseType == DatabaseType.SqlServer)
+			if (_dbParam.DatabaseType == DatabaseType.MSSQL)
 			{
 				GlobalVars.AllProjectId = 0;
 				GlobalVars.AllVersionId = 0;

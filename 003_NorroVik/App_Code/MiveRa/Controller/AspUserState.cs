@@ -312,7 +312,7 @@ namespace MiveRa.Controller
             Object o = _Page.Session[sessionKey];
             if(o == null)
             {
-                return new SortColumn(defaultSortColMetaData,EnumSort.Ascend);
+                return new SortColumn(defaultSortColMetaData,EnumSort.Asc);
             }
             return (SortColumn)o;
         }

@@ -226,9 +226,7 @@ namespace NorroVik.UserControls
 			column.HeaderStyle.Width	= col.Width;
 			column.HeaderStyle.Wrap		= false;
 
-			// Binary columns get no sort expression, so their headers cannot be clicked to sort.
-			if(col.DataType != EnumDataType.Binary)
-				column.SortExpression	= col.SortExpression;
+			column.SortExpression	= col.SortExpression;
 			column.ItemStyle.Width		= col.Width;
 			column.ItemStyle.Wrap		= col.Wrap;
 			column.ItemStyle.CssClass = "Grid_Item"; 
@@ -265,8 +263,7 @@ namespace NorroVik.UserControls
 
 			SetColumnAlign(column, col);
 
-			if(col.DataType != EnumDataType.Binary)
-				column.SortExpression	= col.SortExpression;
+			column.SortExpression	= col.SortExpression;
 			column.DataNavigateUrlFormatString		= this.NavigateUrlFormat;
 			column.DataNavigateUrlField = "ID";			
 			return column;
@@ -291,7 +288,7 @@ namespace NorroVik.UserControls
 			}
 			if(strHeader == sortCol.HeaderText )
 			{
-                if (sortCol.Sort == EnumSort.Ascending)
+                if (sortCol.Sort == EnumSort.Asc)
                 {
 					return "<img border=0 align=absmiddle src='images/uparrow.gif'>";
 				}
@@ -563,7 +560,7 @@ namespace NorroVik.UserControls
 				// SortColumn's default direction.
 				if(prev.HeaderText.Equals(col.HeaderText))
 				{
-                    col.Sort = prev.Sort == EnumSort.Ascending ? EnumSort.Descending : EnumSort.Ascending;
+                    col.Sort = prev.Sort == EnumSort.Asc ? EnumSort.Desc : EnumSort.Asc;
 				}
 			}
 

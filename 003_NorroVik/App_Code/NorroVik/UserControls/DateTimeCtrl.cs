@@ -85,7 +85,7 @@ namespace NorroVik.UserControls
 				// The last argument tells the client script the clock mode: 0 for 12-hour, 1 for
 				// 24-hour.
 				_setCurDate.Text = String.Format("&nbsp;<img border=0 style=\"vertical-align: middle;\" src='{0}' alt='Current Time' title='Set Current Time' onclick=\"setCurrentDate('{1}','{2}');setCurrentTime('{3}','{4}')\">",
-					ResolveUrl("images/time.jpeg"), _calendar.CalendarTextCtrl.ClientID, Date.Format, _timePicker.TimeTextCtrl.ClientID, ((Time.Format == Time.EnumTimeFormat.Format12) ? 0 : 1));
+					ResolveUrl("images/time.jpeg"), _calendar.CalendarTextCtrl.ClientID, Date.Format, _timePicker.TimeTextCtrl.ClientID, ((Time.Format == Time.EnumTimeFormat.HOUR_12) ? 0 : 1));
 
 				_clearDate.Text = String.Format("&nbsp;<img border=0 style=\"vertical-align: middle;\" src='{0}' alt='Clear Time' title='Clear Time' onclick=\"clearDate('{1}');clearTime('{2}')\">",
 					ResolveUrl("images/clear.jpeg"), _calendar.CalendarTextCtrl.ClientID, _timePicker.TimeTextCtrl.ClientID);

@@ -30,21 +30,6 @@ namespace NorroVik.UserControls
 		protected static readonly string _strSessionUploadFiles = "UploadFiles" ; 
 		protected static readonly string _strSessionDeleteFiles = "DeleteFiles" ; 
 		
-		protected System.Web.Profile.DefaultProfile Profile
-		{
-			get 
-			{
-				return (System.Web.Profile.DefaultProfile)Context.Profile ;
-			}
-		}
-		
-		protected ASP.global_asax ApplicationInstance
-		{
-			get 
-			{
-				return (ASP.global_asax)Context.ApplicationInstance ;
-			}
-		}
 		protected bool _bEnabled = true; 
 		protected EnumListType _ListType = EnumListType.Feature ;
  

@@ -84,7 +84,7 @@ namespace NorroVik.UserControls
                         _control = cb;
                         break;
                     }
-                case EnumDataType.Integer:
+                case EnumDataType.Int:
                 case EnumDataType.BigInt:
                 case EnumDataType.String:
                     {
@@ -150,7 +150,7 @@ namespace NorroVik.UserControls
         public void Populate(MiveRa.BLL.MetaData meta, List<IDName> list)
         {
             setLable(meta);
-            if (meta.DataType == EnumDataType.List)
+            if (meta.DataType == EnumDataType.PickList)
             {
                 PickList pl;
                 if (_control == null)
@@ -184,7 +184,7 @@ namespace NorroVik.UserControls
         {
             switch (_meta.DataType)
             {
-                case EnumDataType.Integer:
+                case EnumDataType.Int:
                 default:
                     {
                         TextBox text = (TextBox)_control;
@@ -227,7 +227,7 @@ namespace NorroVik.UserControls
                         DurationCtrl dur = (DurationCtrl)_control;
                         return FieldValue.From(dur.Duration);
                     }
-                case EnumDataType.List:
+                case EnumDataType.PickList:
                     {
                         PickList pl = (PickList)_control;
                         return FieldValue.From(pl.SelectedItemValue);
@@ -242,7 +242,7 @@ namespace NorroVik.UserControls
 
         public PickList GetAsPickList()
         {
-            if (_meta.DataType == EnumDataType.List)
+            if (_meta.DataType == EnumDataType.PickList)
             {
                 return (PickList)_control;
             }
@@ -260,7 +260,7 @@ namespace NorroVik.UserControls
                     CheckBox cb = (CheckBox)_control;
                     cb.Checked = value.BoolValue;
                     break;
-                case EnumDataType.Integer:
+                case EnumDataType.Int:
                     TextBox text = TextBox();
                     text.Text = string.Format("{0}", value.IntValue);
                     break;
@@ -285,7 +285,7 @@ namespace NorroVik.UserControls
                     DurationCtrl dur = (DurationCtrl)_control;
                     dur.Duration = value.DurationValue;
                     break;
-                case EnumDataType.List:
+                case EnumDataType.PickList:
                     PickList pl = (PickList)_control;
                     pl.SelectedValue = value.ListValue.ID.ToString();
                     break;

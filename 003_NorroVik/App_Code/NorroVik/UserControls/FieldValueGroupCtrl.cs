@@ -159,13 +159,12 @@ namespace NorroVik.UserControls
         private BaseValidator CreateValidator(MetaData meta)
         {
             // create the validator
-            if (meta.DataType == EnumDataType.Decimal ||
-                meta.DataType == EnumDataType.Integer)
+            if (meta.DataType == EnumDataType.Int)
             {
                 RegularExpressionValidator rv = new RegularExpressionValidator();
                 rv.Text = "Invalid Number";
                 rv.ErrorMessage = "Please enter a valid number.";
-                // Matches digits only, so signs and decimal points fail, even for Decimal fields.
+                // Matches digits only, so signs fail.
                 // An empty box passes, because a RegularExpressionValidator skips empty input.
                 rv.ValidationExpression = "\\d*";
                 rv.SetFocusOnError = true;

@@ -20,21 +20,6 @@ namespace NorroVik.UserControls
 		private long _nCurVersionID = 0 ; 
 		private CurVersionChanged _CurVersionChanged ; 
  
-		protected System.Web.Profile.DefaultProfile Profile
-		{
-			get 
-			{
-				return (System.Web.Profile.DefaultProfile)Context.Profile ;
-			}
-		}
-		
-		protected ASP.global_asax ApplicationInstance
-		{
-			get 
-			{
-				return (ASP.global_asax)Context.ApplicationInstance ;
-			}
-		}
 		#region Events
  
 		/// <summary>

@@ -25,21 +25,6 @@ namespace NorroVik.UserControls
 		private CurProjectChanged _CurProjectChanged ; 
 		private EventHandler _CurProjectClose ; 
 		
-		protected System.Web.Profile.DefaultProfile Profile
-		{
-			get 
-			{
-				return (System.Web.Profile.DefaultProfile)Context.Profile ;
-			}
-		}
-		
-		protected ASP.global_asax ApplicationInstance
-		{
-			get 
-			{
-				return (ASP.global_asax)Context.ApplicationInstance ;
-			}
-		}
 		#region Events
  
 		/// <summary>

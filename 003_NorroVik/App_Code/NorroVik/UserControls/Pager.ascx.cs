@@ -21,22 +21,6 @@ namespace NorroVik.UserControls
 
 		private CurrentPageChanged _CurrentPageChanged = null ;
 
-		protected System.Web.Profile.DefaultProfile Profile
-		{
-			get 
-			{
-				return (System.Web.Profile.DefaultProfile)Context.Profile ;
-			}
-		}
-		
-		protected ASP.global_asax ApplicationInstance
-		{
-			get 
-			{
-				return (ASP.global_asax)Context.ApplicationInstance ;
-			}
-		}
-		
 		protected System.Web.UI.WebControls.Label _lblTotal;
 		protected System.Web.UI.WebControls.Label labelCurPage;
 		protected System.Web.UI.WebControls.Label labelTotalPage;

@@ -71,7 +71,7 @@ namespace NorroVik.UserControls
             Controls.Add(_txtTime);
 
             // The client script takes 0 for the hh_mm format and 1 for all others.
-            int nFormat = Time.Format == MiveRa.BLL.Time.EnumTimeFormat.hh_mm ? 0 : 1;
+            int nFormat = Time.Format == MiveRa.BLL.Time.EnumTimeFormat.HOUR_12 ? 0 : 1;
             _txtTime.Attributes.Add("onclick", 
                      string.Format("showTimePickerX('{0}', {1})", _txtTime.ClientID, nFormat));
             _txtTime.Attributes.Add("onkeydown", 
@@ -85,7 +85,7 @@ namespace NorroVik.UserControls
 
             // Only HH_mm gets the 24-hour pattern; every other format uses the 12-hour AM/PM
             // pattern.
-            if ( Time.Format == MiveRa.BLL.Time.EnumTimeFormat.HH_mm)
+            if ( Time.Format == MiveRa.BLL.Time.EnumTimeFormat.HOUR_24)
             {
                 rv.ValidationExpression = "^(([0-9])|([0-1][0-9])|(2[0-3])):(([0-9])|([0-5][0-9]))$";
                 rv.Text = "* (HH:MM) Hour must be between 0 and 23, minintue must between 0 and 59";
