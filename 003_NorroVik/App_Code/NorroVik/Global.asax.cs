@@ -78,6 +78,12 @@ namespace NorroVik {
 		protected void Application_AuthenticateRequest(Object sender, EventArgs e) {
 		}
 
+		protected void Application_Error(Object sender, EventArgs e) {
+			// error.aspx (customErrors defaultRedirect) shows it.
+			if (Context.Session != null)
+				Context.Session["Err"] = Server.GetLastError();
+		}
+
 		protected void Session_End(Object sender, EventArgs e) {
 		}
 
