@@ -153,17 +153,9 @@ namespace MiveRa.BLL
 					return true;
 				case EnumDataType.Date:
 				case EnumDataType.DateTime:
-					// Date.Parse signals failure by throwing, so any exception here counts as
-					// "cannot convert" instead of being passed on.
-					try
-					{
-						d = Date.Parse(str);
-						return true;
-					}
-					catch(Exception e)
-					{
-						return false;
-					}
+					// Date.Parse gives the empty date for text that does not match the format.
+					d = Date.Parse(str);
+					return !d.IsEmpty;
 			}
 			// Any data type not listed here is treated as unconvertible.
 			return false;

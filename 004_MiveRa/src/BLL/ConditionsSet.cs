@@ -20,7 +20,7 @@ namespace MiveRa.BLL
                 string sCombineCond = cond.GetSql(queryBuilder);
                 if (sCombineCond.Length > 0)
                 {
-                    if (i > 0)
+                    if (sReturn.Length > 0)
                     {
                         if (cond.Logic == EnumLogicAndOr.And)
                             sReturn += " AND ";
