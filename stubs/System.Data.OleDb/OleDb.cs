@@ -37,6 +37,9 @@ namespace System.Data.OleDb
             {
                 cmd.CommandText = "CREATE TABLE IF NOT EXISTS " + JetSql.Procedures + " (Name TEXT PRIMARY KEY COLLATE NOCASE, Params TEXT, Body TEXT)";
                 cmd.ExecuteNonQuery();
+                // Jet enforces the relations (FOREIGN KEY ... ON DELETE CASCADE) of the tables.
+                cmd.CommandText = "PRAGMA foreign_keys = ON";
+                cmd.ExecuteNonQuery();
             }
             return c;
         }
