@@ -7,7 +7,7 @@ SELECT m.ID, @Width, @Wrap, @Align FROM MetaData m
 WHERE m.FieldName = @ColName AND m.ListType = @ListType
 go
 CREATE PROCEDURE spGetUserVisibleFld (@UserID LONG, @ListType SHORT) AS
-SELECT v.MetaDataID, m.FieldName, m.DisplayName, v.DisplayOrder, v.Wrap, v.Width, v.Align
+SELECT v.MetaDataID, m.FieldName, m.DisplayName, v.DisplayOrder AS ColumnOrder, v.Wrap, v.Width, v.Align
 FROM UserVisibleField v INNER JOIN MetaData m ON v.MetaDataID = m.ID
 WHERE v.UserID = @UserID AND m.ListType = @ListType
 UNION ALL
@@ -15,7 +15,7 @@ SELECT d.MetaDataID, m.FieldName, m.DisplayName, d.ID, d.Wrap, d.Width, d.Align
 FROM DefaultColumn d INNER JOIN MetaData m ON d.MetaDataID = m.ID
 WHERE m.ListType = @ListType AND NOT EXISTS (SELECT * FROM UserVisibleField uv
 INNER JOIN MetaData um ON uv.MetaDataID = um.ID WHERE uv.UserID = @UserID AND um.ListType = @ListType)
-ORDER BY DisplayOrder
+ORDER BY ColumnOrder
 go
 CREATE PROCEDURE spGetUserInvisibleFld (@UserID LONG, @ListType LONG) AS
 SELECT m.ID, m.DisplayName FROM MetaData m WHERE m.ListType = @ListType

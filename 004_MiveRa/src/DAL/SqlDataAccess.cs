@@ -21,6 +21,22 @@ namespace MiveRa.DAL
         static Pair s_TaskMetaDataGroup = null;
         private static BLL.Query.SqlQueryBuilder s_queryBuilder = new BLL.Query.SqlQueryBuilder();
 
+        /// <summary>
+        /// The dialect of the generated record queries: lists, counts, details, inserts, updates.
+        /// </summary>
+        protected virtual BLL.Query.IQueryBuilder QueryBuilder
+        {
+            get { return s_queryBuilder; }
+        }
+
+        /// <summary>
+        /// The query that reads the id of the record just inserted on this connection.
+        /// </summary>
+        protected virtual string SelectIdentitySql
+        {
+            get { return "select SCOPE_IDENTITY()"; }
+        }
+
 		protected IDatabase _db;
 
         /// <summary>
@@ -103,18 +119,34 @@ namespace MiveRa.DAL
 			return ids;
 		}
 
+		/// <summary>
+		/// Adds the output parameter through which an insert procedure returns the new id.
+		/// </summary>
+		protected virtual void AddIdentityParam(IDbCommand cmd, string strParamName)
+		{
+			_db.AddInt64OutParam(cmd, strParamName);
+		}
+
+		/// <summary>
+		/// The new id of the insert the command has just run.
+		/// </summary>
+		protected virtual long ReadIdentityParam(IDbCommand cmd, string strParamName)
+		{
+			return Convert.ToInt64(((IDataParameter)cmd.Parameters[strParamName]).Value);
+		}
+
 		protected bool InsertIDName(string strSpName, IDName id)
 		{
 			int ret = 0;
 			try
 			{
                 IDbCommand cmd = _db.CreateSpCommand(strSpName);
-				_db.AddInt64OutParam(cmd, "@ID");
+				AddIdentityParam(cmd, "@ID");
 				_db.AddStringParam(cmd, "@Name", id.Name, 128);
 				ret = cmd.ExecuteNonQuery();
 				// The output parameter carries the new identity. It is read after execution
 				// because output values are only filled once the command has run.
-				id.ID = Convert.ToInt64(((IDataParameter)cmd.Parameters["@ID"]).Value);
+				id.ID = ReadIdentityParam(cmd, "@ID");
                 
 			}
 			catch (Exception e)
@@ -413,12 +445,12 @@ namespace MiveRa.DAL
 			try
 			{
 				IDbCommand cmd = _db.CreateSpCommand("spInsProject");
-				_db.AddInt64OutParam(cmd, "@PrjID");
+				AddIdentityParam(cmd, "@PrjID");
 				_db.AddStringParam(cmd, "@Name", prj.Name);
                 _db.AddBigStringParam(cmd, "@Desc", prj.Description);
 
 				ret = cmd.ExecuteNonQuery();
-                prj.ID = Convert.ToInt64(((IDataParameter)cmd.Parameters["@PrjID"]).Value);
+                prj.ID = ReadIdentityParam(cmd, "@PrjID");
                 cmd.Parameters.Clear();
 			}
 			catch (Exception e)
@@ -475,13 +507,13 @@ namespace MiveRa.DAL
 			try
 			{
 				IDbCommand cmd = _db.CreateSpCommand("spInsVersion");
-				_db.AddInt64OutParam(cmd, "@VerID");
+				AddIdentityParam(cmd, "@VerID");
 				_db.AddStringParam(cmd, "@Name", ver.Name);
                 _db.AddBigStringParam(cmd, "@Desc", ver.Description);
 				_db.AddInt64Param(cmd, "@PrjID", PrjID);
 
                 ret = cmd.ExecuteNonQuery();
-				ver.ID = Convert.ToInt64(((IDataParameter)cmd.Parameters["@VerID"]).Value);
+				ver.ID = ReadIdentityParam(cmd, "@VerID");
 				cmd.Parameters.Clear();
 			}
 			catch (Exception e)
@@ -544,12 +576,12 @@ namespace MiveRa.DAL
 			try
 			{
                 IDbCommand cmd = _db.CreateSpCommand("spInsCategory");
-				_db.AddInt64OutParam(cmd, "@CatID");
+				AddIdentityParam(cmd, "@CatID");
 				_db.AddStringParam(cmd, "@Name", cat.Name);
 				_db.AddInt64Param(cmd, "@PrjID", PrjID);
 
 				ret = cmd.ExecuteNonQuery();
-				cat.ID = Convert.ToInt64(((IDataParameter)cmd.Parameters["@CatID"]).Value);
+				cat.ID = ReadIdentityParam(cmd, "@CatID");
 				cmd.Parameters.Clear();
 			}
 			catch (Exception e)
@@ -579,7 +611,7 @@ namespace MiveRa.DAL
 
                  cmd = _db.CreateSpCommand("spInsCategory");
                  cmd.Transaction = trans;
-                 _db.AddInt64OutParam(cmd, "@CatID");
+                 AddIdentityParam(cmd, "@CatID");
                  // The name parameter is created once with an empty value and then set for each
                  // category, so every insert reuses the same command.
                  _db.AddStringParam(cmd, "@Name", "");
@@ -589,7 +621,7 @@ namespace MiveRa.DAL
 				{
 				    ((IDataParameter)cmd.Parameters["@Name"]).Value = cat.Name;
 				    ret = cmd.ExecuteNonQuery();
-				    cat.ID = Convert.ToInt64(((IDataParameter)cmd.Parameters["@CatID"]).Value);
+				    cat.ID = ReadIdentityParam(cmd, "@CatID");
 				}
                 trans.Commit();
            }
@@ -990,7 +1022,7 @@ namespace MiveRa.DAL
 		/// </summary>
 		/// <param name="user">a user object to be inserted to database</param>
 		/// <returns></returns>
-		public bool InsertUser(User user)
+		public virtual bool InsertUser(User user)
 		{
             int ret = 0;
             IDbTransaction trans = null;
@@ -1005,7 +1037,7 @@ namespace MiveRa.DAL
                
 				IDbCommand cmd = _db.CreateSpCommand("spInsUser");
                 cmd.Transaction = trans;
-				_db.AddInt64OutParam(cmd, "@UserID");
+				AddIdentityParam(cmd, "@UserID");
 				_db.AddStringParam(cmd, "@LoginName",  user.LoginName);
 				_db.AddStringParam(cmd, "@UserName", user.UserName);
 				_db.AddStringParam(cmd, "@Description",  user.Description);
@@ -1031,7 +1063,7 @@ namespace MiveRa.DAL
 					throw new BLLException("User name cannot be empty");
 				}
                 
-				user.ID = Convert.ToInt64(((IDataParameter)cmd.Parameters["@UserID"]).Value);
+				user.ID = ReadIdentityParam(cmd, "@UserID");
 				cmd.Parameters.Clear();
                 trans.Commit();
 			}
@@ -1207,13 +1239,13 @@ namespace MiveRa.DAL
 		/// </summary>
 		/// <param name="role">the role object to be inserted</param>
 		/// <returns>true or false</returns>
-		public bool InsertRole(Role role)
+		public virtual bool InsertRole(Role role)
 		{
 			int ret = 0;
 			try
 			{
 				IDbCommand cmd = _db.CreateSpCommand("spInsRole");
-				_db.AddInt64OutParam(cmd, "@RoleID");
+				AddIdentityParam(cmd, "@RoleID");
 				_db.AddStringParam(cmd, "@Name", role.Name);
 
 				ret = cmd.ExecuteNonQuery();
@@ -1223,7 +1255,7 @@ namespace MiveRa.DAL
 					string msg = "Cannot add new role because role name " + role.Name + " already exists.";
 					throw new BLLException(msg);
 				}
-				role.ID = Convert.ToInt64(((IDataParameter)cmd.Parameters["@RoleID"]).Value);
+				role.ID = ReadIdentityParam(cmd, "@RoleID");
 			}
 			catch (Exception e)
 			{
@@ -1772,6 +1804,16 @@ namespace MiveRa.DAL
 		}
 
 		/// <summary>
+		/// The command that deletes all MetaDataRight rows of the role, the first step of
+		/// UpdateRoleRight.
+		/// </summary>
+		protected virtual IDbCommand CreateDeleteMetaDataRightsCommand(long RoleID)
+		{
+			return _db.CreateTxtCommand(string.Format(@"delete mr from MetaDataRight mr inner join [right] r on
+                    mr.rightId = r.Id where r.RoleId={0}", RoleID));
+		}
+
+		/// <summary>
 		/// Update a role right
 		/// </summary>
 		/// <param name="r">new rights settings</param>
@@ -1785,9 +1827,8 @@ namespace MiveRa.DAL
             {
                 // first delete all records for this role from MetaDataRight
                 trans = _db.Connection.BeginTransaction();
-                strSql = string.Format(@"delete mr from MetaDataRight mr inner join [right] r on
-                    mr.rightId = r.Id where r.RoleId={0}", r.RoleID);
-                IDbCommand cmd = _db.CreateTxtCommand(strSql);
+                IDbCommand cmd = CreateDeleteMetaDataRightsCommand(r.RoleID);
+                strSql = cmd.CommandText;
                 cmd.Transaction = trans;
                 cmd.ExecuteNonQuery();
 
@@ -1889,7 +1930,7 @@ namespace MiveRa.DAL
 			while (dr.Read())
 			{
 				GridColumn gc = new GridColumn();
-				long metaId = dr.GetInt64(0);
+				long metaId = _db.GetInt64(dr, 0);
 
 				// Columns whose metadata is no longer in the cache are skipped, so a deleted field
 				// drops out of the user's grid.
@@ -2090,7 +2131,7 @@ namespace MiveRa.DAL
 
             // The insert text is built from the cached bug metadata, so the cache must be loaded
             // before any bug is written.
-            string strSql = s_queryBuilder.GetInsertQuery(s_BugMetaDataGroup.First, bug);
+            string strSql = QueryBuilder.GetInsertQuery(s_BugMetaDataGroup.First, bug);
             IDbTransaction trans = null;
 			try
 			{
@@ -2102,7 +2143,7 @@ namespace MiveRa.DAL
                 // SCOPE_IDENTITY runs in the same transaction and connection right after the
                 // insert, so it returns the identity generated by that insert rather than one from
                 // a trigger or another session.
-                cmd = _db.CreateTxtCommand("select SCOPE_IDENTITY()");
+                cmd = _db.CreateTxtCommand(SelectIdentitySql);
                 cmd.Transaction = trans;
                 bug.ID = Convert.ToInt64(cmd.ExecuteScalar());
                 trans.Commit();
@@ -2129,7 +2170,7 @@ namespace MiveRa.DAL
 		{
 			int ret = 0;
             IDbTransaction trans = null;
-            string strSql = s_queryBuilder.GetUpdateQuery(s_BugMetaDataGroup.First, bug);
+            string strSql = QueryBuilder.GetUpdateQuery(s_BugMetaDataGroup.First, bug);
 			try
 			{
 				trans = _db.Connection.BeginTransaction();
@@ -2202,7 +2243,7 @@ namespace MiveRa.DAL
 		{
             int ret = 0;
             IDbTransaction trans = null;
-			string strSql = s_queryBuilder.GetInsertQuery(s_FeatureMetaDataGroup.First, feature);
+			string strSql = QueryBuilder.GetInsertQuery(s_FeatureMetaDataGroup.First, feature);
 			try
 			{
                 trans = _db.Connection.BeginTransaction();
@@ -2211,7 +2252,7 @@ namespace MiveRa.DAL
 				ret = cmd.ExecuteNonQuery();
 				trans.Commit();
                 
-                cmd = _db.CreateTxtCommand("select SCOPE_IDENTITY()");
+                cmd = _db.CreateTxtCommand(SelectIdentitySql);
                 feature.ID = Convert.ToInt64(cmd.ExecuteScalar());
             }
 			catch (Exception e)
@@ -2235,7 +2276,7 @@ namespace MiveRa.DAL
 		{
 			int ret = 0;
             IDbTransaction trans = null;
-            string strSql = s_queryBuilder.GetUpdateQuery(s_FeatureMetaDataGroup.First, feature);
+            string strSql = QueryBuilder.GetUpdateQuery(s_FeatureMetaDataGroup.First, feature);
 			try
 			{
                 trans = _db.Connection.BeginTransaction();
@@ -2298,7 +2339,7 @@ namespace MiveRa.DAL
 		public bool InsertTask(Task task)
 		{
             int ret = 0;
-            string strSql = s_queryBuilder.GetInsertQuery(s_TaskMetaDataGroup.First, task);
+            string strSql = QueryBuilder.GetInsertQuery(s_TaskMetaDataGroup.First, task);
             IDbTransaction trans = null;
 			try
 			{
@@ -2306,7 +2347,7 @@ namespace MiveRa.DAL
                 IDbCommand cmd = _db.CreateTxtCommand(strSql);
                 cmd.Transaction = trans;
 				ret = cmd.ExecuteNonQuery();
-                cmd = _db.CreateTxtCommand("select SCOPE_IDENTITY()");
+                cmd = _db.CreateTxtCommand(SelectIdentitySql);
                 cmd.Transaction = trans;
                 task.ID = Convert.ToInt64(cmd.ExecuteScalar());
 				trans.Commit();
@@ -2326,7 +2367,7 @@ namespace MiveRa.DAL
 		{
 			int ret = 0;
             IDbTransaction trans = null;
-            string strSql = s_queryBuilder.GetUpdateQuery(s_TaskMetaDataGroup.First, task);
+            string strSql = QueryBuilder.GetUpdateQuery(s_TaskMetaDataGroup.First, task);
 			try
 			{
                 trans = _db.Connection.BeginTransaction();
@@ -2383,10 +2424,10 @@ namespace MiveRa.DAL
 			return ret > 0;
 		}
 
-		public BugList GetBugList(int nPageNum, int nPageSize, SortColumn sortedBy, ConditionsSet conditionsSet)
+		public virtual BugList GetBugList(int nPageNum, int nPageSize, SortColumn sortedBy, ConditionsSet conditionsSet)
 		{
 			BugList buglist = new BugList();
-            string strSql = s_queryBuilder.GetBugListQuery(nPageNum, nPageSize, s_BugMetaDataGroup.First, sortedBy, conditionsSet);
+            string strSql = QueryBuilder.GetBugListQuery(nPageNum, nPageSize, s_BugMetaDataGroup.First, sortedBy, conditionsSet);
 			IDbCommand cmd = _db.CreateTxtCommand(strSql);
 			IDataReader dr = cmd.ExecuteReader();
             Hashtable hash = new Hashtable();
@@ -2549,7 +2590,7 @@ namespace MiveRa.DAL
 			try
 			{
                 Bug bug = new Bug();
-                string strSql = s_queryBuilder.GetBugQuery(s_BugMetaDataGroup.First, nBugID);
+                string strSql = QueryBuilder.GetBugQuery(s_BugMetaDataGroup.First, nBugID);
                 IDbCommand cmd = _db.CreateTxtCommand(strSql);
 				IDataReader dr = cmd.ExecuteReader();
                 if (dr.Read())
@@ -2613,7 +2654,7 @@ namespace MiveRa.DAL
 
 		public int GetBugCount(ConditionsSet conditionsSet)
 		{
-            string strSql = s_queryBuilder.GetAllBugCount(s_BugMetaDataGroup.First, conditionsSet);
+            string strSql = QueryBuilder.GetAllBugCount(s_BugMetaDataGroup.First, conditionsSet);
             try
             {
                 IDbCommand cmd = _db.CreateTxtCommand(strSql);
@@ -2627,10 +2668,10 @@ namespace MiveRa.DAL
             }
 		}
 
-		public FeatureList GetFeatureList(int nPageNum, int nPageSize, SortColumn sortedBy, ConditionsSet conditionsSet)
+		public virtual FeatureList GetFeatureList(int nPageNum, int nPageSize, SortColumn sortedBy, ConditionsSet conditionsSet)
 		{
 			FeatureList fl = new FeatureList();
-            string strSql = s_queryBuilder.GetFeatureListQuery(nPageNum, nPageSize, s_FeatureMetaDataGroup.First, sortedBy, conditionsSet);
+            string strSql = QueryBuilder.GetFeatureListQuery(nPageNum, nPageSize, s_FeatureMetaDataGroup.First, sortedBy, conditionsSet);
 			try
 			{
 				IDbCommand cmd = _db.CreateTxtCommand(strSql);
@@ -2657,7 +2698,7 @@ namespace MiveRa.DAL
 
 		public Feature GetFeatureDetail(long nFeatureID)
 		{
-            string strSql = s_queryBuilder.GetFeatureQuery(s_FeatureMetaDataGroup.First, nFeatureID);
+            string strSql = QueryBuilder.GetFeatureQuery(s_FeatureMetaDataGroup.First, nFeatureID);
 			try
 			{
                 Feature feature = new Feature();
@@ -2681,7 +2722,7 @@ namespace MiveRa.DAL
 
 		public int GetFeatureCount(ConditionsSet conditionsSet)
 		{
-            string strSql = s_queryBuilder.GetAllFeatureCount(s_FeatureMetaDataGroup.First, conditionsSet);
+            string strSql = QueryBuilder.GetAllFeatureCount(s_FeatureMetaDataGroup.First, conditionsSet);
 			try
 			{
                 IDbCommand cmd = _db.CreateTxtCommand(strSql);
@@ -2694,10 +2735,10 @@ namespace MiveRa.DAL
 			}
 		}
 
-		public TaskList GetTaskList(int nPageNum, int nPageSize, SortColumn sortedBy, ConditionsSet conditionsSet)
+		public virtual TaskList GetTaskList(int nPageNum, int nPageSize, SortColumn sortedBy, ConditionsSet conditionsSet)
 		{
 			TaskList tl = new TaskList();
-            string strSql = s_queryBuilder.GetTaskListQuery(nPageNum, nPageSize, s_TaskMetaDataGroup.First, sortedBy, conditionsSet);
+            string strSql = QueryBuilder.GetTaskListQuery(nPageNum, nPageSize, s_TaskMetaDataGroup.First, sortedBy, conditionsSet);
             
             try
 			{
@@ -2725,7 +2766,7 @@ namespace MiveRa.DAL
 
 		public Task GetTaskDetail(long nTaskID)
 		{
-            string strSql = s_queryBuilder.GetTaskQuery(s_TaskMetaDataGroup.First, nTaskID);
+            string strSql = QueryBuilder.GetTaskQuery(s_TaskMetaDataGroup.First, nTaskID);
 			try
 			{
 				Task task = new Task();
@@ -2748,7 +2789,7 @@ namespace MiveRa.DAL
 
 		public int GetTaskCount(ConditionsSet conditionsSet)
 		{
-            string strSql = s_queryBuilder.GetAllTaskCount(s_TaskMetaDataGroup.First, conditionsSet);
+            string strSql = QueryBuilder.GetAllTaskCount(s_TaskMetaDataGroup.First, conditionsSet);
 			try
 			{
                 IDbCommand cmd = _db.CreateTxtCommand(strSql);
@@ -2794,7 +2835,7 @@ namespace MiveRa.DAL
             IDbCommand cmd = _db.CreateSpCommand(strSpName);
 			try
 			{
-				_db.AddInt64OutParam(cmd, "@AttachmentID");
+				AddIdentityParam(cmd, "@AttachmentID");
 				_db.AddStringParam(cmd, "@FileName", data.FileName);
 				_db.AddStringParam(cmd, "@Description", data.Description);
 				_db.AddByteArrayParam(cmd, "@Data", data.Data);
@@ -2802,7 +2843,7 @@ namespace MiveRa.DAL
 				_db.AddInt64Param(cmd, strIDName, ID);
 
 				ret = cmd.ExecuteNonQuery();
-				data.ID = Convert.ToInt64(((IDataParameter)cmd.Parameters["@AttachmentID"]).Value);
+				data.ID = ReadIdentityParam(cmd, "@AttachmentID");
 			}
 			catch (Exception e)
 			{
@@ -3161,7 +3202,7 @@ namespace MiveRa.DAL
 		/// </summary>
 		/// <param name="meta"></param>
 		/// <param name="tran"></param>
-        private void AddNewColumnToTable(MetaData meta, IDbTransaction tran)
+        protected virtual void AddNewColumnToTable(MetaData meta, IDbTransaction tran)
         {
 			// Maps each field type to the SQL Server column type. Duration and pick list are
 			// stored as bigint, the pick list holding the list value id. A type not in this list
@@ -3641,12 +3682,7 @@ namespace MiveRa.DAL
             // Reads every pick-list value for the list type in one query and spreads them over the
             // already loaded metadata. Ordering by DisplayOrder first means each metadata's list
             // ends up in display order even though values of several fields come back interleaved.
-            string sql = @"select lv.id, lv.MetaDataId, lv.ListValue, lv.IsDefault from metadata m 
-                                inner join listvalues lv on lv.metadataid=m.id
-                                inner join metadatagroup g on g.id=m.groupid
-                                where g.listtype={0} order by lv.DisplayOrder, lv.MetaDataId";
-            
-            IDbCommand cmd = _db.CreateTxtCommand(string.Format(sql, (short)ListType));
+            IDbCommand cmd = CreateListValuesCommand(ListType);
 
             IDataReader dr = cmd.ExecuteReader();
             while (dr.Read())
@@ -3655,7 +3691,7 @@ namespace MiveRa.DAL
                 IDName pair = new IDName();
                 pair.ID = dr.GetInt32(0);
 
-                long MetaDataId = dr.GetInt64(1);
+                long MetaDataId = _db.GetInt64(dr, 1);
                 pair.Name = dr.GetString(2);
                 bool isDefaultValue = dr.GetBoolean(3);
                 // Values whose metadata is not in the set are dropped without error, so a value
@@ -3679,6 +3715,20 @@ namespace MiveRa.DAL
                 }
             }
             dr.Close();
+        }
+
+        /// <summary>
+        /// The query of every pick-list value of the list type's fields: value id, meta data id,
+        /// value, default flag.
+        /// </summary>
+        protected virtual IDbCommand CreateListValuesCommand(EnumListType ListType)
+        {
+            string sql = @"select lv.id, lv.MetaDataId, lv.ListValue, lv.IsDefault from metadata m 
+                                inner join listvalues lv on lv.metadataid=m.id
+                                inner join metadatagroup g on g.id=m.groupid
+                                where g.listtype={0} order by lv.DisplayOrder, lv.MetaDataId";
+
+            return _db.CreateTxtCommand(string.Format(sql, (short)ListType));
         }
 
 		/// <summary>
@@ -3785,7 +3835,7 @@ namespace MiveRa.DAL
                 tran = cmd.Connection.BeginTransaction();
                 cmd.Transaction = tran;
 
-                _db.AddInt64OutParam(cmd, "@ID");
+                AddIdentityParam(cmd, "@ID");
                 _db.AddStringParam(cmd, "@Name", filter.Name, 64);
                 _db.AddStringParam(cmd, "@Description", filter.Description);
                 _db.AddInt16Param(cmd, "@ListType", sListType);
@@ -3799,7 +3849,7 @@ namespace MiveRa.DAL
                     return false;
                 }
 
-                filter.ID = Convert.ToInt64(((IDataParameter)cmd.Parameters["@ID"]).Value);
+                filter.ID = ReadIdentityParam(cmd, "@ID");
 
                 if (filter.Default)
                 {
@@ -3972,7 +4022,7 @@ namespace MiveRa.DAL
 				cmd.CommandType = CommandType.StoredProcedure;
 				cmd.Parameters.Clear();
 
-				_db.AddInt64OutParam(cmd, "@ID");
+				AddIdentityParam(cmd, "@ID");
 				_db.AddInt64Param(cmd, "@MetaDataID", con.FieldMetaDataID);
 				_db.AddInt16Param(cmd, "@Operator", (short)con.Operator);
 				_db.AddStringParam(cmd, "@Value", con.GetDatabaseStoreStringValue(s_queryBuilder),
@@ -3984,7 +4034,7 @@ namespace MiveRa.DAL
 				ret = cmd.ExecuteNonQuery();
 				if (ret > 0)
 				{
-					con.ID = Convert.ToInt64(((IDataParameter)cmd.Parameters["@ID"]).Value);
+					con.ID = ReadIdentityParam(cmd, "@ID");
 				}
                 else
                 {
@@ -4420,7 +4470,7 @@ namespace MiveRa.DAL
 					Site = "";
 				}
 
-				_db.AddInt64OutParam(cmd, "@ID");
+				AddIdentityParam(cmd, "@ID");
 				_db.AddStringParam(cmd, "@Source", exp.Source);
 				_db.AddStringParam(cmd, "@TargetSite", Site);
 				_db.AddDateTimeParam(cmd, "@CreatedDateTime", DateTime.Now);
@@ -4430,7 +4480,7 @@ namespace MiveRa.DAL
 				_db.AddInt64Param(cmd, "@OutterExceptionID", 0);
 				cmd.ExecuteNonQuery();
 
-				long newId = Convert.ToInt64(((IDataParameter)cmd.Parameters["@ID"]).Value);
+				long newId = ReadIdentityParam(cmd, "@ID");
 
 				exp = exp.InnerException;
 				while (exp != null)
@@ -4454,7 +4504,7 @@ namespace MiveRa.DAL
 					// The new id becomes the parent of the next inner exception, which makes a
 					// chain: outer gets id 10, its inner points to 10 and gets 11, and the next
 					// inner points to 11.
-					newId = Convert.ToInt64(((IDataParameter)cmd.Parameters["@ID"]).Value);
+					newId = ReadIdentityParam(cmd, "@ID");
 					exp = exp.InnerException;
 				}
 
@@ -4573,7 +4623,7 @@ namespace MiveRa.DAL
             }
         }
 
-        public long AllProjectId
+        public virtual long AllProjectId
         {
             get
             {
@@ -4581,7 +4631,7 @@ namespace MiveRa.DAL
             }
         }
 
-        public long AllVersionId
+        public virtual long AllVersionId
         {
             get
             {
@@ -4589,7 +4639,7 @@ namespace MiveRa.DAL
             }
         }
 
-        public long UnknownUserId
+        public virtual long UnknownUserId
         {
             get
             {
@@ -4597,7 +4647,7 @@ namespace MiveRa.DAL
             }
         }
 
-        public long UnknownCatId
+        public virtual long UnknownCatId
         {
             get
             {
