@@ -865,7 +865,7 @@ namespace MiveRa.DAL
 			AddDefaultColumn("StartDate", 80, false, MiveRa.UI.EnumAlign.Right, EnumListType.Feature);
 			AddDefaultColumn("FinishedDate", 80, false, MiveRa.UI.EnumAlign.Right, EnumListType.Feature);
 			AddDefaultColumn("DueDate", 80, false, MiveRa.UI.EnumAlign.Right, EnumListType.Feature);
-			AddDefaultColumn("RequestedBy", 80, false, MiveRa.UI.EnumAlign.Left, EnumListType.Feature);
+			AddDefaultColumn("RequestedById", 80, false, MiveRa.UI.EnumAlign.Left, EnumListType.Feature);
 			AddDefaultColumn("EstimateTime", 80, false, MiveRa.UI.EnumAlign.Right, EnumListType.Feature);
 			AddDefaultColumn("ActualTime", 80, false, MiveRa.UI.EnumAlign.Right, EnumListType.Feature);
 
@@ -879,7 +879,7 @@ namespace MiveRa.DAL
 			AddDefaultColumn("DueDate", 80, false, MiveRa.UI.EnumAlign.Right, EnumListType.Task);
 			AddDefaultColumn("ActualStartDate", 80, false, MiveRa.UI.EnumAlign.Right, EnumListType.Task);
 			AddDefaultColumn("CompleteDate", 80, false, MiveRa.UI.EnumAlign.Right, EnumListType.Task);
-			AddDefaultColumn("AssignedBy", 80, false, MiveRa.UI.EnumAlign.Left, EnumListType.Task);
+			AddDefaultColumn("AssignedById", 80, false, MiveRa.UI.EnumAlign.Left, EnumListType.Task);
 		}
 
 		/// <summary>
