@@ -21,13 +21,13 @@ Width LONG,
 Height LONG)
 go
 -- The grid columns of a user who has chosen none, in the order of ID.
-CREATE TABLE DefaultColumn (
-ID COUNTER CONSTRAINT PK_DefaultColumn PRIMARY KEY,
+CREATE TABLE DefaultVisibleField (
+ID COUNTER CONSTRAINT PK_DefaultVisibleField PRIMARY KEY,
 MetaDataID LONG NOT NULL,
 Width LONG,
 Wrap BIT,
 Align SHORT,
-CONSTRAINT FK_DefaultColumn_MetaData FOREIGN KEY (MetaDataID) REFERENCES MetaData (ID) ON DELETE CASCADE)
+CONSTRAINT FK_DefaultVisibleField_MetaData FOREIGN KEY (MetaDataID) REFERENCES MetaData (ID) ON DELETE CASCADE)
 go
 CREATE TABLE UserVisibleField (
 UserID LONG NOT NULL,

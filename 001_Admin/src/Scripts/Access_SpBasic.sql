@@ -87,8 +87,10 @@ go
 CREATE PROCEDURE spSetUserOption (@UserID LONG, @RecNumPerPage LONG) AS
 UPDATE [User] SET RecNumPerPage = @RecNumPerPage WHERE ID = @UserID
 go
+-- A user without his own option gets the Unknown user's (id 1).
 CREATE PROCEDURE spGetUserOption (@UserID LONG) AS
-SELECT RecNumPerPage FROM [User] WHERE ID = @UserID AND RecNumPerPage IS NOT NULL
+SELECT TOP 1 RecNumPerPage FROM [User] WHERE ID IN (@UserID, 1) AND RecNumPerPage IS NOT NULL
+ORDER BY ID DESC
 go
 CREATE PROCEDURE spInsException (@Source TEXT(255), @TargetSite MEMO, @CreatedDateTime DATETIME,
 @Message MEMO, @StackTrace MEMO, @ExceptionType TEXT(255), @OutterExceptionID LONG) AS

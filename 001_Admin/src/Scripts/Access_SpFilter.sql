@@ -3,20 +3,20 @@
 -- conditions with it (cascading relation of the tables).
 CREATE PROCEDURE spInsFilter (@Name TEXT(64), @Description MEMO, @ListType SHORT, @Public BIT,
 @CreatedByUserID LONG) AS
-INSERT INTO Filter ([Name], Description, ListType, [Public], CreatedByUserID, IsDefault)
+INSERT INTO SysFilter ([Name], Description, ListType, IsPublic, CreatedByUserID, IsDefault)
 VALUES (@Name, @Description, @ListType, @Public, @CreatedByUserID, 0)
 go
 CREATE PROCEDURE spUpdFilter (@ID LONG, @Name TEXT(64), @Description MEMO, @Public BIT) AS
-UPDATE Filter SET [Name] = @Name, Description = @Description, [Public] = @Public WHERE ID = @ID
+UPDATE SysFilter SET [Name] = @Name, Description = @Description, IsPublic = @Public WHERE ID = @ID
 go
 -- The filter becomes the only default filter of its creator for its list type.
 CREATE PROCEDURE spSetUserDefaultFilter (@FilterID LONG) AS
-UPDATE Filter SET IsDefault = (ID = @FilterID)
-WHERE CreatedByUserID IN (SELECT CreatedByUserID FROM Filter WHERE ID = @FilterID)
-AND ListType IN (SELECT ListType FROM Filter WHERE ID = @FilterID)
+UPDATE SysFilter SET IsDefault = (ID = @FilterID)
+WHERE CreatedByUserID IN (SELECT CreatedByUserID FROM SysFilter WHERE ID = @FilterID)
+AND ListType IN (SELECT ListType FROM SysFilter WHERE ID = @FilterID)
 go
 CREATE PROCEDURE spDelFilter (@ID LONG) AS
-DELETE FROM Filter WHERE ID = @ID
+DELETE FROM SysFilter WHERE ID = @ID
 go
 CREATE PROCEDURE spDelSysFilterCondition (@ID LONG) AS
 DELETE FROM SysFilterCondition WHERE InFilterID = @ID
@@ -35,20 +35,20 @@ UPDATE SysFilterCondition SET MetaDataID = @SysMetaDataID, Operator = @Operator,
 LogicAndOr = @LogicAndOr WHERE ID = @ID
 go
 CREATE PROCEDURE spGetUserDefaultFilter (@UserID LONG, @ListType SHORT) AS
-SELECT ID FROM Filter WHERE CreatedByUserID = @UserID AND ListType = @ListType AND IsDefault <> 0
+SELECT ID FROM SysFilter WHERE CreatedByUserID = @UserID AND ListType = @ListType AND IsDefault <> 0
 go
 CREATE PROCEDURE spGetUserFilter (@UserID LONG, @ListType SHORT) AS
-SELECT ID, [Name], Description, [Public] FROM Filter
-WHERE ListType = @ListType AND (CreatedByUserID = @UserID OR [Public] <> 0) ORDER BY ID
+SELECT ID, [Name], Description, IsPublic FROM SysFilter
+WHERE ListType = @ListType AND (CreatedByUserID = @UserID OR IsPublic <> 0) ORDER BY ID
 go
 CREATE PROCEDURE spGetFilterConditions (@FilterID LONG) AS
 SELECT ID, MetaDataID, InFilterID, Operator, [Value], LogicAndOr, Sequence FROM SysFilterCondition
 WHERE InFilterID = @FilterID ORDER BY Sequence, ID
 go
 CREATE PROCEDURE spGetFilterDetail (@ID LONG) AS
-SELECT ID, [Name], Description, [Public], ListType, CreatedByUserID FROM Filter WHERE ID = @ID
+SELECT ID, [Name], Description, IsPublic, ListType, CreatedByUserID FROM SysFilter WHERE ID = @ID
 go
 CREATE PROCEDURE spGetFilterCreatedBy (@ID LONG) AS
-SELECT u.ID, u.UserName FROM Filter f INNER JOIN [User] u ON f.CreatedByUserID = u.ID
+SELECT u.ID, u.UserName FROM SysFilter f INNER JOIN [User] u ON f.CreatedByUserID = u.ID
 WHERE f.ID = @ID
 go

@@ -2,7 +2,7 @@
 -- lists. A user who has chosen no columns of a list type gets the default columns.
 CREATE PROCEDURE spInsDefaultColumn (@ColName TEXT(64), @Width LONG, @Wrap BIT, @Align SHORT,
 @ListType SHORT) AS
-INSERT INTO DefaultColumn (MetaDataID, Width, Wrap, Align)
+INSERT INTO DefaultVisibleField (MetaDataID, Width, Wrap, Align)
 SELECT m.ID, @Width, @Wrap, @Align FROM MetaData m
 WHERE m.FieldName = @ColName AND m.ListType = @ListType
 go
@@ -12,7 +12,7 @@ FROM UserVisibleField v INNER JOIN MetaData m ON v.MetaDataID = m.ID
 WHERE v.UserID = @UserID AND m.ListType = @ListType
 UNION ALL
 SELECT d.MetaDataID, m.FieldName, m.DisplayName, d.ID, d.Wrap, d.Width, d.Align
-FROM DefaultColumn d INNER JOIN MetaData m ON d.MetaDataID = m.ID
+FROM DefaultVisibleField d INNER JOIN MetaData m ON d.MetaDataID = m.ID
 WHERE m.ListType = @ListType AND NOT EXISTS (SELECT * FROM UserVisibleField uv
 INNER JOIN MetaData um ON uv.MetaDataID = um.ID WHERE uv.UserID = @UserID AND um.ListType = @ListType)
 ORDER BY ColumnOrder
@@ -20,7 +20,7 @@ go
 CREATE PROCEDURE spGetUserInvisibleFld (@UserID LONG, @ListType LONG) AS
 SELECT m.ID, m.DisplayName FROM MetaData m WHERE m.ListType = @ListType
 AND m.ID NOT IN (SELECT uv.MetaDataID FROM UserVisibleField uv WHERE uv.UserID = @UserID)
-AND (m.ID NOT IN (SELECT d.MetaDataID FROM DefaultColumn d) OR EXISTS (SELECT * FROM UserVisibleField v
+AND (m.ID NOT IN (SELECT d.MetaDataID FROM DefaultVisibleField d) OR EXISTS (SELECT * FROM UserVisibleField v
 INNER JOIN MetaData vm ON v.MetaDataID = vm.ID WHERE v.UserID = @UserID AND vm.ListType = @ListType))
 ORDER BY m.ID
 go

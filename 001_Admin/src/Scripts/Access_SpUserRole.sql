@@ -38,10 +38,10 @@ CREATE PROCEDURE spGetUsersOfRole (@RoleID LONG) AS
 SELECT ID, LoginName, UserName, Description, Email, Telephone, [Password], IsActive FROM [User]
 WHERE ID <> 1 AND ID IN (SELECT UserID FROM UserRoleProject WHERE RoleID = @RoleID) ORDER BY ID
 go
--- With rights off every user may work in every project.
+-- Every user is in the All project, and in every project while rights are off.
 CREATE PROCEDURE spGetUsersInProject (@PrjID LONG) AS
 SELECT ID, UserName FROM [User] WHERE ID <> 1
-AND (ID IN (SELECT UserID FROM UserRoleProject WHERE PrjID = @PrjID)
+AND (@PrjID = 1 OR ID IN (SELECT UserID FROM UserRoleProject WHERE PrjID = @PrjID)
 OR NOT EXISTS (SELECT * FROM [system] WHERE RightEnabled <> 0)) ORDER BY ID
 go
 -- The [right] row of a new role, all rights off.

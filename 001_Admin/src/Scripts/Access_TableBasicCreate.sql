@@ -16,7 +16,7 @@ CREATE TABLE TaskStatus (
 ID COUNTER CONSTRAINT PK_TaskStatus PRIMARY KEY,
 [Name] TEXT(128) NOT NULL)
 go
--- RecNumPerPage is the user's option (records per page); no value means the default.
+-- RecNumPerPage is the user's option (records per page); a user without one gets the Unknown user's.
 CREATE TABLE [User] (
 ID COUNTER CONSTRAINT PK_User PRIMARY KEY,
 LoginName TEXT(255) NOT NULL,
