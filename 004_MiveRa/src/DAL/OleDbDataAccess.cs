@@ -27,11 +27,6 @@ namespace MiveRa.DAL
             get { return s_oleDbQueryBuilder; }
         }
 
-        protected override string SelectIdentitySql
-        {
-            get { return "select @@IDENTITY"; }
-        }
-
         /// <summary>
         /// The Jet insert queries have no output parameter.
         /// </summary>
@@ -45,7 +40,7 @@ namespace MiveRa.DAL
         /// </summary>
         protected override long ReadIdentityParam(IDbCommand cmd, string strParamName)
         {
-            IDbCommand idCmd = _db.CreateTxtCommand(SelectIdentitySql);
+            IDbCommand idCmd = _db.CreateTxtCommand("select @@IDENTITY");
             idCmd.Transaction = cmd.Transaction;
             return Convert.ToInt64(idCmd.ExecuteScalar());
         }
