@@ -21,6 +21,8 @@ namespace BugTracker.Tests.Web
     {
         public const string AdminPassword = "admin-pw";
         public readonly Uri BaseUri;
+        /// <summary>The site's database file.</summary>
+        public readonly string Database;
         readonly Process _site;
 
         public SiteFixture()
@@ -28,7 +30,7 @@ namespace BugTracker.Tests.Web
             string site = Path.Combine(AccessDb.RepoDir, "003_NorroVik");
             string cnn = Regex.Match(File.ReadAllText(Path.Combine(site, "web.config")),
                 "key=\"database_cnn_string\" value=\"([^\"]*)\"").Groups[1].Value;
-            string db = Path.Combine(site, Regex.Match(cnn, "Data Source=([^;]*)").Groups[1].Value);
+            string db = Database = Path.Combine(site, Regex.Match(cnn, "Data Source=([^;]*)").Groups[1].Value);
             Directory.CreateDirectory(Path.GetDirectoryName(db));
             File.Delete(db);
             AccessDb.Create(db, AdminPassword, false);
@@ -75,8 +77,10 @@ namespace BugTracker.Tests.Web
     public class SiteCollection : ICollectionFixture<SiteFixture> { }
 
     /// <summary>
-    /// One browser: keeps its cookies, follows redirects, and posts back the form of the page it
-    /// shows (its hidden fields, such as __VIEWSTATE and __EVENTVALIDATION, plus given fields).
+    /// One browser: keeps its cookies, follows redirects, names the page it comes from (Referer),
+    /// and posts back the form of the page it shows with the values its fields hold (hidden
+    /// fields such as __VIEWSTATE, text boxes, ticked boxes, selected options), changed by the
+    /// given fields; a given null leaves a field out (unticks a box).
     /// </summary>
     public class WebSession
     {
@@ -104,11 +108,28 @@ namespace BugTracker.Tests.Web
         public HttpStatusCode Submit(params string[] namesAndValues)
         {
             var fields = new Dictionary<string, string>();
-            foreach (Match m in Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>"))
-                fields[Attr(m.Value, "name")] = Attr(m.Value, "value");
+            foreach (Match m in Regex.Matches(Html, "(?s)<input[^>]*>|<select([^>]*)>(.*?)</select>|<textarea([^>]*)>(.*?)</textarea>"))
+            {
+                string tag = Regex.Match(m.Value, "<[^>]*>").Value, name = Attr(tag, "name"), type = Attr(tag, "type");
+                if (name == "" || tag.Contains(" disabled=") || type == "submit" || type == "image"
+                    || (type == "checkbox" || type == "radio") && !tag.Contains(" checked="))
+                    continue;
+                if (m.Groups[2].Success)
+                {
+                    MatchCollection options = Regex.Matches(m.Groups[2].Value, "<option[^>]*>");
+                    Match selected = Regex.Match(m.Groups[2].Value, "<option[^>]*selected=[^>]*>");
+                    fields[name] = Attr(selected.Success ? selected.Value : options.Count > 0 ? options[0].Value : "", "value");
+                }
+                else if (m.Groups[4].Success)
+                    fields[name] = WebUtility.HtmlDecode(m.Groups[4].Value.TrimStart('\r', '\n'));
+                else
+                    fields[name] = type == "checkbox" && Attr(tag, "value") == "" ? "on" : Attr(tag, "value");
+            }
             for (int i = 0; i < namesAndValues.Length; i += 2)
                 if (namesAndValues[i + 1] != null)
                     fields[namesAndValues[i]] = namesAndValues[i + 1];
+                else
+                    fields.Remove(namesAndValues[i]);
             string action = Attr(Regex.Match(Html, "<form[^>]*>").Value, "action");
             return Send(new HttpRequestMessage(HttpMethod.Post, new Uri(Url, action))
             { Content = new FormUrlEncodedContent(fields) });
@@ -123,6 +144,7 @@ namespace BugTracker.Tests.Web
 
         HttpStatusCode Send(HttpRequestMessage request)
         {
+            request.Headers.Referrer = Url;
             using (HttpResponseMessage response = _http.SendAsync(request).Result)
             {
                 Url = response.RequestMessage.RequestUri;

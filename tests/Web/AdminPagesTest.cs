@@ -1,0 +1,199 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using BugTracker.Tests.Access;
+using MiveRa.BLL;
+using MiveRa.DAL;
+using MiveRa.UI;
+using MiveRa.Utils;
+using Xunit;
+using Version = MiveRa.BLL.Version;
+
+namespace BugTracker.Tests.Web
+{
+    /// <summary>The admin pages, used as the Admin user would (Admin/*.aspx).</summary>
+    [Collection("Site")]
+    public class AdminPagesTest
+    {
+        const string M = "ctl00$Main$";
+        readonly SiteFixture _site;
+        readonly IDataAccess _da;
+
+        public AdminPagesTest(SiteFixture site)
+        {
+            _site = site;
+            _da = AccessDb.Open(site.Database);
+        }
+
+        WebSession LogIn(string login, string password, string returnUrl = "")
+        {
+            var browser = new WebSession(_site.BaseUri);
+            browser.Get("Login.aspx" + returnUrl);
+            browser.Submit("txtUserName", login, "txtPassword", password, "btnLogin", "Login");
+            return browser;
+        }
+
+        /// <summary>Clicks a grid's command link (Edit, Delete, Config) in the row showing text.</summary>
+        static void Command(WebSession b, string grid, string command, string text)
+        {
+            string row = Regex.Match(b.Html, "(?s)<tr[^>]*>(?:(?!</tr>).)*>" + Regex.Escape(text) + "<.*?</tr>").Value;
+            string index = Regex.Match(row, "\\$(\\d+)&#39;").Groups[1].Value;
+            b.Submit("__EVENTTARGET", M + grid, "__EVENTARGUMENT", command + "$" + index);
+        }
+
+        static string Name(WebSession b, string part)
+        {
+            return Regex.Match(b.Html, "name=\"(" + Regex.Escape(M + part) + "[^\"]*)\"").Groups[1].Value;
+        }
+
+        [Fact]
+        public void ProjectWithVersionsAndCategory()
+        {
+            WebSession b = LogIn("Admin", SiteFixture.AdminPassword);
+            b.Submit(M + "_btnAdd", "Add New Project");
+            b.Submit(M + "_txtPrjName", "Apollo", M + "_btnAddVersion", "Add Version");
+            b.Submit(M + "_txtName", "1.0", M + "_btnSave", "OK");
+            b.Submit(M + "_btnAddVersion", "Add Version");
+            b.Submit(M + "_txtName", "2.0", M + "_btnSave", "OK");
+            b.Submit(M + "_btnAddCat", "Add Category");
+            b.Submit(M + "_txtName", "UI", M + "_btnSave", "OK");
+            b.Submit(M + "_btnSaveClose", "Save and Close");
+            Assert.EndsWith("/Admin/Projects.aspx", b.Url.AbsolutePath);
+
+            Command(b, "_gridPrjs", "Edit", "Apollo");
+            Command(b, "_gridVersions", "Edit", "2.0");
+            b.Submit(M + "_txtName", "2.1", M + "_btnSave", "OK");
+            Command(b, "_gridCategory", "Edit", "UI");
+            b.Submit(M + "_txtName", "GUI", M + "_btnSave", "OK");
+            Command(b, "_gridVersions", "Delete", "1.0");
+            b.Submit(M + "_txtPrjName", "Artemis", M + "_btnSaveClose", "Save and Close");
+
+            Project prj = _da.GetAllProjets().Cast<Project>().Single(p => p.Name == "Artemis");
+            Assert.Equal(new[] { "2.1" }, _da.GetProjectVersions(prj.ID).Select(v => v.Name));
+            Assert.Equal(new[] { "GUI" }, _da.GetProjectCategories(prj.ID).Select(c => c.Name));
+
+            Command(b, "_gridPrjs", "Delete", "Artemis");
+            Assert.DoesNotContain(">Artemis<", b.Html);
+            Assert.DoesNotContain(_da.GetAllProjets().Cast<Project>(), p => p.Name == "Artemis");
+        }
+
+        [Fact]
+        public void MembersWithRolesAndCategories()
+        {
+            var prj = new Project { Name = "Hermes" };
+            _da.InsertProject(prj);
+            _da.InsertVersion(prj.ID, new Version(0, "1.0"));
+            _da.InsertCategory(prj.ID, new Category(0, "Docs"));
+            var user = new User { LoginName = "mia", UserName = "Mia", Password = "pw", Active = true };
+            _da.InsertUser(user);
+            var role = new Role { Name = "Writer" };
+            _da.InsertRole(role);
+            _da.RightsEnabled = true;
+            try
+            {
+                WebSession b = LogIn("Admin", SiteFixture.AdminPassword);
+                Command(b, "_gridPrjs", "Config", "Hermes");
+                b.Submit(M + "_dropNotAssignedUser", user.ID.ToString(), M + "_btnAssignUser", "Add Member");
+                b.Submit(Name(b, "_gridPrjRole"), role.ID.ToString(), Name(b, "_gridCategory"), "on",
+                    M + "_btnSaveClose", "Save and Close");
+                Assert.EndsWith("/Admin/Projects.aspx", b.Url.AbsolutePath);
+            }
+            finally
+            {
+                _da.RightsEnabled = false;
+            }
+            Assert.Equal(role.ID, _da.GetUserProjectRole(user.ID, prj.ID).ID);
+            Assert.Equal(new[] { "Docs" }, _da.GetUserCategories(user.ID, prj.ID).Select(c => c.Name));
+        }
+
+        [Fact]
+        public void AddEditResetAndDeactivateUser()
+        {
+            _da.RightsEnabled = false;
+            WebSession b = LogIn("Admin", SiteFixture.AdminPassword);
+            b.Get("Admin/Users.aspx");
+            b.Submit(M + "_btnAdd", "Add New User");
+            b.Submit(M + "_txtLoginName", "ulf", M + "_txtUserName", "Ulf", M + "_txtInitalPwd", "pw1",
+                M + "_txtConfirmPwd", "pw1", M + "_btnSaveClose", "Save and Close");
+            Assert.EndsWith("/Admin/Users.aspx", b.Url.AbsolutePath);
+            b.Submit(M + "_btnAdd", "Add New User");
+            b.Submit(M + "_txtLoginName", "ulf", M + "_txtUserName", "Ulf 2", M + "_txtInitalPwd", "pw2",
+                M + "_txtConfirmPwd", "pw2", M + "_btnSaveClose", "Save and Close");
+            Assert.Contains("Duplicate Login Name", b.Html);
+            Assert.Single(_da.GetAllUsers().Cast<User>(), u => u.LoginName == "ulf");
+
+            b.Get("Admin/Users.aspx");
+            Command(b, "_gridUsers", "Edit", "ulf");
+            b.Submit(M + "_txtEmail", "ulf@example.org", M + "_btnSaveClose", "Save and Close");
+            Assert.Contains(">ulf@example.org<", b.Html);
+            Assert.EndsWith("/About.aspx", LogIn("ulf", "pw1", "?ReturnUrl=%2fAbout.aspx").Url.AbsolutePath);
+
+            Command(b, "_gridUsers", "Edit", "ulf");
+            b.Submit(M + "_btnResetPassword", "Reset Password");
+            Assert.Contains("The password is reset to 123.", b.Html);
+            b.Submit(M + "_chkActivate", null, M + "_btnSaveClose", "Save and Close");
+            WebSession refused = LogIn("ulf", "123");
+            Assert.EndsWith("/Login.aspx", refused.Url.AbsolutePath);
+            Assert.Contains("Your login ID is deactivated.", refused.Html);
+
+            Command(b, "_gridUsers", "Edit", "ulf");
+            b.Submit(M + "_chkActivate", "on", M + "_btnSaveClose", "Save and Close");
+            Assert.EndsWith("/About.aspx", LogIn("ulf", "123", "?ReturnUrl=%2fAbout.aspx").Url.AbsolutePath);
+        }
+
+        [Fact]
+        public void RoleFromTemplateAndRightsSwitch()
+        {
+            WebSession b = LogIn("Admin", SiteFixture.AdminPassword);
+            b.Get("Admin/Roles.aspx");
+            b.Submit(M + "_btnAdd", "Add New Role");
+            b.Submit("__EVENTTARGET", M + "_dropRightTemplate", M + "_dropRightTemplate", "3"); // QA
+            b.Submit(M + "_txtName", "Reviewer", M + "_btnSaveClose", "Save and Close");
+            Role role = _da.GetAllRoles().Cast<Role>().Single(r => r.Name == "Reviewer");
+            Right right = _da.GetRoleRight(role.ID);
+            Assert.True(right.BugRead && right.BugDelete && right.EditCategory);
+
+            Command(b, "_gridRoles", "Edit", "Reviewer");
+            b.Submit(M + "_chkBug$2", null, M + "_chkManagement$0", null, M + "_btnSaveClose", "Save and Close");
+            right = _da.GetRoleRight(role.ID);
+            Assert.True(right.BugRead);
+            Assert.False(right.BugDelete || right.EditCategory);
+
+            bool enabled = _da.RightsEnabled;
+            b.Submit(M + "_btnEnable", "switch");
+            Assert.Equal(!enabled, _da.RightsEnabled);
+            b.Submit(M + "_btnEnable", "switch");
+            Assert.Equal(enabled, _da.RightsEnabled);
+        }
+
+        [Fact]
+        public void WorkflowTransitionAndFirstStatus()
+        {
+            var prj = new Project { Name = "Vesta" };
+            _da.InsertProject(prj);
+            _da.InsertVersion(prj.ID, new Version(0, "1.0"));
+            IDNames status = _da.GetBugStatus();
+            long newId = status.Single(s => s.Name == "New").ID, open = status.Single(s => s.Name == "Open").ID;
+            WebSession b = LogIn("Admin", SiteFixture.AdminPassword);
+            b.Get("Admin/Workflow.aspx");
+            // The box in the row of New and the column of Resolved.
+            var heads = Regex.Matches(b.Html, "<th[^>]*>([^<]*)</th>").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+            string row = Regex.Match(b.Html, "(?s)<tr[^>]*>\\s*<td[^>]*>New</td>.*?</tr>").Value;
+            string box = Regex.Match(Regex.Split(row, "<td")[heads.IndexOf("Resolved") + 1], "name=\"([^\"]*)\"").Groups[1].Value;
+            Assert.Contains(box + "\" checked=", b.Html);
+            try
+            {
+                b.Submit(box, null, M + "_dropFirstStatus", open.ToString(), M + "_btnSave", "Save");
+                Assert.DoesNotContain(_da.GetWorkflow(EnumListType.Bug, newId), s => s.Name == "Resolved");
+                b.Get("AddEditBug.aspx");
+                string list = Regex.Match(b.Html, "(?s)<select[^>]*>\\s*<option[^>]*>Open</option>.*?</select>").Value;
+                Assert.Equal(new[] { "Open" }, Regex.Matches(list, ">([^<]+)</option>").Cast<Match>().Select(m => m.Groups[1].Value));
+            }
+            finally
+            {
+                b.Get("Admin/Workflow.aspx");
+                b.Submit(box, "on", M + "_dropFirstStatus", newId.ToString(), M + "_btnSave", "Save");
+            }
+            Assert.Contains(_da.GetWorkflow(EnumListType.Bug, newId), s => s.Name == "Resolved");
+        }
+    }
+}
