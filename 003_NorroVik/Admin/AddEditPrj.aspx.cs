@@ -95,6 +95,7 @@ public partial class Admin_AddEditPrj : System.Web.UI.Page
                 SetErrorInfo("Save project failed.");
                 return false;
             }
+            Controller.EditProject.ID = prj.ID;
             return true;
         }
         catch (BLLException ex)
@@ -241,6 +242,12 @@ public partial class Admin_AddEditPrj : System.Web.UI.Page
 
             BindCtrls();
         }
+        else
+        {
+            // Typed name and description survive the trips to the version and category editors.
+            Controller.EditProject.Name = _txtPrjName.Text;
+            Controller.EditProject.Description = _txtDescription.Text;
+        }
     }
 #endregion
 
@@ -384,8 +391,7 @@ public partial class Admin_AddEditPrj : System.Web.UI.Page
         Response.Redirect(strPath);
     }
     /// <summary>
-    /// The project is saved before opening its configuration. In add mode EditProjectID is 0, and 0
-    /// is the id passed on.
+    /// The project is saved before opening its configuration, which gets the saved project's id.
     /// </summary>
     protected void _btnConfig_Click(object sender, EventArgs e)
     {
@@ -394,7 +400,7 @@ public partial class Admin_AddEditPrj : System.Web.UI.Page
             return;
         }
 
-        string strUrl = String.Format("~/Admin/ConfigPrj.aspx?id={0}", EditProjectID);
+        string strUrl = String.Format("~/Admin/ConfigPrj.aspx?id={0}", Controller.EditProject.ID);
         strUrl = this.ResolveUrl(strUrl);
         Response.Redirect(strUrl);
     }

@@ -33,11 +33,11 @@ namespace BugTracker.Tests.Web
         }
 
         /// <summary>Clicks a grid's command link (Edit, Delete, Config) in the row showing text.</summary>
-        static void Command(WebSession b, string grid, string command, string text)
+        static void Command(WebSession b, string grid, string command, string text, params string[] fields)
         {
             string row = Regex.Match(b.Html, "(?s)<tr[^>]*>(?:(?!</tr>).)*>" + Regex.Escape(text) + "<.*?</tr>").Value;
             string index = Regex.Match(row, "\\$(\\d+)&#39;").Groups[1].Value;
-            b.Submit("__EVENTTARGET", M + grid, "__EVENTARGUMENT", command + "$" + index);
+            b.Submit(new[] { "__EVENTTARGET", M + grid, "__EVENTARGUMENT", command + "$" + index }.Concat(fields).ToArray());
         }
 
         static string Name(WebSession b, string part)
@@ -56,16 +56,19 @@ namespace BugTracker.Tests.Web
             b.Submit(M + "_txtName", "2.0", M + "_btnSave", "OK");
             b.Submit(M + "_btnAddCat", "Add Category");
             b.Submit(M + "_txtName", "UI", M + "_btnSave", "OK");
-            b.Submit(M + "_btnSaveClose", "Save and Close");
-            Assert.EndsWith("/Admin/Projects.aspx", b.Url.AbsolutePath);
+            b.Submit(M + "_btnConfig", "Members");
+            long id = _da.GetAllProjets().Cast<Project>().Single(p => p.Name == "Apollo").ID;
+            Assert.EndsWith("/Admin/ConfigPrj.aspx?id=" + id, b.Url.PathAndQuery);
+            b.Submit(M + "_btnCancel", "Cancel");
 
+            // The new name, typed first, outlasts the trips to the version and category editors.
             Command(b, "_gridPrjs", "Edit", "Apollo");
-            Command(b, "_gridVersions", "Edit", "2.0");
+            Command(b, "_gridVersions", "Edit", "2.0", M + "_txtPrjName", "Artemis");
             b.Submit(M + "_txtName", "2.1", M + "_btnSave", "OK");
             Command(b, "_gridCategory", "Edit", "UI");
             b.Submit(M + "_txtName", "GUI", M + "_btnSave", "OK");
             Command(b, "_gridVersions", "Delete", "1.0");
-            b.Submit(M + "_txtPrjName", "Artemis", M + "_btnSaveClose", "Save and Close");
+            b.Submit(M + "_btnSaveClose", "Save and Close");
 
             Project prj = _da.GetAllProjets().Cast<Project>().Single(p => p.Name == "Artemis");
             Assert.Equal(new[] { "2.1" }, _da.GetProjectVersions(prj.ID).Select(v => v.Name));

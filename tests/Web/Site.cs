@@ -118,7 +118,8 @@ namespace BugTracker.Tests.Web
                 {
                     MatchCollection options = Regex.Matches(m.Groups[2].Value, "<option[^>]*>");
                     Match selected = Regex.Match(m.Groups[2].Value, "<option[^>]*selected=[^>]*>");
-                    fields[name] = Attr(selected.Success ? selected.Value : options.Count > 0 ? options[0].Value : "", "value");
+                    if (options.Count > 0)
+                        fields[name] = Attr(selected.Success ? selected.Value : options[0].Value, "value");
                 }
                 else if (m.Groups[4].Success)
                     fields[name] = WebUtility.HtmlDecode(m.Groups[4].Value.TrimStart('\r', '\n'));
