@@ -10,6 +10,7 @@
         <asp:Button ID="btnClose" runat="server" Text="Close" CausesValidation="false" />
     </div>
     <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
+    <asp:RequiredFieldValidator runat="server" ControlToValidate="name" ErrorMessage="The name is required." Display="None" />
     <nv:ControlGroupTable ID="_groupTable" runat="server" Width="100%" />
     <uc:GroupCtrl ID="GroupctrlAtt" runat="server" GroupTitle="Attachments" />
     <uc:DownloadCtrl ID="ctrlAttachment" runat="server" />

@@ -182,6 +182,9 @@ public partial class UserControl_ProjectPane : System.Web.UI.UserControl
     {
        
         _lnkEditCategory.Enabled = this._bCanEditCategory;
+        // Mono's TreeView raises SelectedNodeChanged when Selected is set in code; only clicks
+        // should, so the handler is off while the tree is rebuilt.
+        this.Categories.SelectedNodeChanged -= new System.EventHandler(this.Categories_SelectedNodeChanged);
         Categories.Nodes.Clear();
 
         TreeNode rootNode = new TreeNode();
@@ -212,6 +215,7 @@ public partial class UserControl_ProjectPane : System.Web.UI.UserControl
 
         Categories.Nodes.Add(rootNode);
         Categories.ExpandAll();
+        this.Categories.SelectedNodeChanged += new System.EventHandler(this.Categories_SelectedNodeChanged);
     }
 
     protected override void OnInit(EventArgs e)

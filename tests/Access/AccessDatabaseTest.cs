@@ -206,8 +206,9 @@ namespace BugTracker.Tests.Access
             Assert.True(_da.InsertBugFilter(filter, alice));
 
             Assert.Equal(filter.ID, _da.GetDefaultUserBugFilterID(alice));
-            Assert.True(_da.GetUserBugFilters(alice).Single().Default);
-            Assert.Empty(_da.GetUserBugFilters(UserId("Bob")));
+            Assert.True(_da.GetUserBugFilters(alice).Single(f => f.ID == filter.ID).Default);
+            string[] seeded = { "Open or New", "Resolved", "Closed" };
+            Assert.Equal(seeded, Names(_da.GetUserBugFilters(UserId("Bob"))));
             Conditions conds = _da.GetFilterConditions(filter.ID);
             Assert.Equal(new long[] { 2, 3 }, conds.Select(c => c.PickListValue.ID));
             Assert.Equal(5, _da.GetBugCount(Set(conds.ToArray())));
@@ -221,7 +222,7 @@ namespace BugTracker.Tests.Access
             Assert.True(_da.InsertBugFilter(other, alice));
             Assert.Equal(other.ID, _da.GetDefaultUserBugFilterID(alice));
             Assert.False(_da.GetFilterDetail(filter.ID).Default);
-            Assert.Equal(new[] { "Other" }, Names(_da.GetUserBugFilters(UserId("Bob"))));
+            Assert.Equal(seeded.Concat(new[] { "Other" }), Names(_da.GetUserBugFilters(UserId("Bob"))));
 
             filter.Conditions.RemoveAt(1);
             filter.Default = false;

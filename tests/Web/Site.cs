@@ -14,13 +14,14 @@ namespace BugTracker.Tests.Web
 {
     /// <summary>
     /// The site started the README way (003_NorroVik/start-site) on a new database made the
-    /// wizard's way at the place web.config names, with the Admin password AdminPassword; shared by
-    /// the web test classes of the collection "Site".
+    /// wizard's way, with sample data, at the place web.config names (Database), with the Admin
+    /// password AdminPassword; shared by the web test classes of the collection "Site".
     /// </summary>
     public class SiteFixture : IDisposable
     {
         public const string AdminPassword = "admin-pw";
         public readonly Uri BaseUri;
+        public readonly string Database;
         readonly Process _site;
 
         public SiteFixture()
@@ -28,10 +29,10 @@ namespace BugTracker.Tests.Web
             string site = Path.Combine(AccessDb.RepoDir, "003_NorroVik");
             string cnn = Regex.Match(File.ReadAllText(Path.Combine(site, "web.config")),
                 "key=\"database_cnn_string\" value=\"([^\"]*)\"").Groups[1].Value;
-            string db = Path.Combine(site, Regex.Match(cnn, "Data Source=([^;]*)").Groups[1].Value);
-            Directory.CreateDirectory(Path.GetDirectoryName(db));
-            File.Delete(db);
-            AccessDb.Create(db, AdminPassword, false);
+            Database = Path.Combine(site, Regex.Match(cnn, "Data Source=([^;]*)").Groups[1].Value);
+            Directory.CreateDirectory(Path.GetDirectoryName(Database));
+            File.Delete(Database);
+            AccessDb.Create(Database, AdminPassword, true);
 
             var start = new ProcessStartInfo(Path.Combine(site, "start-site"))
             { UseShellExecute = false, RedirectStandardOutput = true };

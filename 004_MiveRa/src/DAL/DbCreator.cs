@@ -724,7 +724,7 @@ namespace MiveRa.DAL
 		{
 			foreach(MetaData meta in metas)
 			{
-				if(meta.FieldName == name)
+				if(meta.DisplayName == name)
 					return meta.ID;
 			}
 

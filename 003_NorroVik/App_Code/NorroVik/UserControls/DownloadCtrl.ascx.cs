@@ -104,7 +104,10 @@ namespace NorroVik.UserControls
 		}
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
-			BindAttachment() ; 
+			// On postback the grid comes back from view state: rebinding here would replace the
+			// Down/Del buttons before their click is raised (Mono then fails event validation).
+			if (!IsPostBack)
+				BindAttachment() ; 
 		}
 
  		/// <summary>
