@@ -314,7 +314,7 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
         else  // the project has no user, so no User-Project-Category
         {
             // when no user is assigned, GetAssignedUsers() return empty list
-            AssignedCategories = new bool[0, 0];
+            AssignedCategories = new bool[0, _EditCategories.Count];
         }
 
         long[] UserIDs, RoleIDs;

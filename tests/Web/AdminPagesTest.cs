@@ -24,10 +24,10 @@ namespace BugTracker.Tests.Web
             _da = AccessDb.Open(site.Database);
         }
 
-        WebSession LogIn(string login, string password, string returnUrl = "")
+        WebSession LogIn(string login, string password)
         {
             var browser = new WebSession(_site.BaseUri);
-            browser.Get("Login.aspx" + returnUrl);
+            browser.Get("Login.aspx");
             browser.Submit("txtUserName", login, "txtPassword", password, "btnLogin", "Login");
             return browser;
         }
@@ -99,13 +99,22 @@ namespace BugTracker.Tests.Web
                 b.Submit(Name(b, "_gridPrjRole"), role.ID.ToString(), Name(b, "_gridCategory"), "on",
                     M + "_btnSaveClose", "Save and Close");
                 Assert.EndsWith("/Admin/Projects.aspx", b.Url.AbsolutePath);
+                Assert.Equal(role.ID, _da.GetUserProjectRole(user.ID, prj.ID).ID);
+                Assert.Equal(new[] { "Docs" }, _da.GetUserCategories(user.ID, prj.ID).Select(c => c.Name));
+
+                Command(b, "_gridPrjs", "Config", "Hermes");
+                Command(b, "_gridPrjRole", "Delete", "Mia");
+                b.Submit(M + "_btnSaveClose", "Save and Close");
+                Assert.EndsWith("/Admin/Projects.aspx", b.Url.AbsolutePath);
+                Assert.Equal(0, _da.GetUserProjectRole(user.ID, prj.ID).ID);
             }
             finally
             {
                 _da.RightsEnabled = false;
+                _da.DeleteUser(user.ID);
+                _da.DeleteRole(role.ID);
+                _da.DeleteProject(prj.ID);
             }
-            Assert.Equal(role.ID, _da.GetUserProjectRole(user.ID, prj.ID).ID);
-            Assert.Equal(new[] { "Docs" }, _da.GetUserCategories(user.ID, prj.ID).Select(c => c.Name));
         }
 
         [Fact]
@@ -128,7 +137,7 @@ namespace BugTracker.Tests.Web
             Command(b, "_gridUsers", "Edit", "ulf");
             b.Submit(M + "_txtEmail", "ulf@example.org", M + "_btnSaveClose", "Save and Close");
             Assert.Contains(">ulf@example.org<", b.Html);
-            Assert.EndsWith("/About.aspx", LogIn("ulf", "pw1", "?ReturnUrl=%2fAbout.aspx").Url.AbsolutePath);
+            Assert.EndsWith("/Bugs.aspx", LogIn("ulf", "pw1").Url.AbsolutePath);
 
             Command(b, "_gridUsers", "Edit", "ulf");
             b.Submit(M + "_btnResetPassword", "Reset Password");
@@ -140,7 +149,10 @@ namespace BugTracker.Tests.Web
 
             Command(b, "_gridUsers", "Edit", "ulf");
             b.Submit(M + "_chkActivate", "on", M + "_btnSaveClose", "Save and Close");
-            Assert.EndsWith("/About.aspx", LogIn("ulf", "123", "?ReturnUrl=%2fAbout.aspx").Url.AbsolutePath);
+            Assert.EndsWith("/Bugs.aspx", LogIn("ulf", "123").Url.AbsolutePath);
+
+            Command(b, "_gridUsers", "Delete", "ulf");
+            Assert.DoesNotContain(_da.GetAllUsers().Cast<User>(), u => u.LoginName == "ulf");
         }
 
         [Fact]
@@ -166,14 +178,14 @@ namespace BugTracker.Tests.Web
             Assert.Equal(!enabled, _da.RightsEnabled);
             b.Submit(M + "_btnEnable", "switch");
             Assert.Equal(enabled, _da.RightsEnabled);
+
+            Command(b, "_gridRoles", "Delete", "Reviewer");
+            Assert.DoesNotContain(_da.GetAllRoles().Cast<Role>(), r => r.Name == "Reviewer");
         }
 
         [Fact]
         public void WorkflowTransitionAndFirstStatus()
         {
-            var prj = new Project { Name = "Vesta" };
-            _da.InsertProject(prj);
-            _da.InsertVersion(prj.ID, new Version(0, "1.0"));
             IDNames status = _da.GetBugStatus();
             long newId = status.Single(s => s.Name == "New").ID, open = status.Single(s => s.Name == "Open").ID;
             WebSession b = LogIn("Admin", SiteFixture.AdminPassword);
