@@ -57,7 +57,7 @@ namespace BugTracker.Tests.Web
                 .Select(m => m.Groups[2].Value + (m.Groups[1].Value.Contains("selected") ? "*" : "")).ToArray();
         }
 
-        static IEnumerable<KeyValuePair<string, string>> Values(string html)
+        internal static IEnumerable<KeyValuePair<string, string>> Values(string html)
         {
             foreach (Match m in Regex.Matches(html, "<input[^>]*>"))
             {

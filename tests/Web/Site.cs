@@ -107,24 +107,8 @@ namespace BugTracker.Tests.Web
         public HttpStatusCode Submit(params string[] namesAndValues)
         {
             var fields = new Dictionary<string, string>();
-            foreach (Match m in Regex.Matches(Html, "(?s)<input[^>]*>|<select([^>]*)>(.*?)</select>|<textarea([^>]*)>(.*?)</textarea>"))
-            {
-                string tag = Regex.Match(m.Value, "<[^>]*>").Value, name = Attr(tag, "name"), type = Attr(tag, "type");
-                if (name == "" || tag.Contains(" disabled=") || type == "submit" || type == "image"
-                    || (type == "checkbox" || type == "radio") && !tag.Contains(" checked="))
-                    continue;
-                if (m.Groups[2].Success)
-                {
-                    MatchCollection options = Regex.Matches(m.Groups[2].Value, "<option[^>]*>");
-                    Match selected = Regex.Match(m.Groups[2].Value, "<option[^>]*selected=[^>]*>");
-                    if (options.Count > 0)
-                        fields[name] = Attr(selected.Success ? selected.Value : options[0].Value, "value");
-                }
-                else if (m.Groups[4].Success)
-                    fields[name] = WebUtility.HtmlDecode(m.Groups[4].Value.TrimStart('\r', '\n'));
-                else
-                    fields[name] = type == "checkbox" && Attr(tag, "value") == "" ? "on" : Attr(tag, "value");
-            }
+            foreach (KeyValuePair<string, string> field in Form.Values(Html))
+                fields[field.Key] = field.Value;
             for (int i = 0; i < namesAndValues.Length; i += 2)
                 if (namesAndValues[i + 1] != null)
                     fields[namesAndValues[i]] = namesAndValues[i + 1];
