@@ -98,7 +98,10 @@ namespace BugTracker.Tests.Web
             PostBack(browser, "ctl00$_Filter$droplistFilter", "ctl00$_Filter$droplistFilter", "0");
             Assert.Contains("Found 3 records", browser.Html);
 
-            // The pane: the other project, a category, back to the first project.
+            // The pane: a version, the other project, back to the first project, a category.
+            string version = Form.Options(browser.Html, "ctl00$_Projects$dropVersions")[1];
+            PostBack(browser, "ctl00$_Projects$dropVersions", "ctl00$_Projects$dropVersions", version);
+            Assert.Contains(version + "*", Form.Options(browser.Html, "ctl00$_Projects$dropVersions"));
             string project = Form.Options(browser.Html, "ctl00$_Projects$dropProjects").First(o => o.EndsWith("*")).TrimEnd('*');
             string other = Form.Options(browser.Html, "ctl00$_Projects$dropProjects").Last(o => !o.EndsWith("*"));
             PostBack(browser, "ctl00$_Projects$dropProjects", "ctl00$_Projects$dropProjects", other);
