@@ -1,9 +1,9 @@
 // Date picker of the date fields (NorroVik.UserControls.CalendarCtrl, DateTimeCtrl).
 
-// Writes date d into the text box as format fmt (yyyy, MM, dd, M, d), e.g. "MM/dd/yyyy".
+// Writes date d into the text box as format fmt (yyyy, MMM, MM, dd, M, d), e.g. "MM/dd/yyyy".
 function formatDate(d, fmt) {
     var two = function (n) { return (n < 10 ? '0' : '') + n; };
-    return fmt.replace('yyyy', d.getFullYear()).replace('MM', two(d.getMonth() + 1))
+    return fmt.replace('yyyy', d.getFullYear()).replace('MMM', d.toLocaleString('en', { month: 'short' })).replace('MM', two(d.getMonth() + 1))
         .replace('dd', two(d.getDate())).replace(/\bM\b/, d.getMonth() + 1).replace(/\bd\b/, d.getDate());
 }
 
