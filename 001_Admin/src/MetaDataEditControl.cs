@@ -20,7 +20,7 @@ namespace Admin
         MetaDataGroups _groups;
         MetaDatas _metaDatas = new MetaDatas();
 
-        EnumListType _listType = EnumListType.Object;
+        EnumListType _listType = EnumListType.Bug;
         public EnumListType ListType
         {
             set { _listType = value; }

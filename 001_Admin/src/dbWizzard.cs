@@ -1239,10 +1239,10 @@ namespace Admin
             {
                 if (radioMsSQL.Checked)
                 {
-                    return DatabaseType.Sql;
+                    return DatabaseType.MSSQL;
                 }
 
-                return DatabaseType.Jet;
+                return DatabaseType.MSACCESS;
             }
         }
 
@@ -1333,7 +1333,7 @@ namespace Admin
 
             DBParam oDbParam = new DBParam();
             oDbParam.ConnectionString = connStr;
-            oDbParam.DatabaseType = DatabaseType.Sql;
+            oDbParam.DatabaseType = DatabaseType.MSSQL;
             IDataAccess dataAccess = DataAccessFactory.CreateDataAccess(oDbParam);
 
             dataAccess.Disconnect();
@@ -1348,7 +1348,7 @@ namespace Admin
 
             DBParam oDbParam = new DBParam();
             oDbParam.ConnectionString = connStr;
-            oDbParam.DatabaseType = DatabaseType.Jet;
+            oDbParam.DatabaseType = DatabaseType.MSACCESS;
             IDataAccess dataAccess  = DataAccessFactory.CreateDataAccess(oDbParam);
 
 
