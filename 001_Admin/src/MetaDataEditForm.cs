@@ -179,7 +179,8 @@ namespace Admin
         }
 
         /// <summary>
-        /// Every update clears the field's default flags, so the default value is written last.
+        /// Every update clears the field's default flag, so stored values are updated first (the
+        /// default one last) and new values inserted after them, in list order.
         /// </summary>
         private void SaveValues()
         {
@@ -187,16 +188,13 @@ namespace Admin
                 _da.DeletePickListValue(id);
             _deletedValues.Clear();
 
-            List<IDName> values = new List<IDName>(_values);
-            if (_defaultValue != null && values.Remove(_defaultValue))
-                values.Add(_defaultValue);
-            foreach (IDName v in values)
-            {
-                if (v.ID == 0)
-                    _da.InsertPickListValue(_meta.ID, v.Name, v == _defaultValue);
-                else
-                    _da.UpdatePickListValue(_meta.ID, v.ID, v.Name, v == _defaultValue);
-            }
+            List<IDName> stored = _values.FindAll(v => v.ID != 0);
+            if (stored.Remove(_defaultValue))
+                stored.Add(_defaultValue);
+            foreach (IDName v in stored)
+                _da.UpdatePickListValue(_meta.ID, v.ID, v.Name, v == _defaultValue);
+            foreach (IDName v in _values.FindAll(v => v.ID == 0))
+                _da.InsertPickListValue(_meta.ID, v.Name, v == _defaultValue);
         }
 
         #region Windows Form Designer generated code

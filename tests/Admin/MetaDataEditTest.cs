@@ -107,9 +107,9 @@ namespace BugTracker.Tests.Admin
         {
             EditGroup("_btnGroup", "Extra");
             List("_listGroup").SelectedIndex = Groups.FindIndex(g => g.GroupName == "Extra");
-            EditGroup("_btnEditGroup", "More");
+            EditGroup("_btnEditGroup", "Customer");
 
-            Assert.True(Groups.IsNameExist("More"));
+            Assert.True(Groups.IsNameExist("Customer"));
             Assert.False(Groups.IsNameExist("Extra"));
         }
 

@@ -1,6 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
+using Admin;
 using MiveRa.DAL;
 using Xunit;
 
@@ -23,6 +28,74 @@ namespace BugTracker.Tests.Admin
         {
             _user.Dispose();
             Directory.Delete(_dir, true);
+        }
+
+        [Fact]
+        public void CreateNewAccessDatabaseWithAdminPasswordAndSampleData()
+        {
+            string file = Path.Combine(_dir, "bugs");
+            string cnn = WizardUser.CreateAccessDatabase(file, true);
+
+            Assert.Equal(OleDatabase.FormatCnnString(file), cnn);
+            DBParam param = new DBParam();
+            param.ConnectionString = cnn;
+            param.DatabaseType = DatabaseType.MSACCESS;
+            IDataAccess da = DataAccessFactory.CreateDataAccess(param);
+            try
+            {
+                Assert.Equal(new[] { "Admin", "Alice", "Bob", "Carol" }, da.GetAllUsers().Select(u => u.LoginName));
+                Assert.Equal(MD5.Create().ComputeHash(Encoding.ASCII.GetBytes("secret")), da.GetUserPassword("Admin"));
+            }
+            finally
+            {
+                da.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void OpenExistingAccessDatabase()
+        {
+            string file = Path.Combine(_dir, "bugs.mdb");
+            WizardUser.CreateAccessDatabase(file, false);
+            _user.ToAccessFile(false, file);
+
+            Assert.Empty(_user.Next());
+            Assert.Equal("wpLast", _user.Page);
+            _user.Next();
+            Assert.Equal(DialogResult.OK, _user.Wizard.DialogResult);
+            Assert.Equal(DatabaseType.MSACCESS, _user.Wizard.DatabaseType);
+            Assert.Equal(OleDatabase.FormatCnnString(file), _user.Wizard.ConnectionString);
+        }
+
+        /// <summary>The tool's start: the main window runs the wizard, then edits the chosen
+        /// database's fields, one tab per list type.</summary>
+        [Fact]
+        public void MainWindowOpensTheDatabaseChosenInTheWizard()
+        {
+            string file = Path.Combine(_dir, "bugs.mdb");
+            WizardUser.CreateAccessDatabase(file, false);
+            using (DatabaseForm main = new DatabaseForm())
+            {
+                TabControl tabs = Ui.Find<TabControl>(main, "_tabs");
+                Ui.Answering(d =>
+                {
+                    WizardUser u = new WizardUser((DBWizzard)d);
+                    u.ToAccessFile(false, file);
+                    u.Next();
+                    u.Next();
+                }, () =>
+                {
+                    main.Show();
+                    for (int i = 0; i < 100 && tabs.TabCount == 0; i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(50);
+                    }
+                });
+
+                Assert.Equal(new[] { "Bug", "Feature", "Task" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
+                Assert.True(tabs.TabPages.Cast<TabPage>().All(p => p.Controls[0] is MetaDataEditControl));
+            }
         }
 
         [Theory]

@@ -13,12 +13,19 @@ namespace BugTracker.Tests.Admin
     /// </summary>
     class WizardUser : IDisposable
     {
-        public readonly DBWizzard Wizard = new DBWizzard();
+        public readonly DBWizzard Wizard;
 
         public WizardUser()
+            : this(new DBWizzard())
         {
             Wizard.Show();
             Application.DoEvents();
+        }
+
+        /// <summary>At a wizard already shown, as the main window's.</summary>
+        public WizardUser(DBWizzard wizard)
+        {
+            Wizard = wizard;
         }
 
         public void Dispose()
