@@ -20,27 +20,32 @@ namespace BugTracker.Tests.Admin
     {
         readonly string _dir = Path.Combine(Path.GetTempPath(), "admin-" + Guid.NewGuid().ToString("N"));
         readonly IDataAccess _da;
-        readonly Form _host = new Form();
-        readonly MetaDataEditControl _editor = new MetaDataEditControl();
+        Form _host;
+        MetaDataEditControl _editor;
 
         public MetaDataEditTest()
         {
             Directory.CreateDirectory(_dir);
             DBParam param = new DBParam();
-            param.ConnectionString = WizardUser.CreateAccessDatabase(Path.Combine(_dir, "bugs.mdb"), false);
+            param.ConnectionString = Ui.Run(() => WizardUser.CreateAccessDatabase(Path.Combine(_dir, "bugs.mdb"), false));
             param.DatabaseType = DatabaseType.MSACCESS;
             _da = DataAccessFactory.CreateDataAccess(param);
-            _editor.DataAccess = _da;
-            _editor.ListType = EnumListType.Bug;
-            _editor.Dock = DockStyle.Fill;
-            _host.Controls.Add(_editor);
-            _host.Show();
-            Application.DoEvents();
+            Ui.Run(() =>
+            {
+                _host = new Form();
+                _editor = new MetaDataEditControl();
+                _editor.DataAccess = _da;
+                _editor.ListType = EnumListType.Bug;
+                _editor.Dock = DockStyle.Fill;
+                _host.Controls.Add(_editor);
+                _host.Show();
+                Application.DoEvents();
+            });
         }
 
         public void Dispose()
         {
-            _host.Dispose();
+            Ui.Run(() => { _host.Dispose(); Ui.Settle(); });
             _da.Disconnect();
             Directory.Delete(_dir, true);
         }
@@ -105,85 +110,103 @@ namespace BugTracker.Tests.Admin
         [Fact]
         public void AddAndRenameGroup()
         {
-            EditGroup("_btnGroup", "Extra");
-            List("_listGroup").SelectedIndex = Groups.FindIndex(g => g.GroupName == "Extra");
-            EditGroup("_btnEditGroup", "Customer");
+            Ui.Run(() =>
+            {
+                EditGroup("_btnGroup", "Extra");
+                List("_listGroup").SelectedIndex = Groups.FindIndex(g => g.GroupName == "Extra");
+                EditGroup("_btnEditGroup", "Customer");
 
-            Assert.True(Groups.IsNameExist("Customer"));
-            Assert.False(Groups.IsNameExist("Extra"));
+                Assert.True(Groups.IsNameExist("Customer"));
+                Assert.False(Groups.IsNameExist("Extra"));
+            });
         }
 
         [Fact]
         public void DuplicateGroupNameIsRefused()
         {
-            int count = Groups.Count;
+            Ui.Run(() =>
+            {
+                int count = Groups.Count;
 
-            Assert.Equal(new[] { "Meta Data Group", "Error" }, EditGroup("_btnGroup", Groups[0].GroupName));
-            Assert.Equal(count, Groups.Count);
+                Assert.Equal(new[] { "Meta Data Group", "Error" }, EditGroup("_btnGroup", Groups[0].GroupName));
+                Assert.Equal(count, Groups.Count);
+            });
         }
 
         [Fact]
         public void AddedPickListFieldIsAFieldOfBugsWithItsValues()
         {
-            AddColour();
+            Ui.Run(() =>
+            {
+                AddColour();
 
-            MetaData colour = Field("colour");
-            Assert.Equal(EnumDataType.PickList, colour.DataType);
-            Assert.True(colour.Customizable);
-            Assert.Equal(new[] { "Red", "Green" }, colour.CustomizableListValues.Select(v => v.Name));
-            Assert.Equal("Red", colour.DefaultListValue.Name);
-            using (var reader = _da.Database.CreateTxtCommand("select Colour from Bug").ExecuteReader())
-                Assert.Equal("Colour", reader.GetName(0), true);
+                MetaData colour = Field("colour");
+                Assert.Equal(EnumDataType.PickList, colour.DataType);
+                Assert.True(colour.Customizable);
+                Assert.Equal(new[] { "Red", "Green" }, colour.CustomizableListValues.Select(v => v.Name));
+                Assert.Equal("Red", colour.DefaultListValue.Name);
+                using (var reader = _da.Database.CreateTxtCommand("select Colour from Bug").ExecuteReader())
+                    Assert.Equal("Colour", reader.GetName(0), true);
+            });
         }
 
         [Fact]
         public void EditFieldNameSizeAndValues()
         {
-            AddColour();
-            List("_listMeta").SelectedIndex = Position("colour");
-            EditField("_btnEditMetaData", d =>
+            Ui.Run(() =>
             {
-                Ui.Find<TextBox>(d, "_txtDisplayName").Text = "Shade";
-                Ui.Find<NumericUpDown>(d, "_numWidth").Value = 150;
-                Ui.Find<ListBox>(d, "_listValues").SelectedIndex = 1;
-                Ui.Find<TextBox>(d, "_txtValue").Text = "Blue";
-                Ui.Find<CheckBox>(d, "_chkDefault").Checked = true;
-                Ui.Find<Button>(d, "_btnChangeValue").PerformClick();
-            });
+                AddColour();
+                List("_listMeta").SelectedIndex = Position("colour");
+                EditField("_btnEditMetaData", d =>
+                {
+                    Ui.Find<TextBox>(d, "_txtDisplayName").Text = "Shade";
+                    Ui.Find<NumericUpDown>(d, "_numWidth").Value = 150;
+                    Ui.Find<ListBox>(d, "_listValues").SelectedIndex = 1;
+                    Ui.Find<TextBox>(d, "_txtValue").Text = "Blue";
+                    Ui.Find<CheckBox>(d, "_chkDefault").Checked = true;
+                    Ui.Find<Button>(d, "_btnChangeValue").PerformClick();
+                });
 
-            MetaData colour = Field("colour");
-            Assert.Equal("Shade", colour.DisplayName);
-            Assert.Equal(150, colour.Width);
-            Assert.Equal(new[] { "Red", "Blue" }, colour.CustomizableListValues.Select(v => v.Name));
-            Assert.Equal("Blue", colour.DefaultListValue.Name);
+                MetaData colour = Field("colour");
+                Assert.Equal("Shade", colour.DisplayName);
+                Assert.Equal(150, colour.Width);
+                Assert.Equal(new[] { "Red", "Blue" }, colour.CustomizableListValues.Select(v => v.Name));
+                Assert.Equal("Blue", colour.DefaultListValue.Name);
+            });
         }
 
         [Fact]
         public void MoveFieldUpAndDown()
         {
-            AddColour();
-            int last = Position("colour");
-            List("_listMeta").SelectedIndex = last;
+            Ui.Run(() =>
+            {
+                AddColour();
+                int last = Position("colour");
+                List("_listMeta").SelectedIndex = last;
 
-            Ui.Click(_editor, "_btnUp");
-            Assert.Equal(last - 1, Position("colour"));
-            Assert.Equal(last - 1, List("_listMeta").SelectedIndex);
+                Ui.Click(_editor, "_btnUp");
+                Assert.Equal(last - 1, Position("colour"));
+                Assert.Equal(last - 1, List("_listMeta").SelectedIndex);
 
-            Ui.Click(_editor, "_btnDown");
-            Assert.Equal(last, Position("colour"));
+                Ui.Click(_editor, "_btnDown");
+                Assert.Equal(last, Position("colour"));
+            });
         }
 
         [Fact]
         public void DeleteCustomFieldButNotASystemField()
         {
-            AddColour();
-            List("_listMeta").SelectedIndex = Position("colour");
-            Assert.Equal(new[] { "Confirm" }, Ui.Click(_editor, "_btnDelMetaData"));
-            Assert.Null(Field("colour"));
+            Ui.Run(() =>
+            {
+                AddColour();
+                List("_listMeta").SelectedIndex = Position("colour");
+                Assert.Equal(new[] { "Confirm" }, Ui.Click(_editor, "_btnDelMetaData"));
+                Assert.Null(Field("colour"));
 
-            List("_listMeta").SelectedIndex = Position("id");
-            Assert.Equal(new[] { "Warn" }, Ui.Click(_editor, "_btnDelMetaData"));
-            Assert.NotNull(Field("id"));
+                List("_listMeta").SelectedIndex = Position("id");
+                Assert.Equal(new[] { "Warn" }, Ui.Click(_editor, "_btnDelMetaData"));
+                Assert.NotNull(Field("id"));
+            });
         }
     }
 }

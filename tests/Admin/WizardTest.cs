@@ -17,54 +17,61 @@ namespace BugTracker.Tests.Admin
     public class WizardTest : IDisposable
     {
         readonly string _dir = Path.Combine(Path.GetTempPath(), "admin-" + Guid.NewGuid().ToString("N"));
-        readonly WizardUser _user = new WizardUser();
+        readonly WizardUser _user;
 
         public WizardTest()
         {
             Directory.CreateDirectory(_dir);
+            _user = Ui.Run(() => new WizardUser());
         }
 
         public void Dispose()
         {
-            _user.Dispose();
+            Ui.Run(() => { _user.Dispose(); Ui.Settle(); });
             Directory.Delete(_dir, true);
         }
 
         [Fact]
         public void CreateNewAccessDatabaseWithAdminPasswordAndSampleData()
         {
-            string file = Path.Combine(_dir, "bugs");
-            string cnn = WizardUser.CreateAccessDatabase(file, true);
+            Ui.Run(() =>
+            {
+                string file = Path.Combine(_dir, "bugs");
+                string cnn = WizardUser.CreateAccessDatabase(file, true);
 
-            Assert.Equal(OleDatabase.FormatCnnString(file), cnn);
-            DBParam param = new DBParam();
-            param.ConnectionString = cnn;
-            param.DatabaseType = DatabaseType.MSACCESS;
-            IDataAccess da = DataAccessFactory.CreateDataAccess(param);
-            try
-            {
-                Assert.Equal(new[] { "Admin", "Alice", "Bob", "Carol" }, da.GetAllUsers().Select(u => u.LoginName));
-                Assert.Equal(MD5.Create().ComputeHash(Encoding.ASCII.GetBytes("secret")), da.GetUserPassword("Admin"));
-            }
-            finally
-            {
-                da.Disconnect();
-            }
+                Assert.Equal(OleDatabase.FormatCnnString(file), cnn);
+                DBParam param = new DBParam();
+                param.ConnectionString = cnn;
+                param.DatabaseType = DatabaseType.MSACCESS;
+                IDataAccess da = DataAccessFactory.CreateDataAccess(param);
+                try
+                {
+                    Assert.Equal(new[] { "Admin", "Alice", "Bob", "Carol" }, da.GetAllUsers().Select(u => u.LoginName));
+                    Assert.Equal(MD5.Create().ComputeHash(Encoding.ASCII.GetBytes("secret")), da.GetUserPassword("Admin"));
+                }
+                finally
+                {
+                    da.Disconnect();
+                }
+            });
         }
 
         [Fact]
         public void OpenExistingAccessDatabase()
         {
-            string file = Path.Combine(_dir, "bugs.mdb");
-            WizardUser.CreateAccessDatabase(file, false);
-            _user.ToAccessFile(false, file);
+            Ui.Run(() =>
+            {
+                string file = Path.Combine(_dir, "bugs.mdb");
+                WizardUser.CreateAccessDatabase(file, false);
+                _user.ToAccessFile(false, file);
 
-            Assert.Empty(_user.Next());
-            Assert.Equal("wpLast", _user.Page);
-            _user.Next();
-            Assert.Equal(DialogResult.OK, _user.Wizard.DialogResult);
-            Assert.Equal(DatabaseType.MSACCESS, _user.Wizard.DatabaseType);
-            Assert.Equal(OleDatabase.FormatCnnString(file), _user.Wizard.ConnectionString);
+                Assert.Empty(_user.Next());
+                Assert.Equal("wpLast", _user.Page);
+                _user.Next();
+                Assert.Equal(DialogResult.OK, _user.Wizard.DialogResult);
+                Assert.Equal(DatabaseType.MSACCESS, _user.Wizard.DatabaseType);
+                Assert.Equal(OleDatabase.FormatCnnString(file), _user.Wizard.ConnectionString);
+            });
         }
 
         /// <summary>The tool's start: the main window runs the wizard, then edits the chosen
@@ -72,30 +79,33 @@ namespace BugTracker.Tests.Admin
         [Fact]
         public void MainWindowOpensTheDatabaseChosenInTheWizard()
         {
-            string file = Path.Combine(_dir, "bugs.mdb");
-            WizardUser.CreateAccessDatabase(file, false);
-            using (DatabaseForm main = new DatabaseForm())
+            Ui.Run(() =>
             {
-                TabControl tabs = Ui.Find<TabControl>(main, "_tabs");
-                Ui.Answering(d =>
+                string file = Path.Combine(_dir, "bugs.mdb");
+                WizardUser.CreateAccessDatabase(file, false);
+                using (DatabaseForm main = new DatabaseForm())
                 {
-                    WizardUser u = new WizardUser((DBWizzard)d);
-                    u.ToAccessFile(false, file);
-                    u.Next();
-                    u.Next();
-                }, () =>
-                {
-                    main.Show();
-                    for (int i = 0; i < 100 && tabs.TabCount == 0; i++)
+                    TabControl tabs = Ui.Find<TabControl>(main, "_tabs");
+                    Ui.Answering(d =>
                     {
-                        Application.DoEvents();
-                        Thread.Sleep(50);
-                    }
-                });
+                        WizardUser u = new WizardUser((DBWizzard)d);
+                        u.ToAccessFile(false, file);
+                        u.Next();
+                        u.Next();
+                    }, () =>
+                    {
+                        main.Show();
+                        for (int i = 0; i < 100 && tabs.TabCount == 0; i++)
+                        {
+                            Application.DoEvents();
+                            Thread.Sleep(50);
+                        }
+                    });
 
-                Assert.Equal(new[] { "Bug", "Feature", "Task" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
-                Assert.True(tabs.TabPages.Cast<TabPage>().All(p => p.Controls[0] is MetaDataEditControl));
-            }
+                    Assert.Equal(new[] { "Bug", "Feature", "Task" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
+                    Assert.True(tabs.TabPages.Cast<TabPage>().All(p => p.Controls[0] is MetaDataEditControl));
+                }
+            });
         }
 
         [Theory]
@@ -103,43 +113,55 @@ namespace BugTracker.Tests.Admin
         [InlineData("secret", "Secret")]
         public void AdminPasswordEmptyOrMismatchedIsRefusedAndKeepsThePage(string pwd, string retype)
         {
-            string file = Path.Combine(_dir, "bugs.mdb");
-            _user.ToAccessFile(true, file);
-            _user.Next();
-            _user.Type("txtAdminPwd", pwd);
-            _user.Type("txtRetypePwd", retype);
+            Ui.Run(() =>
+            {
+                string file = Path.Combine(_dir, "bugs.mdb");
+                _user.ToAccessFile(true, file);
+                _user.Next();
+                _user.Type("txtAdminPwd", pwd);
+                _user.Type("txtRetypePwd", retype);
 
-            Assert.Equal(new[] { "Error" }, _user.Next());
-            Assert.Equal("wpAdminPwd", _user.Page);
-            Assert.False(File.Exists(file));
+                Assert.Equal(new[] { "Error" }, _user.Next());
+                Assert.Equal("wpAdminPwd", _user.Page);
+                Assert.False(File.Exists(file));
+            });
         }
 
         [Fact]
         public void MissingAccessFileIsReportedAndKeepsThePage()
         {
-            _user.ToAccessFile(false, Path.Combine(_dir, "none.mdb"));
+            Ui.Run(() =>
+            {
+                _user.ToAccessFile(false, Path.Combine(_dir, "none.mdb"));
 
-            Assert.Equal(new[] { "Error" }, _user.Next());
-            Assert.Equal("wpMsAccess", _user.Page);
+                Assert.Equal(new[] { "Error" }, _user.Next());
+                Assert.Equal("wpMsAccess", _user.Page);
+            });
         }
 
         [Fact]
         public void CancelClosesWithCancel()
         {
-            _user.Next();
-            _user.Press("Cancel");
+            Ui.Run(() =>
+            {
+                _user.Next();
+                _user.Press("Cancel");
 
-            Assert.Equal(DialogResult.Cancel, _user.Wizard.DialogResult);
-            Assert.False(_user.Wizard.Visible);
+                Assert.Equal(DialogResult.Cancel, _user.Wizard.DialogResult);
+                Assert.False(_user.Wizard.Visible);
+            });
         }
 
         [Fact]
         public void BackFromTheAccessPageReturnsToTheNewOrExistingChoice()
         {
-            _user.ToAccessFile(true, "x");
-            _user.Press("< Back");
+            Ui.Run(() =>
+            {
+                _user.ToAccessFile(true, "x");
+                _user.Press("< Back");
 
-            Assert.Equal("wpCreate", _user.Page);
+                Assert.Equal("wpCreate", _user.Page);
+            });
         }
 
         /// <summary>No SQL Server here: creating a database gets as far as connecting, and the
@@ -147,20 +169,23 @@ namespace BugTracker.Tests.Admin
         [Fact]
         public void NewSqlServerDatabaseConnectionFailureReturnsToTheNamePage()
         {
-            _user.Next();
-            _user.Choose("radioMsSQL");
-            _user.Next();
-            _user.Next();
-            _user.Type("txtSQLServerName", "127.0.0.1");
-            _user.Type("txtLogin", "sa");
-            _user.Next();
-            _user.Type("txtSQLDBName", "bugs");
-            _user.Next();
-            _user.Type("txtAdminPwd", "secret");
-            _user.Type("txtRetypePwd", "secret");
+            Ui.Run(() =>
+            {
+                _user.Next();
+                _user.Choose("radioMsSQL");
+                _user.Next();
+                _user.Next();
+                _user.Type("txtSQLServerName", "127.0.0.1");
+                _user.Type("txtLogin", "sa");
+                _user.Next();
+                _user.Type("txtSQLDBName", "bugs");
+                _user.Next();
+                _user.Type("txtAdminPwd", "secret");
+                _user.Type("txtRetypePwd", "secret");
 
-            Assert.Equal(new[] { "Error" }, _user.Next());
-            Assert.Equal("wpSQLExist", _user.Page);
+                Assert.Equal(new[] { "Error" }, _user.Next());
+                Assert.Equal("wpSQLExist", _user.Page);
+            });
         }
     }
 }
