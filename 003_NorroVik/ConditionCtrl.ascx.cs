@@ -265,6 +265,8 @@ public partial class ConditionCtrl : System.Web.UI.UserControl
         set
         {
             int iLogic = (int)value;
+            // Mono keeps the posted index and refuses a different value at the next DataBind.
+            _dropLogic.SelectedIndex = -1;
             _dropLogic.SelectedValue = iLogic.ToString();
         }
 

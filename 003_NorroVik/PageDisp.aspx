@@ -3,12 +3,11 @@
 <asp:Content ContentPlaceHolderID="Main" runat="server">
     <p>Records per page:
         <asp:DropDownList ID="dropRecordsPerPage" runat="server">
+            <asp:ListItem>3</asp:ListItem>
             <asp:ListItem>5</asp:ListItem>
             <asp:ListItem>10</asp:ListItem>
-            <asp:ListItem>15</asp:ListItem>
             <asp:ListItem>20</asp:ListItem>
             <asp:ListItem>30</asp:ListItem>
-            <asp:ListItem>40</asp:ListItem>
             <asp:ListItem>50</asp:ListItem>
             <asp:ListItem>100</asp:ListItem>
         </asp:DropDownList></p>

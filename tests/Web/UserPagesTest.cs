@@ -1,0 +1,229 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using BugTracker.Tests.Access;
+using Xunit;
+
+namespace BugTracker.Tests.Web
+{
+    /// <summary>
+    /// Saved filters, a project's categories and the user options as the sample users (empty
+    /// password) use them, and every page of the site as Admin opens it.
+    /// </summary>
+    [Collection("Site")]
+    public class UserPagesTest
+    {
+        readonly SiteFixture _site;
+
+        public UserPagesTest(SiteFixture site)
+        {
+            _site = site;
+        }
+
+        WebSession LogIn(string user, string password = "")
+        {
+            var b = new WebSession(_site.BaseUri);
+            b.Get("Login.aspx");
+            b.Submit("txtUserName", user, "txtPassword", password, "btnLogin", "Login");
+            return b;
+        }
+
+        /// <summary>Posts the form as a browser does, with fields changed by control ID (null: left out).</summary>
+        static void Post(WebSession b, params string[] idsAndValues)
+        {
+            var changes = new List<string>();
+            for (int i = 0; i < idsAndValues.Length; i += 2)
+            {
+                Match m = Regex.Match(b.Html, "name=\"([^\"]*\\$" + Regex.Escape(idsAndValues[i]) + ")\"");
+                Assert.True(m.Success, idsAndValues[i] + " is not on " + b.Url);
+                if (idsAndValues[i + 1] != null)
+                    changes.AddRange(new[] { m.Groups[1].Value, idsAndValues[i + 1] });
+            }
+            Form.Post(b, changes.ToArray());
+        }
+
+        /// <summary>Posts back as the select with the given ID does when the option text is chosen.</summary>
+        static void Choose(WebSession b, string id, string text)
+        {
+            string name = Regex.Match(b.Html, "name=\"([^\"]*\\$" + id + ")\"").Groups[1].Value;
+            Form.Post(b, "__EVENTTARGET", name, name, Option(b, id, text));
+        }
+
+        static string Option(WebSession b, string id, string text)
+        {
+            string select = Regex.Match(b.Html, "<select[^>]*\\$" + id + "\"[\\s\\S]*?</select>").Value;
+            Match m = Regex.Match(select, "value=\"([^\"]*)\">" + Regex.Escape(text) + "</option>");
+            Assert.True(m.Success, text + " is not in " + id);
+            return m.Groups[1].Value;
+        }
+
+        /// <summary>Clicks the link (grid command) with the given text, the last one if several.</summary>
+        static void ClickLink(WebSession b, string text)
+        {
+            Match m = Regex.Matches(b.Html, "__doPostBack\\(&#39;([^&]*)&#39;,&#39;([^&]*)&#39;\\)\"[^>]*>" + text + "<")
+                .Cast<Match>().Last();
+            Form.Post(b, "__EVENTTARGET", m.Groups[1].Value, "__EVENTARGUMENT", m.Groups[2].Value);
+        }
+
+        /// <summary>On AddEditFilter: adds "Name includes text", joined to the others by logic.</summary>
+        static void AddNameCondition(WebSession b, string logic, string text)
+        {
+            Choose(b, "_dropFldName", "Name");
+            string[] join = logic == null ? new string[0] : new[] { "_dropLogic", Option(b, "_dropLogic", logic) };
+            Post(b, new[] { "_btnAdd", "Add", "_ValueTxt", text, "_dropOperator", Option(b, "_dropOperator", "Include") }
+                .Concat(join).ToArray());
+        }
+
+        static void NewFilter(WebSession b, string name, bool isDefault, string logic, string text1, string text2)
+        {
+            b.Get("Filters.aspx?lt=1");
+            Post(b, "btnAdd", "Add New Filter");
+            AddNameCondition(b, null, text1);
+            AddNameCondition(b, logic, text2);
+            Post(b, "_btnSave", "Save", "txtName", name, "_chkDefault", isDefault ? "on" : null);
+            Assert.EndsWith("/Filters.aspx", b.Url.AbsolutePath);
+        }
+
+        [Fact]
+        public void FilterOfTwoConditionsNarrowsTheBugList()
+        {
+            WebSession alice = LogIn("Alice");
+            NewFilter(alice, "Cannot or exception", false, "Or", "cannot", "exception");
+
+            alice.Get("Bugs.aspx");
+            Post(alice, "BtnFilter", "Apply", "droplistFilter", Option(alice, "droplistFilter", "Cannot or exception"));
+            Assert.Contains("cannot add project", alice.Html);
+            Assert.Contains("an exception is thrown", alice.Html);
+            Assert.DoesNotContain("duration control", alice.Html);
+        }
+
+        [Fact]
+        public void DefaultFilterNarrowsTheListAtLoginAndIsEditedAndDeleted()
+        {
+            WebSession bob = LogIn("Bob");
+            NewFilter(bob, "Cannot and project", true, "And", "cannot", "project");
+
+            bob = LogIn("Bob");
+            Assert.Contains("cannot add project", bob.Html);
+            Assert.DoesNotContain("cannot connect database", bob.Html);
+
+            bob.Get("Filters.aspx?lt=1");
+            ClickLink(bob, "Edit");
+            Assert.Contains("value=\"Cannot and project\"", bob.Html);
+            Post(bob, "_btnSave", "Save", "txtName", "Renamed filter", "_chkDefault", "on");
+            Assert.Contains("Renamed filter", bob.Html);
+            Assert.DoesNotContain("Cannot and project", bob.Html);
+
+            ClickLink(bob, "Delete");
+            Assert.DoesNotContain("Renamed filter", bob.Html);
+        }
+
+        [Fact]
+        public void CategoryIsAddedAndRenamedFromTheProjectPane()
+        {
+            WebSession alice = LogIn("Alice");
+            Choose(alice, "dropProjects", "Project Two");
+            alice.Get(Regex.Match(alice.Html, "href=\"/([^\"]*)\">\\[Edit\\]").Groups[1].Value);
+            Assert.EndsWith("/Categories.aspx", alice.Url.AbsolutePath);
+            Assert.Contains("Network", alice.Html);
+
+            Post(alice, "_btnAdd", "Add New Category");
+            Post(alice, "_btnSave", "Save", "_txtName", "Reports");
+            Assert.Contains(">Reports<", alice.Html);
+            ClickLink(alice, "Edit");
+            Post(alice, "_btnSave", "Save", "_txtName", "Printing");
+            Assert.Contains(">Printing<", alice.Html);
+            Assert.DoesNotContain(">Reports<", alice.Html);
+        }
+
+        [Fact]
+        public void ProfileAndPasswordAreChanged()
+        {
+            WebSession carol = LogIn("Carol");
+            carol.Get("UpdateProfile.aspx");
+            Post(carol, "_btnSave", "Save", "_txtUserName", "Carol C.", "_txtEmail", "carol@example.org");
+            Assert.EndsWith("/UserOption.aspx", carol.Url.AbsolutePath);
+
+            carol.Get("ChangePwd.aspx");
+            Post(carol, "ChangePasswordPushButton", "x", "CurrentPassword", "wrong",
+                "NewPassword", "new-pw", "ConfirmNewPassword", "new-pw");
+            Assert.Contains("Change password failed.", carol.Html);
+            Post(carol, "ChangePasswordPushButton", "x", "CurrentPassword", "",
+                "NewPassword", "new-pw", "ConfirmNewPassword", "new-pw");
+            Assert.EndsWith("/UserOption.aspx", carol.Url.AbsolutePath);
+
+            Assert.EndsWith("/Login.aspx", LogIn("Carol").Url.AbsolutePath);
+            carol = LogIn("Carol", "new-pw");
+            carol.Get("UpdateProfile.aspx");
+            Assert.Contains("value=\"carol@example.org\"", carol.Html);
+            Assert.Contains("Carol C.", carol.Html);
+            // The other tests log in with the empty password.
+            carol.Get("ChangePwd.aspx");
+            Post(carol, "ChangePasswordPushButton", "x", "CurrentPassword", "new-pw",
+                "NewPassword", "", "ConfirmNewPassword", "");
+            Assert.EndsWith("/UserOption.aspx", carol.Url.AbsolutePath);
+        }
+
+        [Fact]
+        public void RecordsPerPageAndColumnsShowOnTheList()
+        {
+            WebSession carol = LogIn("Carol");
+            carol.Get("PageDisp.aspx");
+            Post(carol, "btnSave", "Save", "dropRecordsPerPage", "3");
+            carol.Get("Bugs.aspx");
+            Assert.Contains("cannot add project", carol.Html);
+            Assert.DoesNotContain("user cannot save", carol.Html);
+
+            carol.Get("SelColumns.aspx");
+            Post(carol, "_btnAdd", "Add", "_dropAvailableColumns", Option(carol, "_dropAvailableColumns", "Description"));
+            ClickLink(carol, "Up");
+            string width = Regex.Match(carol.Html, ">Description</td><td[^>]*><input[^>]*name=\"[^\"]*\\$(ctl\\d+\\$TextWidth)\"").Groups[1].Value;
+            Post(carol, "_btnSave", "Save", width, "240");
+            carol.Get("Bugs.aspx");
+            Assert.Matches("Estimate Time[\\s\\S]*Description[\\s\\S]*Actual Time", carol.Html);
+            Assert.Contains("width:240px;", carol.Html);
+            Assert.Contains("this happens after user login", carol.Html);
+        }
+
+        [Fact]
+        public void SampleUserReachesTheOptionPagesButNotTheAdminPages()
+        {
+            WebSession bob = LogIn("Bob");
+            foreach (string page in new[] { "UserOption.aspx", "UpdateProfile.aspx", "ChangePwd.aspx",
+                "PageDisp.aspx", "SelColumns.aspx", "Filters.aspx", "AddEditFilter.aspx" })
+            {
+                bob.Get(page);
+                Assert.EndsWith("/" + page, bob.Url.AbsolutePath);
+                Assert.Contains("Welcome", bob.Html);
+            }
+            bob.Get("Admin/Projects.aspx");
+            Assert.Equal("Request of this page is forbidden", bob.Html);
+        }
+
+        /// <summary>Query strings of the pages that need one to open (sample project 2).</summary>
+        static readonly Dictionary<string, string> Queries = new Dictionary<string, string>
+        {
+            { "Categories.aspx", "?p=2" }, { "AddEditCat.aspx", "?p=2" }, { "Admin/ConfigPrj.aspx", "?id=2" },
+            { "Admin/AddEditCategory.aspx", "?p=2" }, { "Admin/AddEditVersion.aspx", "?p=2" },
+        };
+
+        [Fact]
+        public void EveryPageOpens()
+        {
+            WebSession admin = LogIn("Admin", SiteFixture.AdminPassword);
+            string site = Path.Combine(AccessDb.RepoDir, "003_NorroVik") + "/";
+            var failed = new List<string>();
+            foreach (string file in Directory.GetFiles(site, "*.aspx", SearchOption.AllDirectories))
+            {
+                string page = file.Substring(site.Length), query;
+                Queries.TryGetValue(page, out query);
+                HttpStatusCode code = admin.Get(page + query);
+                if (code != HttpStatusCode.OK || page != "error.aspx" && admin.Url.AbsolutePath == "/error.aspx")
+                    failed.Add(page + ": " + code + " " + Regex.Match(admin.Html, "_lblMsg\"[^>]*>([^<]*)").Groups[1].Value);
+            }
+            Assert.Empty(failed);
+        }
+    }
+}
