@@ -483,6 +483,8 @@ DELETE FROM FeatureAssignedTo WHERE UserId = @UserID
 DELETE FROM TaskAssignedTo WHERE UserId = @UserID
 DELETE FROM UserVisibleField WHERE UserID = @UserID
 DELETE FROM UserOption WHERE UserID = @UserID
+DELETE c FROM SysFilterCondition c INNER JOIN SysFilter f ON f.ID = c.InFilterID WHERE f.CreatedByUserID = @UserID
+DELETE FROM SysFilter WHERE CreatedByUserID = @UserID
 DELETE FROM [User] WHERE ID = @UserID
 GO
 
