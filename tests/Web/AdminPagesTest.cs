@@ -24,14 +24,6 @@ namespace BugTracker.Tests.Web
             _da = AccessDb.Open(site.Database);
         }
 
-        WebSession LogIn(string login, string password)
-        {
-            var browser = new WebSession(_site.BaseUri);
-            browser.Get("Login.aspx");
-            browser.Submit("txtUserName", login, "txtPassword", password, "btnLogin", "Login");
-            return browser;
-        }
-
         /// <summary>Clicks a grid's command link (Edit, Delete, Config) in the row showing text.</summary>
         static void Command(WebSession b, string grid, string command, string text, params string[] fields)
         {
@@ -48,7 +40,7 @@ namespace BugTracker.Tests.Web
         [Fact]
         public void ProjectWithVersionsAndCategory()
         {
-            WebSession b = LogIn("Admin", SiteFixture.AdminPassword);
+            WebSession b = _site.LogIn("Admin", SiteFixture.AdminPassword);
             b.Submit(M + "_btnAdd", "Add New Project");
             b.Submit(M + "_txtPrjName", "Apollo", M + "_btnAddVersion", "Add Version");
             b.Submit(M + "_txtName", "1.0", M + "_btnSave", "OK");
@@ -93,7 +85,7 @@ namespace BugTracker.Tests.Web
             _da.RightsEnabled = true;
             try
             {
-                WebSession b = LogIn("Admin", SiteFixture.AdminPassword);
+                WebSession b = _site.LogIn("Admin", SiteFixture.AdminPassword);
                 Command(b, "_gridPrjs", "Config", "Hermes");
                 b.Submit(M + "_dropNotAssignedUser", user.ID.ToString(), M + "_btnAssignUser", "Add Member");
                 b.Submit(Name(b, "_gridPrjRole"), role.ID.ToString(), Name(b, "_gridCategory"), "on",
@@ -121,7 +113,7 @@ namespace BugTracker.Tests.Web
         public void AddEditResetAndDeactivateUser()
         {
             _da.RightsEnabled = false;
-            WebSession b = LogIn("Admin", SiteFixture.AdminPassword);
+            WebSession b = _site.LogIn("Admin", SiteFixture.AdminPassword);
             b.Get("Admin/Users.aspx");
             b.Submit(M + "_btnAdd", "Add New User");
             b.Submit(M + "_txtLoginName", "ulf", M + "_txtUserName", "Ulf", M + "_txtInitalPwd", "pw1",
@@ -137,19 +129,19 @@ namespace BugTracker.Tests.Web
             Command(b, "_gridUsers", "Edit", "ulf");
             b.Submit(M + "_txtEmail", "ulf@example.org", M + "_btnSaveClose", "Save and Close");
             Assert.Contains(">ulf@example.org<", b.Html);
-            Assert.EndsWith("/Bugs.aspx", LogIn("ulf", "pw1").Url.AbsolutePath);
+            Assert.EndsWith("/Bugs.aspx", _site.LogIn("ulf", "pw1").Url.AbsolutePath);
 
             Command(b, "_gridUsers", "Edit", "ulf");
             b.Submit(M + "_btnResetPassword", "Reset Password");
             Assert.Contains("The password is reset to 123.", b.Html);
             b.Submit(M + "_chkActivate", null, M + "_btnSaveClose", "Save and Close");
-            WebSession refused = LogIn("ulf", "123");
+            WebSession refused = _site.LogIn("ulf", "123");
             Assert.EndsWith("/Login.aspx", refused.Url.AbsolutePath);
             Assert.Contains("Your login ID is deactivated.", refused.Html);
 
             Command(b, "_gridUsers", "Edit", "ulf");
             b.Submit(M + "_chkActivate", "on", M + "_btnSaveClose", "Save and Close");
-            Assert.EndsWith("/Bugs.aspx", LogIn("ulf", "123").Url.AbsolutePath);
+            Assert.EndsWith("/Bugs.aspx", _site.LogIn("ulf", "123").Url.AbsolutePath);
 
             Command(b, "_gridUsers", "Delete", "ulf");
             Assert.DoesNotContain(_da.GetAllUsers().Cast<User>(), u => u.LoginName == "ulf");
@@ -158,7 +150,7 @@ namespace BugTracker.Tests.Web
         [Fact]
         public void RoleFromTemplateAndRightsSwitch()
         {
-            WebSession b = LogIn("Admin", SiteFixture.AdminPassword);
+            WebSession b = _site.LogIn("Admin", SiteFixture.AdminPassword);
             b.Get("Admin/Roles.aspx");
             b.Submit(M + "_btnAdd", "Add New Role");
             b.Submit("__EVENTTARGET", M + "_dropRightTemplate", M + "_dropRightTemplate", "3"); // QA
@@ -188,7 +180,7 @@ namespace BugTracker.Tests.Web
         {
             IDNames status = _da.GetBugStatus();
             long newId = status.Single(s => s.Name == "New").ID, open = status.Single(s => s.Name == "Open").ID;
-            WebSession b = LogIn("Admin", SiteFixture.AdminPassword);
+            WebSession b = _site.LogIn("Admin", SiteFixture.AdminPassword);
             b.Get("Admin/Workflow.aspx");
             // The box in the row of New and the column of Resolved.
             var heads = Regex.Matches(b.Html, "<th[^>]*>([^<]*)</th>").Cast<Match>().Select(m => m.Groups[1].Value).ToList();

@@ -23,14 +23,6 @@ namespace BugTracker.Tests.Web
             _site = site;
         }
 
-        WebSession LogIn(string user, string password)
-        {
-            var browser = new WebSession(_site.BaseUri);
-            browser.Get("Login.aspx");
-            browser.Submit("txtUserName", user, "txtPassword", password, "btnLogin", "Login");
-            return browser;
-        }
-
         static string[] Ids(WebSession browser, string kind)
         {
             return Regex.Matches(browser.Html, "AddEdit" + kind + "\\.aspx\\?id=(\\d+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
@@ -67,7 +59,7 @@ namespace BugTracker.Tests.Web
             option.RecNumPerPage = 2;
             da.SetUserOption(carol, option);
             da.Disconnect();
-            WebSession browser = LogIn("Carol", "");
+            WebSession browser = _site.LogIn("Carol", "");
             browser.Get(kind + "s.aspx");
             // Three records added through the list's Add button and the edit page.
             Form.Post(browser, "ctl00$btnAdd", "Add");
@@ -124,7 +116,7 @@ namespace BugTracker.Tests.Web
         [InlineData("Task", "Alice", "")]
         public void EditPageAddsEditsAssignsAndKeepsAttachments(string kind, string user, string password)
         {
-            WebSession browser = LogIn(user, password);
+            WebSession browser = _site.LogIn(user, password);
             browser.Get("AddEdit" + kind + ".aspx");
             Form.Post(browser, "ctl00$Main$btnSaveClose", "Save");
             Assert.Contains("The name is required.", browser.Html);
@@ -174,7 +166,7 @@ namespace BugTracker.Tests.Web
                     da.InsertBug(bug);
                     added.Add(bug.ID);
                 }
-                WebSession browser = LogIn("Admin", SiteFixture.AdminPassword);
+                WebSession browser = _site.LogIn("Admin", SiteFixture.AdminPassword);
                 foreach (string kind in new[] { "Bug", "Feature", "Task" })
                 {
                     int before = count(kind);
@@ -205,13 +197,13 @@ namespace BugTracker.Tests.Web
             da.RightsEnabled = true;
             try
             {
-                WebSession browser = LogIn("Dave", "");
+                WebSession browser = _site.LogIn("Dave", "");
                 browser.Get("Bugs.aspx");
                 Assert.Equal("Request of this page is forbidden", browser.Html);
                 browser.Get("AddEditBug.aspx");
                 Assert.Equal("Request of this page is forbidden", browser.Html);
                 // Alice's QA role reads bugs.
-                browser = LogIn("Alice", "");
+                browser = _site.LogIn("Alice", "");
                 browser.Get("Bugs.aspx");
                 Assert.NotEmpty(Ids(browser, "Bug"));
             }

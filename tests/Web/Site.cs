@@ -64,6 +64,15 @@ namespace BugTracker.Tests.Web
             }
         }
 
+        /// <summary>A new browser, logged in through the login page.</summary>
+        public WebSession LogIn(string login, string password = "")
+        {
+            var browser = new WebSession(BaseUri);
+            browser.Get("Login.aspx");
+            browser.Submit("txtUserName", login, "txtPassword", password, "btnLogin", "Login");
+            return browser;
+        }
+
         public void Dispose()
         {
             // SIGTERM lets start-site stop nginx and the FastCGI server it started.

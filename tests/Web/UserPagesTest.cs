@@ -22,14 +22,6 @@ namespace BugTracker.Tests.Web
             _site = site;
         }
 
-        WebSession LogIn(string user, string password = "")
-        {
-            var b = new WebSession(_site.BaseUri);
-            b.Get("Login.aspx");
-            b.Submit("txtUserName", user, "txtPassword", password, "btnLogin", "Login");
-            return b;
-        }
-
         /// <summary>Posts the form as a browser does, with fields changed by control ID (null: left out).</summary>
         static void Post(WebSession b, params string[] idsAndValues)
         {
@@ -89,7 +81,7 @@ namespace BugTracker.Tests.Web
         [Fact]
         public void FilterOfTwoConditionsNarrowsTheBugList()
         {
-            WebSession alice = LogIn("Alice");
+            WebSession alice = _site.LogIn("Alice");
             NewFilter(alice, "Cannot or exception", false, "Or", "cannot", "exception");
 
             alice.Get("Bugs.aspx");
@@ -102,10 +94,10 @@ namespace BugTracker.Tests.Web
         [Fact]
         public void DefaultFilterNarrowsTheListAtLoginAndIsEditedAndDeleted()
         {
-            WebSession bob = LogIn("Bob");
+            WebSession bob = _site.LogIn("Bob");
             NewFilter(bob, "Cannot and project", true, "And", "cannot", "project");
 
-            bob = LogIn("Bob");
+            bob = _site.LogIn("Bob");
             Assert.Contains("cannot add project", bob.Html);
             Assert.DoesNotContain("cannot connect database", bob.Html);
 
@@ -123,7 +115,7 @@ namespace BugTracker.Tests.Web
         [Fact]
         public void CategoryIsAddedAndRenamedFromTheProjectPane()
         {
-            WebSession alice = LogIn("Alice");
+            WebSession alice = _site.LogIn("Alice");
             Choose(alice, "dropProjects", "Project Two");
             alice.Get(Regex.Match(alice.Html, "href=\"/([^\"]*)\">\\[Edit\\]").Groups[1].Value);
             Assert.EndsWith("/Categories.aspx", alice.Url.AbsolutePath);
@@ -141,7 +133,7 @@ namespace BugTracker.Tests.Web
         [Fact]
         public void ProfileAndPasswordAreChanged()
         {
-            WebSession carol = LogIn("Carol");
+            WebSession carol = _site.LogIn("Carol");
             carol.Get("UpdateProfile.aspx");
             Post(carol, "_btnSave", "Save", "_txtUserName", "Carol C.", "_txtEmail", "carol@example.org");
             Assert.EndsWith("/UserOption.aspx", carol.Url.AbsolutePath);
@@ -154,8 +146,8 @@ namespace BugTracker.Tests.Web
                 "NewPassword", "new-pw", "ConfirmNewPassword", "new-pw");
             Assert.EndsWith("/UserOption.aspx", carol.Url.AbsolutePath);
 
-            Assert.EndsWith("/Login.aspx", LogIn("Carol").Url.AbsolutePath);
-            carol = LogIn("Carol", "new-pw");
+            Assert.EndsWith("/Login.aspx", _site.LogIn("Carol").Url.AbsolutePath);
+            carol = _site.LogIn("Carol", "new-pw");
             carol.Get("UpdateProfile.aspx");
             Assert.Contains("value=\"carol@example.org\"", carol.Html);
             Assert.Contains("Carol C.", carol.Html);
@@ -169,7 +161,7 @@ namespace BugTracker.Tests.Web
         [Fact]
         public void RecordsPerPageAndColumnsShowOnTheList()
         {
-            WebSession carol = LogIn("Carol");
+            WebSession carol = _site.LogIn("Carol");
             carol.Get("PageDisp.aspx");
             Post(carol, "btnSave", "Save", "dropRecordsPerPage", "3");
             carol.Get("Bugs.aspx");
@@ -190,7 +182,7 @@ namespace BugTracker.Tests.Web
         [Fact]
         public void SampleUserReachesTheOptionPagesButNotTheAdminPages()
         {
-            WebSession bob = LogIn("Bob");
+            WebSession bob = _site.LogIn("Bob");
             foreach (string page in new[] { "UserOption.aspx", "UpdateProfile.aspx", "ChangePwd.aspx",
                 "PageDisp.aspx", "SelColumns.aspx", "Filters.aspx", "AddEditFilter.aspx" })
             {
@@ -212,7 +204,7 @@ namespace BugTracker.Tests.Web
         [Fact]
         public void EveryPageOpens()
         {
-            WebSession admin = LogIn("Admin", SiteFixture.AdminPassword);
+            WebSession admin = _site.LogIn("Admin", SiteFixture.AdminPassword);
             string site = Path.Combine(AccessDb.RepoDir, "003_NorroVik") + "/";
             var failed = new List<string>();
             foreach (string file in Directory.GetFiles(site, "*.aspx", SearchOption.AllDirectories))
