@@ -276,7 +276,7 @@ namespace BugTracker.Tests.Access
         }
 
         [Fact]
-        public void LoginNameAlreadyTakenIsRefused()
+        public void TakenLoginAndRoleNamesAreRefused()
         {
             Assert.False(_da.CheckLoginName("Alice"));
             Assert.True(_da.CheckLoginName("Dave"));
@@ -291,6 +291,20 @@ namespace BugTracker.Tests.Access
             user.LoginName = "Dave";
             Assert.True(_da.InsertUser(user));
             Assert.Equal("Another Alice", _da.GetUserInfo(user.ID).UserName);
+            user.LoginName = "bob";
+            Assert.Equal("Duplicate Login name", Assert.Throws<BLLException>(() => _da.UpdateUser(user)).Message);
+            user.LoginName = "DAVE";
+            Assert.True(_da.UpdateUser(user));
+
+            Role role = new Role();
+            role.Name = "developer role";
+            Assert.Throws<BLLException>(() => _da.InsertRole(role));
+            role.Name = "Tester";
+            Assert.True(_da.InsertRole(role));
+            role.Name = "Developer Role";
+            Assert.Throws<DALException>(() => _da.UpdateRole(role));
+            role.Name = "TESTER";
+            Assert.True(_da.UpdateRole(role));
         }
     }
 }

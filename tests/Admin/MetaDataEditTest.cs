@@ -76,10 +76,11 @@ namespace BugTracker.Tests.Admin
             return Click(button, d => { ((GroupEditForm)d).GroupName = name; d.DialogResult = DialogResult.OK; });
         }
 
-        /// <summary>Opens the field form with the button, lets fill set its fields, presses OK.</summary>
+        /// <summary>Opens the field form with the button, lets fill set its fields, presses OK (from the
+        /// message loop, so that a message box it shows is answered too).</summary>
         List<string> EditField(string button, Action<Form> fill)
         {
-            return Click(button, d => { fill(d); Ui.Find<Button>(d, "_btnOK").PerformClick(); });
+            return Click(button, d => { fill(d); d.BeginInvoke((Action)Ui.Find<Button>(d, "_btnOK").PerformClick); });
         }
 
         static void AddValue(Form d, string value, bool isDefault)
@@ -194,7 +195,7 @@ namespace BugTracker.Tests.Admin
         }
 
         [Fact]
-        public void DeleteCustomFieldButNotASystemField()
+        public void DeleteCustomFieldAndAddItAgainButNotASystemField()
         {
             Ui.Run(() =>
             {
@@ -202,6 +203,8 @@ namespace BugTracker.Tests.Admin
                 List("_listMeta").SelectedIndex = Position("colour");
                 Assert.Equal(new[] { "Confirm" }, Ui.Click(_editor, "_btnDelMetaData"));
                 Assert.Null(Field("colour"));
+                AddColour();
+                Assert.NotNull(Field("colour"));
 
                 List("_listMeta").SelectedIndex = Position("id");
                 Assert.Equal(new[] { "Warn" }, Ui.Click(_editor, "_btnDelMetaData"));

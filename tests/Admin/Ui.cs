@@ -80,8 +80,10 @@ namespace BugTracker.Tests.Admin
             timer.Tick += delegate
             {
                 Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-                if (dialog == null || titles.Count > 20)
+                if (dialog == null)
                     return;
+                if (titles.Count > 20)
+                    { dialog.DialogResult = DialogResult.Cancel; return; }
                 titles.Add(dialog.Text);
                 answer(dialog);
             };

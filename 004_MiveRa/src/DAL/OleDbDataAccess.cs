@@ -67,16 +67,68 @@ namespace MiveRa.DAL
         }
 
         /// <summary>
-        /// A new role also gets its [right] row, which UpdateRoleRight fills in.
+        /// spUpdUser returns no codes on Jet either: a login name in use by another user is
+        /// refused here, as the SQL Server procedure refuses it.
+        /// </summary>
+        public override bool UpdateUser(User user)
+        {
+            User old = GetUserInfo(user.ID);
+            if (old != null && !string.Equals(old.LoginName, user.LoginName, StringComparison.OrdinalIgnoreCase)
+                && !CheckLoginName(user.LoginName))
+            {
+                throw new BLLException("Duplicate Login name");
+            }
+            return base.UpdateUser(user);
+        }
+
+        /// <summary>
+        /// True when another role has this role's name (Jet compares text without case).
+        /// </summary>
+        private bool RoleNameTaken(Role role)
+        {
+            return GetAllRoles().Exists(r => r.ID != role.ID && string.Equals(r.Name, role.Name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// A taken name is refused first, with the messages of SqlDataAccess. A new role also
+        /// gets its [right] row, which UpdateRoleRight fills in.
         /// </summary>
         public override bool InsertRole(Role role)
         {
+            if (RoleNameTaken(role))
+            {
+                throw new BLLException("Cannot add new role because role name " + role.Name + " already exists.");
+            }
             bool ret = base.InsertRole(role);
             if (ret)
             {
                 IDbCommand cmd = _db.CreateSpCommand("spInsRight");
                 _db.AddInt64Param(cmd, "@RoleID", role.ID);
                 cmd.ExecuteNonQuery();
+            }
+            return ret;
+        }
+
+        public override bool UpdateRole(Role role)
+        {
+            if (RoleNameTaken(role))
+            {
+                throw new DALException("Cannot update role because Role Name " + role.Name + " already exists.");
+            }
+            return base.UpdateRole(role);
+        }
+
+        /// <summary>
+        /// The Jet spDelMetaData deletes the row (its rights, values and visible columns go with
+        /// it by cascade); the field's column is dropped here, as the SQL Server procedure drops it.
+        /// </summary>
+        public override bool DeleteMetaData(MetaData meta)
+        {
+            bool ret = base.DeleteMetaData(meta);
+            if (ret)
+            {
+                _db.CreateTxtCommand(string.Format("ALTER TABLE {0} DROP COLUMN [{1}]",
+                    GetTableNameFromListType(meta.ListType), (meta.FieldName ?? string.Empty).Replace("]", "]]"))).ExecuteNonQuery();
             }
             return ret;
         }
@@ -126,7 +178,7 @@ namespace MiveRa.DAL
             }
 
             string alterSql = string.Format("ALTER TABLE {0} ADD COLUMN [{1}] {2}",
-                GetTableNameFromListType(meta.ListType), meta.FieldName, strDataType);
+                GetTableNameFromListType(meta.ListType), (meta.FieldName ?? string.Empty).Replace("]", "]]"), strDataType);
             IDbCommand cmd = _db.CreateTxtCommand(alterSql);
             cmd.Transaction = tran;
             cmd.ExecuteNonQuery();

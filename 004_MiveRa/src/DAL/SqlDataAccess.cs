@@ -1075,7 +1075,7 @@ namespace MiveRa.DAL
 		/// </summary>
 		/// <param name="user">contact info to be updated</param>
 		/// <returns>true success, false failed</returns>
-		public bool UpdateUser(User user)
+		public virtual bool UpdateUser(User user)
 		{
             int ret = 0;
 
@@ -1261,7 +1261,7 @@ namespace MiveRa.DAL
 		/// </summary>
 		/// <param name="role">new role</param>
 		/// <returns>if update succeeded or failed</returns>
-		public bool UpdateRole(Role role)
+		public virtual bool UpdateRole(Role role)
 		{
             int ret = 0;
 
@@ -3284,7 +3284,7 @@ namespace MiveRa.DAL
 			return ret > 0;
 		}
 
-		public bool DeleteMetaData(MetaData meta)
+		public virtual bool DeleteMetaData(MetaData meta)
 		{
 			IDbTransaction tran = null;
 			int ret = 0;
