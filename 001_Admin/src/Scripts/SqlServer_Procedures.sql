@@ -98,7 +98,7 @@ CREATE PROCEDURE spGetPriorityList
 AS
 SELECT CAST(lv.id AS bigint) AS ID, lv.ListValue AS Name
 FROM ListValues lv INNER JOIN MetaData m ON m.ID = lv.MetaDataId
-WHERE m.ListType = 1 AND m.FieldName = N'PriorityID'
+WHERE m.ListType = 1 AND m.FieldName = N'priorityid'
 ORDER BY lv.DisplayOrder
 GO
 
@@ -106,7 +106,7 @@ CREATE PROCEDURE spGetSeverityList
 AS
 SELECT CAST(lv.id AS bigint) AS ID, lv.ListValue AS Name
 FROM ListValues lv INNER JOIN MetaData m ON m.ID = lv.MetaDataId
-WHERE m.ListType = 1 AND m.FieldName = N'SeverityID'
+WHERE m.ListType = 1 AND m.FieldName = N'severityid'
 ORDER BY lv.DisplayOrder
 GO
 
@@ -114,7 +114,7 @@ CREATE PROCEDURE spGetReproducedList
 AS
 SELECT CAST(lv.id AS bigint) AS ID, lv.ListValue AS Name
 FROM ListValues lv INNER JOIN MetaData m ON m.ID = lv.MetaDataId
-WHERE m.ListType = 1 AND m.FieldName = N'ReproducedID'
+WHERE m.ListType = 1 AND m.FieldName = N'reproducedid'
 ORDER BY lv.DisplayOrder
 GO
 
@@ -123,7 +123,7 @@ CREATE PROCEDURE spInsPriority
 @Name nvarchar(128)
 AS
 DECLARE @MetaID bigint, @Order int
-SELECT @MetaID = ID FROM MetaData WHERE ListType = 1 AND FieldName = N'PriorityID'
+SELECT @MetaID = ID FROM MetaData WHERE ListType = 1 AND FieldName = N'priorityid'
 SELECT @Order = ISNULL(MAX(DisplayOrder), 0) + 1 FROM ListValues
 INSERT INTO ListValues (MetaDataId, ListValue, IsDefault, DisplayOrder) VALUES (@MetaID, @Name, 0, @Order)
 SET @ID = SCOPE_IDENTITY()
@@ -134,7 +134,7 @@ CREATE PROCEDURE spInsSeverity
 @Name nvarchar(128)
 AS
 DECLARE @MetaID bigint, @Order int
-SELECT @MetaID = ID FROM MetaData WHERE ListType = 1 AND FieldName = N'SeverityID'
+SELECT @MetaID = ID FROM MetaData WHERE ListType = 1 AND FieldName = N'severityid'
 SELECT @Order = ISNULL(MAX(DisplayOrder), 0) + 1 FROM ListValues
 INSERT INTO ListValues (MetaDataId, ListValue, IsDefault, DisplayOrder) VALUES (@MetaID, @Name, 0, @Order)
 SET @ID = SCOPE_IDENTITY()
@@ -145,7 +145,7 @@ CREATE PROCEDURE spInsReproduced
 @Name nvarchar(128)
 AS
 DECLARE @MetaID bigint, @Order int
-SELECT @MetaID = ID FROM MetaData WHERE ListType = 1 AND FieldName = N'ReproducedID'
+SELECT @MetaID = ID FROM MetaData WHERE ListType = 1 AND FieldName = N'reproducedid'
 SELECT @Order = ISNULL(MAX(DisplayOrder), 0) + 1 FROM ListValues
 INSERT INTO ListValues (MetaDataId, ListValue, IsDefault, DisplayOrder) VALUES (@MetaID, @Name, 0, @Order)
 SET @ID = SCOPE_IDENTITY()
@@ -710,7 +710,7 @@ CREATE PROCEDURE spInsDefaultColumn
 @ListType smallint
 AS
 INSERT INTO DefaultVisibleField (MetaDataID, ListType, Wrap, Width, Align)
-SELECT ID, @ListType, @Wrap, @Width, @Align FROM MetaData WHERE ListType = @ListType AND FieldName = @ColName
+SELECT ID, @ListType, @Wrap, @Width, @Align FROM MetaData WHERE ListType = @ListType AND FieldName = LOWER(@ColName)
 GO
 
 -- Records
@@ -929,7 +929,7 @@ DELETE FROM UserVisibleField WHERE MetaDataID = @ID
 DELETE FROM DefaultVisibleField WHERE MetaDataID = @ID
 DELETE FROM SysFilterCondition WHERE MetaDataID = @ID
 DELETE FROM MetaData WHERE ID = @ID
-IF @Table IS NOT NULL AND @Field <> N'ID' AND COL_LENGTH(@Table, @Field) IS NOT NULL
+IF @Table IS NOT NULL AND @Field <> N'id' AND COL_LENGTH(@Table, @Field) IS NOT NULL
 BEGIN
 SET @Sql = N'ALTER TABLE [' + @Table + N'] DROP COLUMN [' + REPLACE(@Field, N']', N']]') + N']'
 EXEC (@Sql)
@@ -1148,8 +1148,8 @@ CREATE PROCEDURE spInsException
 @Source nvarchar(512),
 @TargetSite nvarchar(512),
 @CreatedDateTime datetime,
-@Message nvarchar(max),
-@StackTrace nvarchar(max),
+@Message ntext,
+@StackTrace ntext,
 @ExceptionType nvarchar(512),
 @OutterExceptionID bigint
 AS
@@ -1158,17 +1158,11 @@ VALUES (@Source, @TargetSite, @CreatedDateTime, @Message, @StackTrace, @Exceptio
 SET @ID = SCOPE_IDENTITY()
 GO
 
--- The exception and the chain of exceptions saved inside it.
 CREATE PROCEDURE spGetExceptions
 @ID bigint
 AS
-WITH Chain (ID) AS (
-SELECT ID FROM ExceptionLog WHERE ID = @ID
-UNION ALL
-SELECT e.ID FROM ExceptionLog e INNER JOIN Chain c ON e.OutterExceptionID = c.ID
-)
-SELECT e.Source, e.TargetSite, e.CreatedDateTime, e.Message, e.StackTrace, e.ExceptionType
-FROM ExceptionLog e INNER JOIN Chain c ON c.ID = e.ID ORDER BY e.ID
+SELECT Source, TargetSite, CreatedDateTime, Message, StackTrace, ExceptionType
+FROM ExceptionLog WHERE ID = @ID
 GO
 
 CREATE PROCEDURE spGetAllExceptions

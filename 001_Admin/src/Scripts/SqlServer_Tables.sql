@@ -212,7 +212,7 @@ LogicAndOr tinyint NOT NULL,
 GO
 
 -- The record tables hold one column per field of their metadata (FieldName, by DataType: Int int;
--- BigInt, Duration and PickList bigint; String nvarchar; BigString nvarchar(max); Bool bit; Date
+-- BigInt, Duration and PickList bigint; String nvarchar; BigString ntext; Bool bit; Date
 -- and DateTime datetime). The generated INSERT writes null for every value it lacks. Fields added
 -- later in the Admin tool are added by SqlDataAccess with ALTER TABLE.
 CREATE TABLE Bug (
@@ -235,10 +235,10 @@ ResolvedDate datetime NULL,
 ResolvedById bigint NULL,
 VerifiedDate datetime NULL,
 VerifiedById bigint NULL,
-Description nvarchar(max) NULL,
-Workaround nvarchar(max) NULL,
-RecreateStep nvarchar(max) NULL,
-Resolution nvarchar(max) NULL,
+Description ntext NULL,
+Workaround ntext NULL,
+RecreateStep ntext NULL,
+Resolution ntext NULL,
 ModByUserId bigint NULL,
 ModDate datetime NULL
 )
@@ -262,8 +262,8 @@ PlanInVerId bigint NULL,
 FinishedInVerId bigint NULL,
 FinishedDate datetime NULL,
 FinishedById bigint NULL,
-Description nvarchar(max) NULL,
-Workaround nvarchar(max) NULL,
+Description ntext NULL,
+Workaround ntext NULL,
 ModByUserId bigint NULL,
 ModDate datetime NULL
 )
@@ -284,7 +284,7 @@ ActualStartDate datetime NULL,
 Complete int NULL,
 CompleteDate datetime NULL,
 CompletedById bigint NULL,
-Description nvarchar(max) NULL,
+Description ntext NULL,
 ModByUserId bigint NULL,
 ModDate datetime NULL
 )
@@ -327,8 +327,8 @@ ID bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
 Source nvarchar(512) NOT NULL,
 TargetSite nvarchar(512) NOT NULL,
 CreatedDateTime datetime NOT NULL,
-Message nvarchar(max) NOT NULL,
-StackTrace nvarchar(max) NOT NULL,
+Message ntext NOT NULL,
+StackTrace ntext NOT NULL,
 ExceptionType nvarchar(512) NOT NULL,
 OutterExceptionID bigint NOT NULL
 )
