@@ -169,7 +169,7 @@ public partial class AddEditBug : System.Web.UI.Page, IFieldValueGroupPopulater
         _groupTable.SetSelectedValue(MetaData.BUG_RESOLVED_IN_VER_FLD, bug.ResolvedInVer);
 
         IDNames resolvedByUsers = controller.GetResolvedBy(bug, users);
-        _groupTable.SetDropListValues(MetaData.BUG_RESOLVED_BY_FLD, resolvedByUsers, bug.ReportedBy);
+        _groupTable.SetDropListValues(MetaData.BUG_RESOLVED_BY_FLD, resolvedByUsers, bug.ResolvedBy);
 
         IDNames verifiedByUsers = controller.GetVerifiedBy(bug, users);
         _groupTable.SetDropListValues(MetaData.BUG_VERIFIED_BY_FLD, verifiedByUsers, bug.VerifiedBy);

@@ -123,14 +123,13 @@ namespace NorroVik.Web
 			}
 			InitProjectCategoryDropListByProjectID(feature.RequestedInPrj.ID);
 
-			Categories categoryList = Controller.GetCategories();
 			FieldValueCtrl catCtrl = _groupTable.GetFieldValueCtrl(MetaData.BUG_CATEGORY_FLD);
 			PickList catLst = catCtrl.GetAsPickList();
 			int nDropItemCount = catLst.Items.Count;
 
 			int i = 0;
-			foreach (Category cat in categoryList) {
-				if ((cat.ID == feature.Category.ID))
+			foreach (ListItem item in catLst.Items) {
+				if ((item.Value == feature.Category.ID.ToString()))
 					break;
 				i += 1;
 			}

@@ -149,6 +149,45 @@ namespace BugTracker.Tests.Web
         }
 
         [Fact]
+        public void EditPagesKeepResolverCategoryOfOtherProjectAndDescription()
+        {
+            // A bug and a feature added in the other project, category Network.
+            WebSession browser = _site.LogIn("Admin", SiteFixture.AdminPassword);
+            browser.Get("Bugs.aspx");
+            string[] projects = Form.Options(browser.Html, "ctl00$_Projects$dropProjects");
+            PostBack(browser, "ctl00$_Projects$dropProjects", "ctl00$_Projects$dropProjects", projects.Last(o => !o.EndsWith("*")));
+            var ids = new System.Collections.Generic.Dictionary<string, string>();
+            string network = null;
+            foreach (string kind in new[] { "Bug", "Feature" })
+            {
+                browser.Get("AddEdit" + kind + ".aspx");
+                network = Regex.Match(browser.Html, "value=\"(\\d+)\">Network<").Groups[1].Value;
+                Form.Post(browser, "ctl00$Main$name", "Kept" + kind, Form.After(browser.Html, "Category"), network,
+                    "ctl00$Main$description", "Typed text", "ctl00$Main$btnSaveClose", "Save");
+                Search(browser, "Kept" + kind);
+                ids[kind] = Ids(browser, kind).Single();
+            }
+            PostBack(browser, "ctl00$_Projects$dropProjects", "ctl00$_Projects$dropProjects", projects.First(o => o.EndsWith("*")).TrimEnd('*'));
+            // Carol resolves the bug Admin reported; then each is saved unchanged twice.
+            browser.Get("AddEditBug.aspx?id=" + ids["Bug"]);
+            string resolver = Form.After(browser.Html, "Resolved By");
+            string carol = Regex.Match(browser.Html, "value=\"(\\d+)\">Carol<").Groups[1].Value;
+            Form.Post(browser, resolver, carol, "ctl00$Main$btnSaveClose", "Save");
+            foreach (string kind in new[] { "Feature", "Bug" })
+            {
+                for (int save = 0; save < 3; save++)
+                {
+                    browser.Get("AddEdit" + kind + ".aspx?id=" + ids[kind]);
+                    if (save < 2)
+                        Form.Post(browser, "ctl00$Main$btnSaveClose", "Save");
+                }
+                Assert.Contains(network + "*", Form.Options(browser.Html, Form.After(browser.Html, "Category")));
+                Assert.Equal("Typed text", Form.Values(browser.Html).Single(f => f.Key == "ctl00$Main$description").Value);
+            }
+            Assert.Contains(carol + "*", Form.Options(browser.Html, resolver));
+        }
+
+        [Fact]
         public void TrialCapRefusesInsertsAboveThirtyBugs()
         {
             IDataAccess da = AccessDb.Open(_site.Database);

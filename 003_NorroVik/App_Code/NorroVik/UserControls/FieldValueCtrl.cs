@@ -104,7 +104,7 @@ namespace NorroVik.UserControls
                     }
                 case EnumDataType.BigString:
                     {
-                        TextBox text = new TextBox();
+                        TextBox text = new TextArea();
                         text.TextMode = TextBoxMode.MultiLine;
                         text.ID = meta.FieldName;
                         if (meta.Height != 0) text.Height = new Unit(meta.Height);
@@ -140,6 +140,18 @@ namespace NorroVik.UserControls
                         _control = dur;
                         break;
                     }
+            }
+        }
+
+        // Renders at indentation 0: under Mono a multi-line TextBox writes the indentation before its text.
+        class TextArea : TextBox
+        {
+            protected override void Render(HtmlTextWriter writer)
+            {
+                int indent = writer.Indent;
+                writer.Indent = 0;
+                base.Render(writer);
+                writer.Indent = indent;
             }
         }
 
