@@ -167,11 +167,12 @@ namespace Admin
                 param.ConnectionString = connectionString;
                 param.DatabaseType = type;
                 IDataAccess da = DataAccessFactory.CreateDataAccess(param);
+                // Clearing may load an editor never shown yet: it still reads the old database.
+                _tabs.TabPages.Clear();
                 if (_da != null)
                     _da.Disconnect();
                 _da = da;
 
-                _tabs.TabPages.Clear();
                 foreach (EnumListType listType in new EnumListType[] { EnumListType.Bug, EnumListType.Feature, EnumListType.Task })
                 {
                     MetaDataEditControl editor = new MetaDataEditControl();

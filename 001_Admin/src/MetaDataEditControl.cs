@@ -113,9 +113,8 @@ namespace Admin
             
             RefreshMetaDataGroup();
             // The refresh rebinds the meta list to a fresh group object, so the old index is
-            // reapplied by position; if the list became shorter, this index may no longer be
-            // valid.
-            _listMeta.SelectedIndex = idx;  // try to keep the selection
+            // reapplied by position, or the last one if the field left the group.
+            _listMeta.SelectedIndex = Math.Min(idx, _listMeta.Items.Count - 1);  // try to keep the selection
         }
 
         private void _btnAddMetaData_Click(object sender, EventArgs e)

@@ -145,16 +145,18 @@ namespace Admin
             {
                 if (_meta == null)
                 {
-                    _meta = new MetaData(_listType);
-                    _meta.FieldName = _txtFieldName.Text.Trim();
-                    _meta.DataType = (EnumDataType)_comboDataType.SelectedItem;
-                    _meta.Customizable = true;
-                    SetMetaData();
-                    _da.InsertMetaData(_meta, group.GroupId);
+                    // Kept as new until the insert succeeds, so OK after an error inserts again.
+                    MetaData md = new MetaData(_listType);
+                    md.FieldName = _txtFieldName.Text.Trim();
+                    md.DataType = (EnumDataType)_comboDataType.SelectedItem;
+                    md.Customizable = true;
+                    SetMetaData(md);
+                    _da.InsertMetaData(md, group.GroupId);
+                    _meta = md;
                 }
                 else
                 {
-                    SetMetaData();
+                    SetMetaData(_meta);
                     _da.UpdateMetaData(_meta, group.GroupId);
                 }
 
@@ -171,11 +173,11 @@ namespace Admin
             }
         }
 
-        private void SetMetaData()
+        private void SetMetaData(MetaData md)
         {
-            _meta.DisplayName = _txtDisplayName.Text.Trim();
-            _meta.Width = (int)_numWidth.Value;
-            _meta.Height = (int)_numHeight.Value;
+            md.DisplayName = _txtDisplayName.Text.Trim();
+            md.Width = (int)_numWidth.Value;
+            md.Height = (int)_numHeight.Value;
         }
 
         /// <summary>

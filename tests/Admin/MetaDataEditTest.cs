@@ -176,6 +176,41 @@ namespace BugTracker.Tests.Admin
         }
 
         [Fact]
+        public void MoveTheOnlyFieldOfAGroupToAnotherGroup()
+        {
+            Ui.Run(() =>
+            {
+                EditGroup("_btnGroup", "Extra");
+                List("_listGroup").SelectedIndex = Groups.FindIndex(g => g.GroupName == "Extra");
+                AddColour();
+                List("_listMeta").SelectedIndex = 0;
+                EditField("_btnEditMetaData", d => Ui.Find<ComboBox>(d, "_comboGroup").SelectedIndex = 0);
+
+                Assert.Equal(Groups[0].GroupId, Field("colour").Group.GroupId);
+                Assert.Equal(-1, List("_listMeta").SelectedIndex);
+            });
+        }
+
+        /// <summary>OK with a field name the bug table already has, then OK with a new one.</summary>
+        [Fact]
+        public void NewFieldIsAddedOnRetryAfterAFailedInsert()
+        {
+            Ui.Run(() =>
+            {
+                Click("_btnAddMetaData", d =>
+                {
+                    Ui.Find<TextBox>(d, "_txtDisplayName").Text = "Colour";
+                    Ui.Find<TextBox>(d, "_txtFieldName").Text = "id";
+                    Ui.Click(d, "_btnOK");
+                    Ui.Find<TextBox>(d, "_txtFieldName").Text = "Colour";
+                    Ui.Find<Button>(d, "_btnOK").PerformClick();
+                });
+
+                Assert.NotNull(Field("colour"));
+            });
+        }
+
+        [Fact]
         public void MoveFieldUpAndDown()
         {
             Ui.Run(() =>

@@ -83,29 +83,61 @@ namespace BugTracker.Tests.Admin
             {
                 string file = Path.Combine(_dir, "bugs.mdb");
                 WizardUser.CreateAccessDatabase(file, false);
-                using (DatabaseForm main = new DatabaseForm())
+                using (DatabaseForm main = ShowMainWindow(file))
                 {
                     TabControl tabs = Ui.Find<TabControl>(main, "_tabs");
-                    Ui.Answering(d =>
-                    {
-                        WizardUser u = new WizardUser((DBWizzard)d);
-                        u.ToAccessFile(false, file);
-                        u.Next();
-                        u.Next();
-                    }, () =>
-                    {
-                        main.Show();
-                        for (int i = 0; i < 100 && tabs.TabCount == 0; i++)
-                        {
-                            Application.DoEvents();
-                            Thread.Sleep(50);
-                        }
-                    });
-
                     Assert.Equal(new[] { "Bug", "Feature", "Task" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
                     Assert.True(tabs.TabPages.Cast<TabPage>().All(p => p.Controls[0] is MetaDataEditControl));
                 }
             });
+        }
+
+        /// <summary>Database, Setup Database... while the Task tab shows and the Feature tab was
+        /// never opened: the main window stays and edits the other database.</summary>
+        [Fact]
+        public void MainWindowSwitchesDatabaseFromTheMenu()
+        {
+            Ui.Run(() =>
+            {
+                string first = Path.Combine(_dir, "first.mdb"), second = Path.Combine(_dir, "second.mdb");
+                WizardUser.CreateAccessDatabase(first, false);
+                WizardUser.CreateAccessDatabase(second, false);
+                using (DatabaseForm main = ShowMainWindow(first))
+                {
+                    Ui.Find<TabControl>(main, "_tabs").SelectedIndex = 2;
+                    Application.DoEvents();
+                    ToolStripMenuItem menu = (ToolStripMenuItem)main.MainMenuStrip.Items[0];
+
+                    Assert.Equal(new[] { "Database Setup" }, Ui.Answering(d => ChooseAccessFile(d, second), menu.DropDownItems[0].PerformClick));
+                    Assert.True(main.Visible);
+                    Assert.Equal(OleDatabase.FormatCnnString(second), main.Controls.OfType<StatusStrip>().Single().Items[0].Text);
+                }
+            });
+        }
+
+        /// <summary>The tool's main window, shown; its wizard opens the Access file.</summary>
+        static DatabaseForm ShowMainWindow(string file)
+        {
+            DatabaseForm main = new DatabaseForm();
+            TabControl tabs = Ui.Find<TabControl>(main, "_tabs");
+            Ui.Answering(d => ChooseAccessFile(d, file), () =>
+            {
+                main.Show();
+                for (int i = 0; i < 100 && tabs.TabCount == 0; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+            });
+            return main;
+        }
+
+        static void ChooseAccessFile(Form wizard, string file)
+        {
+            WizardUser u = new WizardUser((DBWizzard)wizard);
+            u.ToAccessFile(false, file);
+            u.Next();
+            u.Next();
         }
 
         [Theory]
