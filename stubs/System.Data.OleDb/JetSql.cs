@@ -10,15 +10,14 @@ namespace System.Data.OleDb
     {
         internal const string Procedures = "JetProcedures";
         const RegexOptions Opt = RegexOptions.Singleline | RegexOptions.IgnoreCase;
-        static readonly Regex Token = new Regex(@"'(?:[^']|'')*'|""(?:[^""]|"""")*""|\[[^\]]*\]|#[^#\r\n]+#|@@?\w+|\w+|\s+|.", RegexOptions.Singleline);
+        static readonly Regex Token = new Regex(@"'(?:[^']|'')*'|\[[^\]]*\]|@@?\w+|\w+|\s+|.", RegexOptions.Singleline);
         static readonly Regex DateText = new Regex(@"^\d{4}-\d{1,2}-\d{1,2}( \d{1,2}:\d{2}(:\d{2})?)?$");
         static readonly Regex CreateTable = new Regex(@"^(\s*CREATE\s+TABLE\s+(?:\[[^\]]*\]|\w+)\s*\()(.*)\)\s*;?\s*$", Opt);
         static readonly Regex AddColumn = new Regex(@"^(\s*ALTER\s+TABLE\s+(?:\[[^\]]*\]|\w+)\s+ADD\s+(?:COLUMN\s+)?)(.*?)\s*;?\s*$", Opt);
         static readonly Regex ColumnDef = new Regex(@"^(\s*(?:\[[^\]]*\]|\w+)\s+)(\w+)(\s*\([^)]*\))?(.*)$", RegexOptions.Singleline);
         static readonly Dictionary<string, string> Types = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
-            { "MEMO", "LONGTEXT" }, { "LONGCHAR", "LONGTEXT" }, { "LONGBINARY", "IMAGE" }, { "SHORT", "SMALLINT" },
-            { "BYTE", "TINYINT" }, { "SINGLE", "REAL" },
+            { "MEMO", "LONGTEXT" }, { "LONGBINARY", "IMAGE" }, { "SHORT", "SMALLINT" }, { "BYTE", "TINYINT" },
         };
 
         /// <summary>Jet SQL to SQLite SQL. Parameters (?, @name, and the names a saved query declares) become @p0, @p1...
@@ -29,7 +28,7 @@ namespace System.Data.OleDb
             Match ddl = CreateTable.Match(sql);
             if (ddl.Success)
             {
-                bool counter = Regex.IsMatch(ddl.Groups[2].Value, @"\b(COUNTER|AUTOINCREMENT)\b", RegexOptions.IgnoreCase);
+                bool counter = Regex.IsMatch(ddl.Groups[2].Value, @"\bCOUNTER\b", RegexOptions.IgnoreCase);
                 var cols = new List<string>();
                 foreach (string def in SplitTop(ddl.Groups[2].Value))
                     cols.Add(Column(def, counter));
@@ -49,12 +48,8 @@ namespace System.Data.OleDb
                     throw new InvalidOperationException("Characters found after end of SQL statement.");
                 if (t == ";") { ended = true; o = ""; }
                 else if (t[0] == '\'') o = Literal(t.Substring(1, t.Length - 2).Replace("''", "'"));
-                else if (t[0] == '"' && t.Length > 1) o = Literal(t.Substring(1, t.Length - 2).Replace("\"\"", "\""));
-                else if (t[0] == '#' && t.Length > 1) o = Quote(Parse(t.Trim('#')));
                 else if (u == "@@IDENTITY") o = "last_insert_rowid()";
                 else if (t == "?" || t[0] == '@' || (prev != "." && names.FindIndex(n => Same(n, t)) >= 0)) o = "@p" + Slot(names, t);
-                else if (t == "&") o = "||";
-                else if (t == "*" && prev == "DELETE") o = "";
                 else if (u == "TOP" && top == null && (prev == "SELECT" || prev == "DISTINCT")) { top = ""; o = ""; }
                 else if (top == "" && char.IsDigit(t[0])) { top = t; o = ""; }
                 sb.Append(o);
@@ -83,7 +78,7 @@ namespace System.Data.OleDb
             if (m.Success && !Regex.IsMatch(def, @"^\s*(CONSTRAINT|PRIMARY|UNIQUE|FOREIGN|CHECK)\b", RegexOptions.IgnoreCase))
             {
                 string type = m.Groups[2].Value, size = m.Groups[3].Value, rest = m.Groups[4].Value;
-                if (Same(type, "COUNTER") || Same(type, "AUTOINCREMENT"))
+                if (Same(type, "COUNTER"))
                     { type = "INTEGER PRIMARY KEY AUTOINCREMENT"; size = ""; }
                 else if (Types.TryGetValue(type, out string sqlite))
                     type = sqlite;
@@ -102,7 +97,7 @@ namespace System.Data.OleDb
             {
                 char c = s[i];
                 if (quote != '\0') { if (c == quote) quote = '\0'; }
-                else if (c == '\'' || c == '"') quote = c;
+                else if (c == '\'') quote = c;
                 else if (c == '[') quote = ']';
                 else if (c == '(') depth++;
                 else if (c == ')') depth--;

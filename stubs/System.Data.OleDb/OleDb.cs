@@ -66,7 +66,7 @@ namespace System.Data.OleDb
 
     public sealed class OleDbCommand : DbCommand
     {
-        static readonly Regex ProcDdl = new Regex(@"^\s*(CREATE|DROP)\s+PROC(?:EDURE)?\s+(\[[^\]]+\]|[\w@]+)(.*?);?\s*$", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+        static readonly Regex ProcDdl = new Regex(@"^\s*CREATE\s+PROC(?:EDURE)?\s+(\[[^\]]+\]|[\w@]+)(.*?);?\s*$", RegexOptions.Singleline | RegexOptions.IgnoreCase);
         readonly OleDbParameterCollection _params = new OleDbParameterCollection();
         public override string CommandText { get; set; }
         public override int CommandTimeout { get; set; }
@@ -87,7 +87,7 @@ namespace System.Data.OleDb
         {
             Match m = CommandType == CommandType.Text ? ProcDdl.Match(CommandText) : Match.Empty;
             if (m.Success)
-                return SaveProcedure(m.Groups[1].Value.ToUpperInvariant() == "CREATE", m.Groups[2].Value.Trim('[', ']'), m.Groups[3].Value);
+                return SaveProcedure(m.Groups[1].Value.Trim('[', ']'), m.Groups[2].Value);
             // Rows affected for INSERT, UPDATE and DELETE; -1 for any other statement.
             using (DbCommand c = Build())
             {
@@ -184,19 +184,9 @@ namespace System.Data.OleDb
             return c;
         }
 
-        /// <summary>CREATE PROCEDURE name [(params)] AS statement, or DROP PROCEDURE name: keeps the saved query.</summary>
-        int SaveProcedure(bool create, string name, string rest)
+        /// <summary>CREATE PROCEDURE name [(params)] AS statement: keeps the saved query.</summary>
+        int SaveProcedure(string name, string rest)
         {
-            DbCommand c;
-            if (!create)
-            {
-                c = Inner("DELETE FROM " + JetSql.Procedures + " WHERE Name = @n");
-                Bind(c, "@n", name);
-                using (c)
-                    if (c.ExecuteNonQuery() == 0)
-                        throw new InvalidOperationException("The Microsoft Jet database engine cannot find the input table or query '" + name + "'.");
-                return -1;
-            }
             string declared = "";
             rest = rest.TrimStart();
             if (rest.StartsWith("("))
@@ -214,15 +204,7 @@ namespace System.Data.OleDb
                 if (p.Trim().Length > 0)
                     names.Add(Regex.Match(p.Trim(), @"^(\[[^\]]*\]|\S+)").Value.Trim('[', ']'));
             string parms = string.Join(",", names);
-            // As Jet does, a saved query whose SQL does not parse is refused when it is created.
-            using (c = Inner("EXPLAIN " + JetSql.Translate(body.Groups[1].Value, names)))
-            {
-                for (int i = 0; i < names.Count; i++) Bind(c, "@p" + i, DBNull.Value);
-                try { c.ExecuteNonQuery(); }
-                catch (DbException e) when (e.Message.Contains("syntax error")) { throw new InvalidOperationException("Syntax error in query '" + name + "': " + e.Message, e); }
-                catch (DbException) { }
-            }
-            using (c = Inner("INSERT INTO " + JetSql.Procedures + " (Name, Params, Body) VALUES (@n, @p, @b)"))
+            using (DbCommand c = Inner("INSERT INTO " + JetSql.Procedures + " (Name, Params, Body) VALUES (@n, @p, @b)"))
             {
                 Bind(c, "@n", name);
                 Bind(c, "@p", parms);

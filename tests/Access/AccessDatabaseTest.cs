@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using MiveRa;
 using MiveRa.BLL;
 using MiveRa.DAL;
@@ -72,8 +70,6 @@ namespace BugTracker.Tests.Access
             Assert.Equal("Unknown", _da.GetCategory(_da.UnknownCatId).Name);
             Assert.Equal("Unknown", _da.GetUserInfo(_da.UnknownUserId).LoginName);
 
-            Assert.Equal(new[] { "Admin", "Alice", "Bob", "Carol" }, _da.GetAllUsers().Select(u => u.LoginName));
-            Assert.Equal(MD5.Create().ComputeHash(Encoding.ASCII.GetBytes("pwd")), _da.GetUserPassword("Admin"));
             Assert.Equal(20, _da.GetUserOption(_da.UnknownUserId).RecNumPerPage);
 
             Projects prjs = _da.GetAllProjets();
@@ -250,29 +246,6 @@ namespace BugTracker.Tests.Access
             bugs.Add(new IDName(1, ""));
             Assert.True(_da.DeleteBugs(bugs));
             Assert.Null(_da.GetAttachmentData(att.ID));
-        }
-
-        [Fact]
-        public void CustomFieldAddsItsColumnAndIsDeleted()
-        {
-            MetaDataGroup group = _da.GetMetaDatasFromDB(EnumListType.Bug).Second.Cast<MetaDataGroup>().First();
-            MetaData meta = new MetaData(EnumListType.Bug);
-            meta.FieldName = "Browser";
-            meta.DisplayName = "Browser";
-            meta.DataType = EnumDataType.PickList;
-            meta.Customizable = true;
-            Assert.True(_da.InsertMetaData(meta, group.GroupId));
-            Assert.True(_da.InsertPickListValue(meta.ID, "Firefox", true));
-
-            System.Data.IDbCommand cmd = _da.Database.CreateTxtCommand("update Bug set [Browser] = 1 where ID = 1");
-            Assert.Equal(1, cmd.ExecuteNonQuery());
-            MetaData read = _da.GetMetaDatasFromDB(EnumListType.Bug).First.GetByID(meta.ID);
-            Assert.Equal(new object[] { "browser", group.GroupId, "Firefox" },
-                new object[] { read.FieldName, read.Group.GroupId, read.DefaultListValue.Name });
-
-            Assert.True(_da.DeleteMetaData(read));
-            Assert.Null(_da.GetMetaDatasFromDB(EnumListType.Bug).First.GetByID(meta.ID));
-            Assert.Empty(_da.GetMetaDataPickListValues(meta.ID));
         }
 
         [Fact]

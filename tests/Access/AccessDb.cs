@@ -1,25 +1,15 @@
 using System;
 using System.IO;
+using BugTracker.Tests.Admin;
 using MiveRa.DAL;
 
 namespace BugTracker.Tests.Access
 {
     /// <summary>
-    /// Builds a new MS Access database the way the Admin wizard does (DBWizzard
-    /// CreateNewAccessDatabase): the file, the 15 scripts in the wizard's order, the system data
-    /// with the admin password, and the sample data if asked.
+    /// New MS Access databases, made by the Admin tool's setup wizard, and the site's data access on them.
     /// </summary>
     public static class AccessDb
     {
-        public static readonly string[] Scripts =
-        {
-            "Access_TableBasicCreate", "Access_MetaData", "Access_TableCustFldCreate",
-            "Access_TableUserRoleCreate", "Access_TableFilterCreate", "Access_MetaDataRight",
-            "Access_SpBasic", "Access_SpProject", "Access_SpBug", "Access_SpCustField",
-            "Access_spMetaData", "Access_SpFilter", "Access_SpList", "Access_SpUserRole",
-            "Access_SpWorkflow",
-        };
-
         /// <summary>The repository's folder, found upwards from the test assembly.</summary>
         public static string RepoDir
         {
@@ -40,22 +30,7 @@ namespace BugTracker.Tests.Access
 
         public static string Create(string path, string adminPassword, bool sampleData)
         {
-            OleDatabase oleDB = new OleDatabase();
-            try
-            {
-                oleDB.CreateDatabse(path);
-                oleDB.AccessConnect(path);
-                DbCreator creator = new DbCreator(new OleDbDataAccess(oleDB));
-                foreach (string script in Scripts)
-                    creator.ExecuteScript(File.ReadAllText(Path.Combine(RepoDir, "001_Admin", "src", "Scripts", script + ".sql")));
-                creator.ChangeAdminPassword(adminPassword);
-                if (sampleData)
-                    creator.AddSampleData();
-            }
-            finally
-            {
-                oleDB.Disconnect();
-            }
+            Ui.Run(() => WizardUser.CreateAccessDatabase(path, sampleData, adminPassword));
             return path;
         }
 

@@ -71,14 +71,14 @@ namespace BugTracker.Tests.Admin
         }
 
         /// <summary>Creates a new Access database through every page and finishes.</summary>
-        public static string CreateAccessDatabase(string file, bool sampleData)
+        public static string CreateAccessDatabase(string file, bool sampleData, string adminPassword = "secret")
         {
             using (WizardUser u = new WizardUser())
             {
                 u.ToAccessFile(true, file);
                 u.Next();
-                u.Type("txtAdminPwd", "secret");
-                u.Type("txtRetypePwd", "secret");
+                u.Type("txtAdminPwd", adminPassword);
+                u.Type("txtRetypePwd", adminPassword);
                 Ui.Find<CheckBox>(u.Wizard, "chkSampleData").Checked = sampleData;
                 u.Next();
                 u.Next();
