@@ -128,7 +128,7 @@ namespace MiveRa.DAL
             if (ret)
             {
                 _db.CreateTxtCommand(string.Format("ALTER TABLE {0} DROP COLUMN [{1}]",
-                    GetTableNameFromListType(meta.ListType), (meta.FieldName ?? string.Empty).Replace("]", "]]"))).ExecuteNonQuery();
+                    GetTableNameFromListType(meta.ListType), ColumnName(meta))).ExecuteNonQuery();
             }
             return ret;
         }
@@ -178,7 +178,7 @@ namespace MiveRa.DAL
             }
 
             string alterSql = string.Format("ALTER TABLE {0} ADD COLUMN [{1}] {2}",
-                GetTableNameFromListType(meta.ListType), (meta.FieldName ?? string.Empty).Replace("]", "]]"), strDataType);
+                GetTableNameFromListType(meta.ListType), ColumnName(meta), strDataType);
             IDbCommand cmd = _db.CreateTxtCommand(alterSql);
             cmd.Transaction = tran;
             cmd.ExecuteNonQuery();

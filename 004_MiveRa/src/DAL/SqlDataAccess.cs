@@ -3225,9 +3225,7 @@ namespace MiveRa.DAL
 			}
 
 			string tableName = GetTableNameFromListType(meta.ListType);
-			// Closing brackets are doubled so that the name stays inside one bracketed identifier;
-			// for example a]b becomes [a]]b].
-			string fieldName = (meta.FieldName ?? string.Empty).Replace("]", "]]");
+			string fieldName = ColumnName(meta);
 			// Columns are added as nullable so existing rows stay valid, and the readers above map
 			// those NULLs to default values.
 			string alterSql = string.Format("alter table {0} add [{1}] {2} null",
@@ -3236,6 +3234,15 @@ namespace MiveRa.DAL
 			IDbCommand cmd = _db.CreateTxtCommand(alterSql);
 			cmd.Transaction = tran;
 			cmd.ExecuteNonQuery();
+		}
+
+		/// <summary>
+		/// The field's column name for a bracketed identifier: closing brackets are doubled so that
+		/// the name stays inside one bracketed identifier; for example a]b becomes [a]]b].
+		/// </summary>
+		protected static string ColumnName(MetaData meta)
+		{
+			return (meta.FieldName ?? string.Empty).Replace("]", "]]");
 		}
 
 		/// <summary>
