@@ -168,6 +168,8 @@ namespace Admin
                 param.DatabaseType = type;
                 IDataAccess da = DataAccessFactory.CreateDataAccess(param);
                 // Clearing may load an editor never shown yet: it still reads the old database.
+                // The focus leaves the pages first, or Mono seeks the next control among them.
+                _tabs.Focus();
                 _tabs.TabPages.Clear();
                 if (_da != null)
                     _da.Disconnect();

@@ -92,8 +92,8 @@ namespace BugTracker.Tests.Admin
             });
         }
 
-        /// <summary>Database, Setup Database... while the Task tab shows and the Feature tab was
-        /// never opened: the main window stays and edits the other database.</summary>
+        /// <summary>Database, Setup Database... while the focus is in the Task tab and the Feature
+        /// tab was never opened, then back: the main window stays and edits the other database.</summary>
         [Fact]
         public void MainWindowSwitchesDatabaseFromTheMenu()
         {
@@ -104,13 +104,19 @@ namespace BugTracker.Tests.Admin
                 WizardUser.CreateAccessDatabase(second, false);
                 using (DatabaseForm main = ShowMainWindow(first))
                 {
-                    Ui.Find<TabControl>(main, "_tabs").SelectedIndex = 2;
-                    Application.DoEvents();
+                    TabControl tabs = Ui.Find<TabControl>(main, "_tabs");
                     ToolStripMenuItem menu = (ToolStripMenuItem)main.MainMenuStrip.Items[0];
+                    foreach (string file in new[] { second, first })
+                    {
+                        tabs.SelectedIndex = 2;
+                        Application.DoEvents();
+                        Assert.True(Ui.Find<ListBox>(tabs.SelectedTab, "_listGroup").Focus());
 
-                    Assert.Equal(new[] { "Database Setup" }, Ui.Answering(d => ChooseAccessFile(d, second), menu.DropDownItems[0].PerformClick));
-                    Assert.True(main.Visible);
-                    Assert.Equal(OleDatabase.FormatCnnString(second), main.Controls.OfType<StatusStrip>().Single().Items[0].Text);
+                        Assert.Equal(new[] { "Database Setup" }, Ui.Answering(d => ChooseAccessFile(d, file), menu.DropDownItems[0].PerformClick));
+                        Assert.True(main.Visible);
+                        Assert.Equal(OleDatabase.FormatCnnString(file), main.Controls.OfType<StatusStrip>().Single().Items[0].Text);
+                        Assert.Equal(3, tabs.TabCount);
+                    }
                 }
             });
         }
