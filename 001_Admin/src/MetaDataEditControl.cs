@@ -110,6 +110,7 @@ namespace Admin
             MetaData md = (MetaData)_listMeta.SelectedItem;
             MetaDataEditForm f = MetaDataEditForm.CreateEditMetaDataForm(md, _da, _listType);
             f.ShowDialog(this);
+            f.Dispose();
             
             RefreshMetaDataGroup();
             // The refresh rebinds the meta list to a fresh group object, so the old index is
@@ -127,6 +128,7 @@ namespace Admin
 
             MetaDataEditForm f = MetaDataEditForm.CreateNewMetaDataForm(g, _da, _listType);
             f.ShowDialog(this);
+            f.Dispose();
 
             RefreshMetaDataGroup();
             _listMeta.SelectedIndex = idx;  // try to keep the selection
@@ -221,6 +223,7 @@ namespace Admin
         private void _btnGroup_Click(object sender, EventArgs ev)
         {
             GroupEditForm gef = new GroupEditForm();
+            using (gef)
             if(gef.ShowDialog(this) == DialogResult.OK)
             {
                  // The duplicate check runs against the cached group list, so it sees only names
@@ -255,6 +258,7 @@ namespace Admin
             MetaDataGroup g = (MetaDataGroup)_listGroup.SelectedItem;
             GroupEditForm gef = new GroupEditForm();
             gef.GroupName = g.GroupName;
+            using (gef)
             if (gef.ShowDialog(this) == DialogResult.OK)
             {
                 // Keeping the same name also counts as a duplicate here, since the group's own

@@ -181,8 +181,8 @@ namespace Admin
         }
 
         /// <summary>
-        /// Every update clears the field's default flag, so stored values are updated first (the
-        /// default one last) and new values inserted after them, in list order.
+        /// Making a value the default clears the field's other default flags, so stored values are
+        /// updated first (the default one last) and new values inserted after them, in list order.
         /// </summary>
         private void SaveValues()
         {

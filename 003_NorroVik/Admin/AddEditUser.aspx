@@ -19,7 +19,7 @@
             <asp:CompareValidator ID="_CompValidator" runat="server" ControlToValidate="_txtConfirmPwd" ControlToCompare="_txtInitalPwd" Enabled="false" Text="The passwords differ." /></td></tr>
         <tr><td></td><td><asp:CheckBox ID="_chkActivate" runat="server" Text="Active" /></td></tr>
         <tr><td></td><td><asp:Button ID="_btnResetPassword" runat="server" Text="Reset Password" OnClick="_btnResetPassword_Click" CausesValidation="false" />
-            <asp:Label ID="_lblResetPwd" runat="server" Visible="false" Text="The password is reset to 123." /></td></tr>
+            <asp:Label ID="_lblResetPwd" runat="server" Visible="false" /></td></tr>
     </table>
     <h4>Projects and roles</h4>
     <asp:Label ID="_lblRightDisabled" runat="server" Visible="false" ForeColor="Red" Text="Project and role assignments are not in use. " />

@@ -465,9 +465,10 @@ public partial class Admin_AddEditUser : System.Web.UI.Page
     protected void _btnResetPassword_Click(object sender, EventArgs e)
     {
         // update password
-        if (this.Controller.ResetUserPassword(EditUserID))
+        string strNewPwd;
+        if (this.Controller.ResetUserPassword(EditUserID, out strNewPwd))
         {
-            // On success the label keeps its markup text; only failure replaces it.
+            this._lblResetPwd.Text = "The password is reset to " + strNewPwd + ".";
             this._lblResetPwd.Visible = true;
         }
         else

@@ -133,15 +133,16 @@ namespace BugTracker.Tests.Web
 
             Command(b, "_gridUsers", "Edit", "ulf");
             b.Submit(M + "_btnResetPassword", "Reset Password");
-            Assert.Contains("The password is reset to 123.", b.Html);
+            string reset = Regex.Match(b.Html, "The password is reset to ([^<]+)\\.<").Groups[1].Value;
+            Assert.Contains("Login failed", _site.LogIn("ulf", "123").Html);
             b.Submit(M + "_chkActivate", null, M + "_btnSaveClose", "Save and Close");
-            WebSession refused = _site.LogIn("ulf", "123");
+            WebSession refused = _site.LogIn("ulf", reset);
             Assert.EndsWith("/Login.aspx", refused.Url.AbsolutePath);
             Assert.Contains("Your login ID is deactivated.", refused.Html);
 
             Command(b, "_gridUsers", "Edit", "ulf");
             b.Submit(M + "_chkActivate", "on", M + "_btnSaveClose", "Save and Close");
-            Assert.EndsWith("/Bugs.aspx", _site.LogIn("ulf", "123").Url.AbsolutePath);
+            Assert.EndsWith("/Bugs.aspx", _site.LogIn("ulf", reset).Url.AbsolutePath);
 
             Command(b, "_gridUsers", "Delete", "ulf");
             Assert.DoesNotContain(_da.GetAllUsers().Cast<User>(), u => u.LoginName == "ulf");

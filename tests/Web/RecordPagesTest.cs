@@ -129,6 +129,12 @@ namespace BugTracker.Tests.Web
             Form.Post(browser, "ctl00$Main$name", "Quux" + kind, assigned, "4", assigned, "5", "ctl00$Main$btnSaveClose", "Save");
             Search(browser, "Quux" + kind);
             string id = Ids(browser, kind).Single();
+            // The new record names the user who added it as its modifier.
+            var db = new OleDatabase();
+            db.AccessConnect(_site.Database);
+            Assert.Equal(user, db.CreateTxtCommand("select u.LoginName from " + kind
+                + " r inner join [User] u on r.ModByUserId = u.ID where r.ID = " + id).ExecuteScalar());
+            db.Disconnect();
 
             browser.Get("AddEdit" + kind + ".aspx?id=" + id);
             Assert.Equal(new[] { "2", "3", "4*", "5*" }, Form.Options(browser.Html, assigned));

@@ -275,7 +275,7 @@ namespace MiveRa.BLL
 						break;
 					case EnumDataType.DateTime:
 						DateTime dateTime = (DateTime)_value;
-						strDispValue = Date.ToString(dateTime) + 
+						strDispValue = Date.ToString(dateTime) + " " +
 										Time.ToString( dateTime.TimeOfDay) ;
 						break;
 					case EnumDataType.Duration:
@@ -385,7 +385,7 @@ namespace MiveRa.BLL
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode ();
+			return _value.GetHashCode ();
 		}
 		
 		private EnumDataType _dataType;

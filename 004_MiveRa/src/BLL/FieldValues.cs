@@ -26,7 +26,7 @@ namespace MiveRa.BLL
 
         public void AddValue(int metaId, FieldValue v)
         {
-            _valuesMap.Add(metaId, v);
+            _valuesMap[(long)metaId] = v;
         }
 
         public FieldValue this[MetaData meta]
@@ -104,7 +104,7 @@ namespace MiveRa.BLL
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return _valuesMap.GetEnumerator();
+            return GetEnumerator();
         }
 
         #endregion

@@ -81,8 +81,8 @@ namespace MiveRa.BLL
 			switch (list)
 			{
 				case EnumListType.Bug:
-					// The list-level edit flag is the OR of its fields. It is set only here, so
-					// later SetRight or SetAll calls do not update BugEdit, FeatureEdit or
+					// The list-level edit flag is the OR of its fields. It is set here and by
+					// SetAll; later SetRight calls do not update BugEdit, FeatureEdit or
 					// TaskEdit.
 					_bBugEdit |= enable;
 					break;
@@ -306,11 +306,12 @@ namespace MiveRa.BLL
 		}
 
 		/// <summary>
-		/// Sets every fixed flag and every registered field. The derived BugEdit, FeatureEdit and
-		/// TaskEdit flags are not changed.
+		/// Sets every fixed flag and every registered field, and with them the derived BugEdit,
+		/// FeatureEdit and TaskEdit flags.
 		/// </summary>
 		public void SetAll(bool b)
 		{
+			_bBugEdit = _bFeatureEdit = _bTaskEdit = b;
 			_bBugAdd =_bBugDelete =_bBugRead = _bBugAttachment = b;
 			_bFeatureAdd = _bFeatureDelete = _bFeatureAttachment = _bFeatureRead = b;
 			_bTaskAdd = _bTaskDelete = _bTaskRead = _bTaskAttachment = b;

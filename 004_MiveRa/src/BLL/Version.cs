@@ -29,8 +29,8 @@ namespace MiveRa.BLL
 
         public override bool Equals(object obj)
         {
-            Version v = (Version)obj;
-            return this.ID == v.ID;
+            Version v = obj as Version;
+            return v != null && this.ID == v.ID;
         }
 
         public override int GetHashCode()

@@ -80,15 +80,19 @@ namespace MiveRa.Controller
 
 		#region ResetUserPassword(long UserID)
 		/// <summary>
-		/// Reset the password of the specified user. The default password is 123
+		/// Reset the password of the specified user to a new random password
 		/// </summary>
 		/// <param name="UserID">The user id</param>
+		/// <param name="strNewPwd">The new password, to be given to the user</param>
 		/// <returns>True if completes successfully</returns>
-		public bool ResetUserPassword(long UserID)
+		public bool ResetUserPassword(long UserID, out string strNewPwd)
 		{
-            // Resets to a fixed literal, so every reset account ends up with the same password
-            // until its user changes it.
-            return _da.UpdatePassword(UserID, "123");
+            // Each reset gets its own random password, so no two reset accounts share one.
+            byte[] data = new byte[6];
+            using (System.Security.Cryptography.RandomNumberGenerator rng = System.Security.Cryptography.RandomNumberGenerator.Create())
+                rng.GetBytes(data);
+            strNewPwd = Convert.ToBase64String(data);
+            return _da.UpdatePassword(UserID, strNewPwd);
 		}
 		#endregion
 

@@ -44,7 +44,7 @@ namespace MiveRa.Controller {
 				return false;
 			}
 
-			b.ModifiedBy = new IDName(_da.UnknownUserId, "");
+			b.ModifiedBy = UserState.CurUser.AsIdName();
 			return _da.InsertBug(b);
 		}
 

@@ -76,8 +76,12 @@ namespace MiveRa.Controller
 
         public void SetUserState(User curUser)
         {
+            // A refused user is taken out of the session again (GetLoginUser stored it).
             if (!curUser.Active)
+            {
+                _UserState.CurUser = null;
                 throw new BLLException("Your login ID is deactivated.<br>Contact your admin to re-activate it.");
+            }
 
             bool bRightEnabled = this._da.RightsEnabled;
 
@@ -94,7 +98,10 @@ namespace MiveRa.Controller
             if (prjs.Count == 0)
             {
                 if (bRightEnabled && !curUser.IsAdmin)
+                {
+                    _UserState.CurUser = null;
                     throw new BLLException("You do NOT have any project assigned, please contact your admin to assign a project for you.");
+                }
             }
 
             // Get version and right for each project.

@@ -62,6 +62,10 @@ namespace MiveRa.Controller
 
         public bool AssignTaskToUser(Task t, long[] ids, bool bAutoAssign)
         {
+            MetaData md = MetaDatas.GetByFieldName(MetaData.TASK_ASSIGNED_TO_FLD);
+            if (!(UserState.GetProjectRight(t.ForProject.ID)[md.ID] || bAutoAssign))
+                return false;
+
             return (_da.AssignTaskToUser(t.ID, ids));
         }
 

@@ -96,7 +96,7 @@ namespace MiveRa.DAL
 
 				// A batch separator must sit alone on its line in all lower or all upper case. Any
 				// other casing is appended to the batch as SQL. Text after the last separator is
-				// never executed.
+				// run as the last batch.
 				if(str == "go" || str == "GO")
 				{
 					this.Exec(block);
@@ -110,6 +110,7 @@ namespace MiveRa.DAL
 				}
 
 			}
+			this.Exec(block);
 		}
 
 		public void Finish()

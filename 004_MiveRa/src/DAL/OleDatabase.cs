@@ -242,9 +242,8 @@ namespace MiveRa.DAL
 
         public long GetInt64(IDataReader dr, int i)
         {
-            // Reads the column as a 32-bit value and widens it to long, which matches the Integer
-            // parameters above.
-            return dr.GetInt32(i);
+            // Reads any integer column (Jet's Short, Long or a 64-bit value) as long.
+            return Convert.ToInt64(dr.GetValue(i));
         }
     }
 }

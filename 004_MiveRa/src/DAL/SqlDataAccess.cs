@@ -2241,10 +2241,11 @@ namespace MiveRa.DAL
                 IDbCommand cmd = _db.CreateTxtCommand(strSql);
                 cmd.Transaction = trans;
 				ret = cmd.ExecuteNonQuery();
-				trans.Commit();
                 
                 cmd = _db.CreateTxtCommand("select @@IDENTITY");
+                cmd.Transaction = trans;
                 feature.ID = Convert.ToInt64(cmd.ExecuteScalar());
+				trans.Commit();
             }
 			catch (Exception e)
 			{
@@ -3374,9 +3375,12 @@ namespace MiveRa.DAL
 			{
                 tran = _db.Connection.BeginTransaction();
 
-				// The default flags are cleared on every update, even when isDefault is false, so
-				// clearing the flag on the default value leaves the field with no default.
-				ResetDefaultFlagForListValues(MetaDataId, tran);
+				// Only one value per field should be the default, so the flags are cleared when
+				// this value becomes the default; the update below sets this value's own flag.
+				if (isDefault)
+				{
+					ResetDefaultFlagForListValues(MetaDataId, tran);
+				}
 
 				strSql = "spUpdMetaDataListValue";
 				IDbCommand cmd = _db.CreateSpCommand(strSql);

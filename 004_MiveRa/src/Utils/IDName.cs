@@ -49,7 +49,7 @@ namespace MiveRa.Utils
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ID.GetHashCode();
         }
 
         public int CompareTo(IDName other)

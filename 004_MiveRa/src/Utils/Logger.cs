@@ -38,14 +38,18 @@ namespace MiveRa.Utils {
 		}
 
 		public void Log(LogLevel level, string strMsg) {
-			this._Log(level, strMsg);
-			this._sw.Flush();
+			lock (this) {
+				this._Log(level, strMsg);
+				this._sw.Flush();
+			}
 		}
 
 		public void Log(LogLevel level, string strMsg, Exception e) {
-			_Log(level, strMsg);
-			_LogException(e);
-			this._sw.Flush();
+			lock (this) {
+				_Log(level, strMsg);
+				_LogException(e);
+				this._sw.Flush();
+			}
 		}
 
 		public void Trace(string strMsg) {
