@@ -116,7 +116,7 @@ namespace BugTracker.Tests.Web
             WebSession b = _site.LogIn("Admin", SiteFixture.AdminPassword);
             b.Get("Admin/Users.aspx");
             b.Submit(M + "_btnAdd", "Add New User");
-            b.Submit(M + "_txtLoginName", "ulf", M + "_txtUserName", "Ulf", M + "_txtInitalPwd", "pw1",
+            b.Submit(M + "_txtLoginName", "ulf", M + "_txtUserName", "Ulf & Co", M + "_txtInitalPwd", "pw1",
                 M + "_txtConfirmPwd", "pw1", M + "_btnSaveClose", "Save and Close");
             Assert.EndsWith("/Admin/Users.aspx", b.Url.AbsolutePath);
             b.Submit(M + "_btnAdd", "Add New User");
@@ -129,7 +129,9 @@ namespace BugTracker.Tests.Web
             Command(b, "_gridUsers", "Edit", "ulf");
             b.Submit(M + "_txtEmail", "ulf@example.org", M + "_btnSaveClose", "Save and Close");
             Assert.Contains(">ulf@example.org<", b.Html);
-            Assert.EndsWith("/Bugs.aspx", _site.LogIn("ulf", "pw1").Url.AbsolutePath);
+            WebSession ulf = _site.LogIn("ulf", "pw1");
+            Assert.EndsWith("/Bugs.aspx", ulf.Url.AbsolutePath);
+            Assert.Contains(">Ulf &amp; Co</span>", ulf.Html);
 
             Command(b, "_gridUsers", "Edit", "ulf");
             b.Submit(M + "_btnResetPassword", "Reset Password");
@@ -145,6 +147,11 @@ namespace BugTracker.Tests.Web
 
             Command(b, "_gridUsers", "Delete", "ulf");
             Assert.DoesNotContain(_da.GetAllUsers().Cast<User>(), u => u.LoginName == "ulf");
+            // A browser that returns with the deleted user's login cookie is logged out.
+            var back = new WebSession(_site.BaseUri);
+            back.Cookies.Add(_site.BaseUri, ulf.Cookies.GetCookies(_site.BaseUri)[".IXRELORWEBBASEBUGTRACKER"]);
+            back.Get("");
+            Assert.EndsWith("/Login.aspx", back.Url.AbsolutePath);
         }
 
         [Fact]

@@ -54,6 +54,15 @@ namespace BugTracker.Tests.Web
             Assert.Equal(HttpStatusCode.OK, browser.Get(""));
             Assert.EndsWith("/Admin/Projects.aspx", browser.Url.AbsolutePath);
             Assert.Contains("Admin", browser.Html);
+
+            // A damaged login cookie leaves the returning browser logged out, free to log in.
+            Cookie login = before.Cookies.GetCookies(_site.BaseUri)[".IXRELORWEBBASEBUGTRACKER"];
+            browser = new WebSession(_site.BaseUri);
+            browser.Cookies.Add(_site.BaseUri, new Cookie(login.Name, "AAAAAAAA" + login.Value.Substring(8)));
+            Assert.Equal(HttpStatusCode.OK, browser.Get(""));
+            Assert.EndsWith("/Login.aspx", browser.Url.AbsolutePath);
+            browser.Submit("txtUserName", "Admin", "txtPassword", SiteFixture.AdminPassword, "btnLogin", "Login");
+            Assert.EndsWith("/Admin/Projects.aspx", browser.Url.AbsolutePath);
         }
 
         [Fact]

@@ -8,6 +8,10 @@ using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
 using BugTracker.Tests.Access;
+using MiveRa;
+using MiveRa.BLL;
+using MiveRa.DAL;
+using MiveRa.UI;
 using Xunit;
 
 namespace BugTracker.Tests.Web
@@ -33,6 +37,11 @@ namespace BugTracker.Tests.Web
             Directory.CreateDirectory(Path.GetDirectoryName(Database));
             File.Delete(Database);
             AccessDb.Create(Database, AdminPassword, true);
+            // A whole number field of bugs, added the Admin tool's way before the site reads the fields.
+            IDataAccess da = AccessDb.Open(Database);
+            var units = new MetaData(EnumListType.Bug) { FieldName = "Units", DisplayName = "Units", DataType = EnumDataType.Int, Customizable = true, Width = 100 };
+            da.InsertMetaData(units, da.GetMetaDatasFromDB(EnumListType.Bug).Second[0].GroupId);
+            da.Disconnect();
 
             var start = new ProcessStartInfo(Path.Combine(site, "start-site"))
             { UseShellExecute = false, RedirectStandardOutput = true };

@@ -89,6 +89,12 @@ namespace BugTracker.Tests.Web
             Assert.Contains("cannot add project", alice.Html);
             Assert.Contains("an exception is thrown", alice.Html);
             Assert.DoesNotContain("duration control", alice.Html);
+
+            // A date and time field gets its date and time boxes.
+            alice.Get("Filters.aspx?lt=1");
+            Post(alice, "btnAdd", "Add New Filter");
+            Choose(alice, "_dropFldName", "Reported Date");
+            Assert.Matches("name=\"[^\"]*\\$_DateTime\\$[^\"]*\\$TimeTxt\"", alice.Html);
         }
 
         [Fact]
@@ -177,6 +183,18 @@ namespace BugTracker.Tests.Web
             Assert.Matches("Estimate Time[\\s\\S]*Description[\\s\\S]*Actual Time", carol.Html);
             Assert.Contains("width:240px;", carol.Html);
             Assert.Contains("this happens after user login", carol.Html);
+
+            // Bob's task list begins with Assigned To, a column that the list rows leave empty.
+            WebSession bob = _site.LogIn("Bob");
+            bob.Get("SelColumns.aspx");
+            Choose(bob, "_dropListType", "Task");
+            Post(bob, "_btnAdd", "Add", "_dropAvailableColumns", Option(bob, "_dropAvailableColumns", "Assigned To"));
+            string grid = Regex.Match(bob.Html, "__doPostBack\\(&#39;([^&]*_gridVisibleColumns)&#39;").Groups[1].Value;
+            for (int row = Regex.Matches(bob.Html, "&#39;Up\\$").Count - 1; row > 0; row--)
+                Form.Post(bob, "__EVENTTARGET", grid, "__EVENTARGUMENT", "Up$" + row);
+            Post(bob, "_btnSave", "Save");
+            bob.Get("Tasks.aspx");
+            Assert.Matches(">Assigned To<[\\s\\S]*Finish Unit test plan", bob.Html);
         }
 
         [Fact]

@@ -36,17 +36,31 @@ namespace NorroVik {
 			AspUserState state = new AspUserState(new System.Web.UI.Page());
 			if (tktCookie != null)
 			{
-				// Decrypt throws on a damaged or foreign value, and the exception is not caught
-				// here.
-				FormsAuthenticationTicket ticket = FormsAuthentication.Decrypt(tktCookie.Value);
+				// Decrypt throws on a damaged or foreign value, or gives null: the user is then
+				// logged out, and the cookie dropped, since SecureModule wants a user wherever it is.
+				FormsAuthenticationTicket ticket = null;
+				try
+				{
+					ticket = FormsAuthentication.Decrypt(tktCookie.Value);
+				}
+				catch (Exception)
+				{
+				}
+				if (ticket == null)
+				{
+					FormsAuthentication.SignOut();
+					Context.Request.Cookies.Remove(tktCookie.Name);
+					return;
+				}
 				String strLoginName = ticket.Name;
 				LoginController login = new LoginController();
 				login.Init(state, Utils.Settings);
 				User user = login.GetLoginUser(strLoginName);
-				// Unknown login name: the session stays without a user, tabs or allowed pages, so
-				// SecureModule will refuse every .aspx page for it.
+				// Unknown login name (a deleted user): logged out the same way.
 				if (user == null)
 				{
+					FormsAuthentication.SignOut();
+					Context.Request.Cookies.Remove(tktCookie.Name);
 					return;
 				}
 				string strCode = login.GetLoginUserRegCode();

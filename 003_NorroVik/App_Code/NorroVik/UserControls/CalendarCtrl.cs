@@ -42,8 +42,9 @@ namespace NorroVik.UserControls
 			set 
 			{ 
 				// Leaves 30 pixels for the calendar image; a width of 150 gives a 120 pixel text
-				// box. The unit type is ignored.
-				SetTextBoxWidth((int)(value.Value - 30));
+				// box. The unit type is ignored; with 30 or less the box keeps its own width.
+				if (value.Value > 30)
+					SetTextBoxWidth((int)(value.Value - 30));
 				base.Width = value;
 			}
 		}
@@ -124,9 +125,11 @@ namespace NorroVik.UserControls
 			// Accepts month/day/year with one- or two-digit month and day and a four-digit year,
 			// such as 3/7/2024; ranges are checked per part only, so 2/31/2024 passes.
 			_Validator.ValidationExpression = @"^(([1-9])|(0[1-9])|(1[0-2]))/(([1-9])|(0[1-9])|(1[0-9])|(2[0-9])|(3[0-1]))/(\d{4})$";
-			// The validator is set up but never added to Controls here.
 			_Validator.ControlToValidate = _txtCalendar.ID;
 			_Validator.Display = ValidatorDisplay.Dynamic;
+			// The expression checks month/day/year dates only, so other date formats go unchecked.
+			if (strFormat == "MM/dd/yyyy")
+				Controls.Add(_Validator);
 			base.CreateChildControls();
 		}
 	}

@@ -514,9 +514,9 @@ namespace NorroVik.UserControls
                         if (cell.Controls.Count > 0)
                         {
                             // The first data column is a HyperLinkColumn, so its cell holds a
-                            // HyperLink. A null value here throws, unlike the other columns.
+                            // HyperLink. A null value gives an empty text, as in the other columns.
                             HyperLink hyper = (HyperLink)cell.Controls[0];
-                            hyper.Text = HttpUtility.HtmlEncode(record.Values[meta].ToString());
+                            hyper.Text = HttpUtility.HtmlEncode(Convert.ToString(record.Values[meta]));
                         }
                         else
                         {

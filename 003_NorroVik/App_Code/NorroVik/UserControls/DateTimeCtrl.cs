@@ -61,11 +61,14 @@ namespace NorroVik.UserControls
 		{
 			Unit cellWidth = Width;
 			// 20 pixels go to the two icons; a width of 300 gives 280, so 142 for the calendar and
-			// 98 for the time picker.
+			// 98 for the time picker. Without a width, or with 20 or less, the boxes keep their own.
 			int iTotalWidth = (int)cellWidth.Value - 20;
 
-			_calendar.Width = Unit.Pixel((int)(0.51 * iTotalWidth));
-			_timePicker.Width = Unit.Pixel((int)(0.35 * iTotalWidth));
+			if (iTotalWidth > 0)
+			{
+				_calendar.Width = Unit.Pixel((int)(0.51 * iTotalWidth));
+				_timePicker.Width = Unit.Pixel((int)(0.35 * iTotalWidth));
+			}
 
 			Controls.Add(_calendar);
 			Controls.Add(_timePicker);

@@ -182,6 +182,7 @@ namespace NorroVik.UserControls
 		{
 			HttpPostedFile file ;  
 
+			_lblUploadError.Visible = false ;
 			file = _FileUpload.PostedFile; 
 
 			if (file == null)
@@ -233,9 +234,15 @@ namespace NorroVik.UserControls
 			IDataAccess myda = DataAccessFactory.CreateDataAccess() ;
 
 			// get attachment data
-			byte [] data = myda.GetAttachmentData(nAttachID) ; 
-
-			myda.Disconnect() ;
+			byte [] data ;
+			try
+			{
+				data = myda.GetAttachmentData(nAttachID) ; 
+			}
+			finally
+			{
+				myda.Disconnect() ;
+			}
 			 
 			// unzip data
 			MiveRa.Zipper.ZipFile zf = new MiveRa.Zipper.ZipFile() ; 
@@ -374,6 +381,8 @@ namespace NorroVik.UserControls
 			if( e.Item.DataItem is Attachment )
 			{ 
 				Attachment att = (Attachment)e.Item.DataItem ; 
+				// The file name column writes its text as is: encoded here.
+				e.Item.Cells[0].Text = HttpUtility.HtmlEncode(att.FileName) ;
 				
 				if( att.ID == 0  ) // not save attachment 
 				{

@@ -187,9 +187,12 @@ namespace NorroVik.UserControls
         private void setLable(MiveRa.BLL.MetaData meta)
         {
             _meta = meta;
-            _fieldName = new Label();
-            _fieldName.Text = meta.DisplayName;
-            this.Controls.Add(_fieldName);
+            if (_fieldName == null)
+            {
+                _fieldName = new Label();
+                this.Controls.Add(_fieldName);
+            }
+            _fieldName.Text = HttpUtility.HtmlEncode(meta.DisplayName);
         }
 
         public FieldValue GetValue()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Web;
 using System.Web.UI.WebControls;
 
 using MiveRa;
@@ -83,7 +84,7 @@ namespace NorroVik.UserControls
 
             Label lab = new Label();
             row.CssClass = _TitleCssClass;
-            lab.Text = group.GroupName;
+            lab.Text = HttpUtility.HtmlEncode(group.GroupName);
             cell.Controls.Add(lab);
             row.Cells.Add(cell);
 
@@ -102,7 +103,7 @@ namespace NorroVik.UserControls
             // Hashtable.Add throws if the same MetaData is added twice, so each field may appear
             // only once per group.
             _CtrlMap.Add(meta, ctrl);
-            // Only Decimal and Integer fields get a validator; null means no validation.
+            // Only Int and BigInt fields get a validator; null means no validation.
             BaseValidator validator = CreateValidator(meta);
             AddControl(ctrl, validator);
             return ctrl;
@@ -161,12 +162,24 @@ namespace NorroVik.UserControls
             // create the validator
             if (meta.DataType == EnumDataType.Int)
             {
+                RangeValidator rv = new RangeValidator();
+                rv.Text = "Invalid Number";
+                rv.ErrorMessage = "Please enter a valid number.";
+                // Whole numbers, signed, that fit an int.
+                // An empty box passes, because a RangeValidator skips empty input.
+                rv.Type = ValidationDataType.Integer;
+                rv.MinimumValue = int.MinValue.ToString();
+                rv.MaximumValue = int.MaxValue.ToString();
+                rv.SetFocusOnError = true;
+                return rv;
+            }
+            if (meta.DataType == EnumDataType.BigInt)
+            {
                 RegularExpressionValidator rv = new RegularExpressionValidator();
                 rv.Text = "Invalid Number";
                 rv.ErrorMessage = "Please enter a valid number.";
-                // Matches digits only, so signs fail.
-                // An empty box passes, because a RegularExpressionValidator skips empty input.
-                rv.ValidationExpression = "\\d*";
+                // Whole numbers, signed, of up to 18 digits, which always fit a long.
+                rv.ValidationExpression = "-?\\d{1,18}";
                 rv.SetFocusOnError = true;
                 return rv;
             }
@@ -192,7 +205,7 @@ namespace NorroVik.UserControls
             cell.VerticalAlign = VerticalAlign.Top;
 
             Label lab = new Label();
-            lab.Text = meta.DisplayName;
+            lab.Text = HttpUtility.HtmlEncode(meta.DisplayName);
             cell.Controls.Add(lab);
             row.Cells.Add(cell);
 

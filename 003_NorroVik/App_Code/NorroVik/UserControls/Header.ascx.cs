@@ -113,7 +113,7 @@ namespace NorroVik.UserControls
                 AspUserState u = new AspUserState(this.Page);
                 Label l2 = new Label();
                     l2.EnableViewState = false;
-                l2.Text = u.CurUser.UserName;
+                l2.Text = HttpUtility.HtmlEncode(u.CurUser.UserName);
                 l2.Font.Bold = true;
                 mainCell.Controls.Add(l2);
                 mainCell.Controls.Add(new LiteralControl("<br>"));

@@ -82,7 +82,7 @@ namespace NorroVik.UserControls
 				// 
 				// set current pushed project value 
 				//
-				for(int i = 0 ; i < _Projects.Count ; i++)
+				for(int i = 0 ; _Projects != null && i < _Projects.Count ; i++)
 				{
 					if( _nCurPrjID == _Projects[i].ID )
 					{ 

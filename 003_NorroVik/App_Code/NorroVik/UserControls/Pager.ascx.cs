@@ -283,7 +283,7 @@ namespace NorroVik.UserControls
 
 				// fire event when current page changed
 				if(_CurrentPageChanged != null)
-					_CurrentPageChanged(curPage) ; 
+					_CurrentPageChanged(CurrentPage) ; 
 			} 
 			catch (Exception ex) 
 			{
