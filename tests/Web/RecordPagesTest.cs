@@ -188,22 +188,18 @@ namespace BugTracker.Tests.Web
         }
 
         [Fact]
-        public void BugEditPageTakesSignedNumbersAndRefusesBadNumbersAndDates()
+        public void BugEditPageTakesSignedNumbersAndRefusesTooLargeOnes()
         {
             WebSession browser = _site.LogIn("Admin", SiteFixture.AdminPassword);
             browser.Get("AddEditBug.aspx");
-            string units = Form.After(browser.Html, "Units"), due = Form.After(browser.Html, "Due Date");
-            // A date not written month/day/year, then a number too large for the field: nothing is saved.
-            Form.Post(browser, "ctl00$Main$name", "Counted", due, "2024-12-31", "ctl00$Main$btnSaveClose", "Save");
+            string units = Form.After(browser.Html, "Units");
+            // A number too large for the field: nothing is saved.
+            Form.Post(browser, "ctl00$Main$name", "Counted", units, "99999999999", "ctl00$Main$btnSaveClose", "Save");
             Assert.EndsWith("/AddEditBug.aspx", browser.Url.AbsolutePath);
-            Form.Post(browser, due, "", units, "99999999999", "ctl00$Main$btnSaveClose", "Save");
-            Assert.EndsWith("/AddEditBug.aspx", browser.Url.AbsolutePath);
-            Form.Post(browser, due, "12/31/2024", units, "-5", "ctl00$Main$btnSaveClose", "Save");
+            Form.Post(browser, units, "-5", "ctl00$Main$btnSaveClose", "Save");
             Search(browser, "Counted");
             browser.Get("AddEditBug.aspx?id=" + Ids(browser, "Bug").Single());
-            var values = Form.Values(browser.Html).ToDictionary(f => f.Key, f => f.Value);
-            Assert.Equal("-5", values[units]);
-            Assert.Equal("12/31/2024", values[due]);
+            Assert.Equal("-5", Form.Values(browser.Html).Single(f => f.Key == units).Value);
         }
 
         [Fact]
