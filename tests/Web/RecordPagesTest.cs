@@ -194,6 +194,21 @@ namespace BugTracker.Tests.Web
         }
 
         [Fact]
+        public void BugEditPageTakesSignedNumbersAndRefusesTooLargeOnes()
+        {
+            WebSession browser = _site.LogIn("Admin", SiteFixture.AdminPassword);
+            browser.Get("AddEditBug.aspx");
+            string units = Form.After(browser.Html, "Units");
+            // A number too large for the field: nothing is saved.
+            Form.Post(browser, "ctl00$Main$name", "Counted", units, "99999999999", "ctl00$Main$btnSaveClose", "Save");
+            Assert.EndsWith("/AddEditBug.aspx", browser.Url.AbsolutePath);
+            Form.Post(browser, units, "-5", "ctl00$Main$btnSaveClose", "Save");
+            Search(browser, "Counted");
+            browser.Get("AddEditBug.aspx?id=" + Ids(browser, "Bug").Single());
+            Assert.Equal("-5", Form.Values(browser.Html).Single(f => f.Key == units).Value);
+        }
+
+        [Fact]
         public void TrialCapRefusesInsertsAboveThirtyBugs()
         {
             IDataAccess da = AccessDb.Open(_site.Database);
