@@ -104,6 +104,10 @@ public partial class AddEditBug : System.Web.UI.Page, IFieldValueGroupPopulater
             if (bug != null)
             {
                 SetControlValueByBug(bug);
+                if (!Controller.HasAccessToProject(bug.ReportedInPrj.ID))
+                {
+                    return;
+                }
             }
         }
         EnableControlByRightAndMode();
@@ -115,8 +119,8 @@ public partial class AddEditBug : System.Web.UI.Page, IFieldValueGroupPopulater
         if (!controller.HasAccessToProject(bug.ReportedInPrj.ID))
         {//do not have right to add or edit the bug
 
-            btnSaveAdd.Enabled = false;
-            btnSaveClose.Enabled = false;
+            btnSaveAdd.Enabled = btnSaveAdd1.Enabled = false;
+            btnSaveClose.Enabled = btnSaveClose1.Enabled = false;
 
             return;
         }
@@ -155,7 +159,7 @@ public partial class AddEditBug : System.Web.UI.Page, IFieldValueGroupPopulater
         _groupTable.SetDropListValues(MetaData.BUG_STATUS_FLD, workflows, bug.Status);
 
         controller.UserState.GetProjectRight(bug.ReportedInPrj.ID);
-        long projectID = controller.UserState.CurProjectID;
+        long projectID = bug.ReportedInPrj.ID;
         IDNames users = controller.GetUsersInProject(projectID);
         IDName usr = new IDName(controller.UserState.CurUser.ID, controller.UserState.CurUser.UserName);
 
@@ -231,8 +235,8 @@ public partial class AddEditBug : System.Web.UI.Page, IFieldValueGroupPopulater
         MetaDatas metas = Controller.MetaDatas;
         //add  new bug
         btnSaveAdd.Enabled = btnSaveAdd1.Enabled = right.BugAdd;
-        //edit bug 
-        btnSaveClose.Enabled = btnSaveClose1.Enabled = right.BugEdit;
+        //save and close: adds a new bug, or edits this one
+        btnSaveClose.Enabled = btnSaveClose1.Enabled = EditMode ? right.BugEdit : right.BugAdd;
         // set control by right
         FieldValueCtrl ctrl = _groupTable.GetFieldValueCtrl(MetaData.BUG_STATUS_FLD);
         ctrl.Enabled = right[metas.GetByFieldName(MetaData.BUG_STATUS_FLD).ID];
@@ -287,6 +291,11 @@ public partial class AddEditBug : System.Web.UI.Page, IFieldValueGroupPopulater
         else
         {
             bug.ID = Convert.ToInt64(Request.QueryString["id"]);
+            Bug existing = Controller.GetBug(bug.ID);
+            if (existing == null || !Controller.HasAccessToProject(existing.ReportedInPrj.ID))
+            {
+                return;
+            }
             Controller.SaveBug(bug);
         }
         if (bug.ID > 0)

@@ -107,6 +107,8 @@ namespace NorroVik.Web
 				if (feature != null)
 				{
 					SetControlValueByFeature(feature);
+					if (!Controller.HasAccessToProject(feature.RequestedInPrj.ID))
+						return;
 				}
 			}
 			EnableControlByRightAndMode();
@@ -117,8 +119,8 @@ namespace NorroVik.Web
 			MetaDatas metaDatas = Controller.MetaDatas;
 			if (!Controller.HasAccessToProject(feature.RequestedInPrj.ID))
 			{
-				btnSaveAdd.Enabled = false;
-				btnSaveClose.Enabled = false;
+				btnSaveAdd.Enabled = btnSaveAdd1.Enabled = false;
+				btnSaveClose.Enabled = btnSaveClose1.Enabled = false;
 				return;
 			}
 			InitProjectCategoryDropListByProjectID(feature.RequestedInPrj.ID);
@@ -146,7 +148,7 @@ namespace NorroVik.Web
 
 			Controller.UserState.GetProjectRight(feature.RequestedInPrj.ID);
 			IDName curUser = new IDName(Controller.UserState.CurUser.ID, Controller.UserState.CurUser.UserName);
-			long nPrjID = Controller.UserState.CurProjectID;
+			long nPrjID = feature.RequestedInPrj.ID;
 			IDNames users = Controller.GetUsersInProject(nPrjID);
 		
 			_groupTable.SetSelectedValue(MetaData.FEATURE_REQUEST_IN_PRJ_FLD, feature.RequestedInPrj);
@@ -296,7 +298,7 @@ namespace NorroVik.Web
 			MetaDatas metaDatas = Controller.MetaDatas;
 
 			btnSaveAdd.Enabled = btnSaveAdd1.Enabled = right.FeatureAdd;
-			btnSaveClose.Enabled = btnSaveClose1.Enabled = right.FeatureEdit;
+			btnSaveClose.Enabled = btnSaveClose1.Enabled = EditMode ? right.FeatureEdit : right.FeatureAdd;
 
 			FieldValueCtrl valueCtrl = null;
 			valueCtrl = _groupTable.GetFieldValueCtrl(MetaData.FEATURE_STATUS_FLD);

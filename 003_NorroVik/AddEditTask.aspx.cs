@@ -95,6 +95,8 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 			if (t != null)
 			{
 				SetControlValueByTask(t);
+				if (!Controller.HasAccessToProject(t.ForProject.ID))
+					return;
 			}
 
 		}
@@ -114,8 +116,8 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 		//get the right for the project of the bug.
 		if (!c.HasAccessToProject(t.ForProject.ID))
 		{
-			btnSaveAdd.Enabled = false;
-			btnSaveClose.Enabled = false;
+			btnSaveAdd.Enabled = btnSaveAdd1.Enabled = false;
+			btnSaveClose.Enabled = btnSaveClose1.Enabled = false;
 			return;
 		}
 
@@ -139,8 +141,8 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 		c.UserState.GetProjectRight(t.ForProject.ID);
 		
 		IDName curUser = new IDName(c.UserState.CurUser.ID, c.UserState.CurUser.UserName);
-		long nCurProjID = c.UserState.CurProjectID;
-		// Users come from the session's current project, which may differ from the task's project.
+		long nCurProjID = t.ForProject.ID;
+		// Users come from the task's project, which may differ from the session's current project.
 		IDNames users = c.GetUsersInProject(nCurProjID);
 		
 		//projectID
@@ -209,9 +211,9 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 		
 		//submit button
 		btnSaveAdd.Enabled = btnSaveAdd1.Enabled = rt.TaskAdd;
-		// Save-and-add needs the TaskAdd right; save-and-close needs TaskEdit, in both new and
-		// edit mode.
-		btnSaveClose.Enabled = btnSaveClose1.Enabled = rt.TaskEdit;
+		// Save-and-add needs the TaskAdd right; save-and-close saves the task, so it needs TaskAdd
+		// in new mode and TaskEdit in edit mode.
+		btnSaveClose.Enabled = btnSaveClose1.Enabled = EditMode ? rt.TaskEdit : rt.TaskAdd;
 		
 		{
 			//status

@@ -149,42 +149,135 @@ namespace BugTracker.Tests.Web
         }
 
         [Fact]
-        public void EditPagesKeepResolverCategoryOfOtherProjectAndDescription()
+        public void EditPagesKeepResolverCategoryOfOtherProjectAndDescriptionAndOfferItsMembers()
         {
-            // A bug and a feature added in the other project, category Network.
+            // A bug, a feature and a task added in the other project, category Network; Erin, a
+            // member of that project only, with rights and project assignments on.
             WebSession browser = _site.LogIn("Admin", SiteFixture.AdminPassword);
             browser.Get("Bugs.aspx");
             string[] projects = Form.Options(browser.Html, "ctl00$_Projects$dropProjects");
-            PostBack(browser, "ctl00$_Projects$dropProjects", "ctl00$_Projects$dropProjects", projects.Last(o => !o.EndsWith("*")));
-            var ids = new System.Collections.Generic.Dictionary<string, string>();
-            string network = null;
-            foreach (string kind in new[] { "Bug", "Feature" })
+            string other = projects.Last(o => !o.EndsWith("*"));
+            IDataAccess da = AccessDb.Open(_site.Database);
+            var erin = new User { LoginName = "Erin", UserName = "Erin" };
+            da.InsertUser(erin);
+            da.AssignUserToProjects(erin.ID, new[] { long.Parse(other) }, new[] { da.GetAllRoles()[0].ID });
+            da.RightsEnabled = true;
+            try
             {
-                browser.Get("AddEdit" + kind + ".aspx");
-                network = Regex.Match(browser.Html, "value=\"(\\d+)\">Network<").Groups[1].Value;
-                Form.Post(browser, "ctl00$Main$name", "Kept" + kind, Form.After(browser.Html, "Category"), network,
-                    "ctl00$Main$description", "Typed text", "ctl00$Main$btnSaveClose", "Save");
-                Search(browser, "Kept" + kind);
-                ids[kind] = Ids(browser, kind).Single();
-            }
-            PostBack(browser, "ctl00$_Projects$dropProjects", "ctl00$_Projects$dropProjects", projects.First(o => o.EndsWith("*")).TrimEnd('*'));
-            // Carol resolves the bug Admin reported; then each is saved unchanged twice.
-            browser.Get("AddEditBug.aspx?id=" + ids["Bug"]);
-            string resolver = Form.After(browser.Html, "Resolved By");
-            string carol = Regex.Match(browser.Html, "value=\"(\\d+)\">Carol<").Groups[1].Value;
-            Form.Post(browser, resolver, carol, "ctl00$Main$btnSaveClose", "Save");
-            foreach (string kind in new[] { "Feature", "Bug" })
-            {
-                for (int save = 0; save < 3; save++)
+                PostBack(browser, "ctl00$_Projects$dropProjects", "ctl00$_Projects$dropProjects", other);
+                var ids = new System.Collections.Generic.Dictionary<string, string>();
+                string network = null;
+                foreach (string kind in new[] { "Bug", "Feature", "Task" })
                 {
-                    browser.Get("AddEdit" + kind + ".aspx?id=" + ids[kind]);
-                    if (save < 2)
-                        Form.Post(browser, "ctl00$Main$btnSaveClose", "Save");
+                    browser.Get("AddEdit" + kind + ".aspx");
+                    network = Regex.Match(browser.Html, "value=\"(\\d+)\">Network<").Groups[1].Value;
+                    Form.Post(browser, "ctl00$Main$name", "Kept" + kind, Form.After(browser.Html, "Category"), network,
+                        "ctl00$Main$description", "Typed text", "ctl00$Main$btnSaveClose", "Save");
+                    Search(browser, "Kept" + kind);
+                    ids[kind] = Ids(browser, kind).Single();
                 }
-                Assert.Contains(network + "*", Form.Options(browser.Html, Form.After(browser.Html, "Category")));
-                Assert.Equal("Typed text", Form.Values(browser.Html).Single(f => f.Key == "ctl00$Main$description").Value);
+                PostBack(browser, "ctl00$_Projects$dropProjects", "ctl00$_Projects$dropProjects", projects.First(o => o.EndsWith("*")).TrimEnd('*'));
+                // Carol resolves the bug Admin reported; then each is saved unchanged twice.
+                browser.Get("AddEditBug.aspx?id=" + ids["Bug"]);
+                string resolver = Form.After(browser.Html, "Resolved By");
+                string carol = Regex.Match(browser.Html, "value=\"(\\d+)\">Carol<").Groups[1].Value;
+                Form.Post(browser, resolver, carol, "ctl00$Main$btnSaveClose", "Save");
+                foreach (string kind in new[] { "Feature", "Task", "Bug" })
+                {
+                    for (int save = 0; save < 3; save++)
+                    {
+                        browser.Get("AddEdit" + kind + ".aspx?id=" + ids[kind]);
+                        if (save < 2)
+                            Form.Post(browser, "ctl00$Main$btnSaveClose", "Save");
+                    }
+                    Assert.Contains(network + "*", Form.Options(browser.Html, Form.After(browser.Html, "Category")));
+                    Assert.Equal("Typed text", Form.Values(browser.Html).Single(f => f.Key == "ctl00$Main$description").Value);
+                    Assert.Contains(erin.ID.ToString(), Form.Options(browser.Html, Form.After(browser.Html, "Assigned To")));
+                }
+                Assert.Contains(carol + "*", Form.Options(browser.Html, resolver));
             }
-            Assert.Contains(carol + "*", Form.Options(browser.Html, resolver));
+            finally
+            {
+                da.RightsEnabled = false;
+                da.DeleteUser(erin.ID);
+                da.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void SaveAndCloseNeedsTheRightOfItsSave()
+        {
+            // With rights on: Alice (QA role) adds and edits records, Bob (Developer role) only
+            // edits them. Save and Close adds on a new record's page and saves an edit on an
+            // existing one's.
+            IDataAccess da = AccessDb.Open(_site.Database);
+            da.RightsEnabled = true;
+            try
+            {
+                WebSession alice = _site.LogIn("Alice", ""), bob = _site.LogIn("Bob", "");
+                foreach (string kind in new[] { "Bug", "Feature", "Task" })
+                {
+                    alice.Get(kind + "s.aspx");
+                    string id = Ids(alice, kind).First();
+                    alice.Get("AddEdit" + kind + ".aspx");
+                    Assert.Equal(new[] { true, true }, SaveAndCloseEnabled(alice));
+                    bob.Get("AddEdit" + kind + ".aspx");
+                    Assert.Equal(new[] { false, false }, SaveAndCloseEnabled(bob));
+                    bob.Get("AddEdit" + kind + ".aspx?id=" + id);
+                    Assert.Equal(new[] { true, true }, SaveAndCloseEnabled(bob));
+                }
+            }
+            finally
+            {
+                da.RightsEnabled = false;
+                da.Disconnect();
+            }
+        }
+
+        static bool[] SaveAndCloseEnabled(WebSession browser)
+        {
+            return Regex.Matches(browser.Html, "<input[^>]*name=\"ctl00\\$Main\\$btnSaveClose1?\"[^>]*>").Cast<Match>()
+                .Select(m => !m.Value.Contains("disabled")).ToArray();
+        }
+
+        [Fact]
+        public void BugMovedToAProjectTheUserIsNotMemberOfIsNotSavedBack()
+        {
+            // Dave, manager in the first project only, has a bug of his open when it is moved to
+            // the other project.
+            IDataAccess da = AccessDb.Open(_site.Database);
+            Projects projects = da.GetAllProjets();
+            var dave = new User { LoginName = "Dave", UserName = "Dave" };
+            da.InsertUser(dave);
+            da.AssignUserToProjects(dave.ID, new[] { projects[0].ID },
+                new[] { da.GetAllRoles().Single(r => r.Name == "Manager Role").ID });
+            da.RightsEnabled = true;
+            long id = 0;
+            try
+            {
+                WebSession browser = _site.LogIn("Dave", "");
+                browser.Get("AddEditBug.aspx");
+                Form.Post(browser, "ctl00$Main$name", "Relocated", "ctl00$Main$btnSaveClose", "Save");
+                Search(browser, "Relocated");
+                id = long.Parse(Ids(browser, "Bug").Single());
+                browser.Get("AddEditBug.aspx?id=" + id);
+                da.GetSystemBugMetaDatas();
+                da.GetMetaDataGroups(EnumListType.Bug);
+                Bug bug = da.GetBugDetail(id);
+                bug.ReportedInPrj.ID = projects[1].ID;
+                da.UpdateBug(bug);
+
+                Form.Post(browser, "ctl00$Main$btnSaveClose", "Save");
+                Assert.Equal(projects[1].ID, da.GetBugDetail(id).ReportedInPrj.ID);
+            }
+            finally
+            {
+                da.RightsEnabled = false;
+                if (id > 0)
+                    da.DeleteBug(id);
+                da.DeleteUser(dave.ID);
+                da.Disconnect();
+            }
         }
 
         [Fact]
