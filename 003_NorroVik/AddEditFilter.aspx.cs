@@ -191,8 +191,8 @@ public partial class AddEditFilter : Page
 
         bool bLocked = fld.IsAssignedTo();
 
-        // In edit mode the saved name, description and flags are reloaded from the filter each
-        // time this runs.
+        // In edit mode the saved name, description and flags are loaded from the filter on the
+        // first request only, so the user's unsaved changes to them survive the postbacks.
         if (IsAdd) // add a new filter
         {
             InitCondGrid();
@@ -200,11 +200,14 @@ public partial class AddEditFilter : Page
         }
         else  // edit an existing filter
         {
-            Filter filter = Controller.GetFilterDetail(FilterID);
-            txtName.Text = filter.Name;
-            _txtDescription.Text = filter.Description;
-            _chkPublic.Checked = filter.Public;
-            _chkDefault.Checked = filter.Default;
+            if (!IsPostBack)
+            {
+                Filter filter = Controller.GetFilterDetail(FilterID);
+                txtName.Text = filter.Name;
+                _txtDescription.Text = filter.Description;
+                _chkPublic.Checked = filter.Public;
+                _chkDefault.Checked = filter.Default;
+            }
             InitCondGrid();
         }
 

@@ -26,8 +26,8 @@ public partial class ConditionCtrl : System.Web.UI.UserControl
     private MetaData _SelFld;
 
     /// <summary>
-    /// The setter copies the fields into a list sorted by MetaDataNameComparator, so the getter's
-    /// cast to MetaDatas does not match that stored list.
+    /// The setter copies the fields into a MetaDatas sorted by MetaDataNameComparator, which the
+    /// getter returns.
     /// </summary>
     public MetaDatas FieldNames
     {
@@ -37,7 +37,7 @@ public partial class ConditionCtrl : System.Web.UI.UserControl
         }
         set
         {
-            List<MetaData> metadatas = new List<MetaData>();
+            MetaDatas metadatas = new MetaDatas();
             foreach (MetaData data in value)
             {
                 metadatas.Add(data);

@@ -50,13 +50,13 @@ public partial class LoginPage : System.Web.UI.Page
 		catch (Exception ex)
 		{
 			ErrorMsg.Visible = true;
-			ErrorMsg.Text = ex.Message;
+			ErrorMsg.Text = HttpUtility.HtmlEncode(ex.Message);
 			// Only one level of inner exception is shown, joined with an HTML line break because
-			// the label renders raw markup.
+			// the label renders raw markup; the messages are encoded as text.
 			if (ex.InnerException != null)
 			{
 				ErrorMsg.Text += "<br>";
-				ErrorMsg.Text += ex.InnerException.Message;
+				ErrorMsg.Text += HttpUtility.HtmlEncode(ex.InnerException.Message);
 			}
 		}
 	}

@@ -104,7 +104,9 @@ public partial class SelColumns : System.Web.UI.Page
             if (ctrl != null)
             {
                 TextBox box = (TextBox)ctrl;
-                col.Width = Convert.ToInt32(box.Text);
+                int width;
+                if (Int32.TryParse(box.Text, out width))
+                    col.Width = width;
             }
             
             ctrl = row.Cells[3].Controls[0];
@@ -224,6 +226,7 @@ public partial class SelColumns : System.Web.UI.Page
     {
         if (e.RowIndex < 0)
             return;
+        this.RetrieveColumnInfo();
         IDName idItem = new IDName();
         idItem.ID = VisibleColumns[e.RowIndex].FieldID;
         idItem.Name = VisibleColumns[e.RowIndex].HeaderText;

@@ -14,9 +14,9 @@ public partial class error : System.Web.UI.Page
         Exception err = (Exception)Context.Session["Err"];
         if (err != null)
         {
-            _lblMsg.Text = err.Message;
+            _lblMsg.Text = HttpUtility.HtmlEncode(err.Message);
             if (err.InnerException != null)
-                _lblDetailInfo.Text = err.InnerException.Message;
+                _lblDetailInfo.Text = HttpUtility.HtmlEncode(err.InnerException.Message);
         }
         if (Request.UrlReferrer != null)
             _lblReferUrl.Text = Request.UrlReferrer.AbsoluteUri + Request.QueryString;

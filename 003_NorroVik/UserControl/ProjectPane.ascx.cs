@@ -255,8 +255,7 @@ public partial class UserControl_ProjectPane : System.Web.UI.UserControl
     }
 
     /// <summary>
-    /// Switching project resets the version to All. The event passes AllProjectId as the version
-    /// argument, not AllVersionId.
+    /// Switching project resets the version to All: the event passes AllVersionId as the version.
     /// </summary>
     private void dropProjects_SelectedIndexChanged(object sender, System.EventArgs e)
     {
@@ -265,7 +264,7 @@ public partial class UserControl_ProjectPane : System.Web.UI.UserControl
 
         if (OnProjectChanged != null)
         {
-            OnProjectChanged(lid, GlobalVars.AllProjectId);
+            OnProjectChanged(lid, GlobalVars.AllVersionId);
         }
     }
     protected void Page_Load(object sender, EventArgs e)

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -51,12 +52,21 @@ namespace BugTracker.Tests.Web
             return m.Groups[1].Value;
         }
 
-        /// <summary>Clicks the link (grid command) with the given text, the last one if several.</summary>
-        static void ClickLink(WebSession b, string text)
+        /// <summary>
+        /// Clicks the link (grid command) with the given text, the last one if several, with fields
+        /// changed by name.
+        /// </summary>
+        static void ClickLink(WebSession b, string text, params string[] changes)
         {
             Match m = Regex.Matches(b.Html, "__doPostBack\\(&#39;([^&]*)&#39;,&#39;([^&]*)&#39;\\)\"[^>]*>" + text + "<")
                 .Cast<Match>().Last();
-            Form.Post(b, "__EVENTTARGET", m.Groups[1].Value, "__EVENTARGUMENT", m.Groups[2].Value);
+            Form.Post(b, new[] { "__EVENTTARGET", m.Groups[1].Value, "__EVENTARGUMENT", m.Groups[2].Value }.Concat(changes).ToArray());
+        }
+
+        /// <summary>The name of the field with the given ID.</summary>
+        static string Name(WebSession b, string id)
+        {
+            return Regex.Match(b.Html, "name=\"([^\"]*\\$" + id + ")\"").Groups[1].Value;
         }
 
         /// <summary>On AddEditFilter: adds "Name includes text", joined to the others by logic.</summary>
@@ -104,7 +114,9 @@ namespace BugTracker.Tests.Web
             bob.Get("Filters.aspx?lt=1");
             ClickLink(bob, "Edit");
             Assert.Contains("value=\"Cannot and project\"", bob.Html);
-            Post(bob, "_btnSave", "Save", "txtName", "Renamed filter", "_chkDefault", "on");
+            // The name is typed before a condition is deleted.
+            ClickLink(bob, "Delete", Name(bob, "txtName"), "Renamed filter");
+            Post(bob, "_btnSave", "Save", "_chkDefault", "on");
             Assert.Contains("Renamed filter", bob.Html);
             Assert.DoesNotContain("Cannot and project", bob.Html);
 
@@ -171,8 +183,12 @@ namespace BugTracker.Tests.Web
             carol.Get("SelColumns.aspx");
             Post(carol, "_btnAdd", "Add", "_dropAvailableColumns", Option(carol, "_dropAvailableColumns", "Description"));
             ClickLink(carol, "Up");
-            string width = Regex.Match(carol.Html, ">Description</td><td[^>]*><input[^>]*name=\"[^\"]*\\$(ctl\\d+\\$TextWidth)\"").Groups[1].Value;
-            Post(carol, "_btnSave", "Save", width, "240");
+            // A width typed before another column is deleted is kept; an emptied width keeps the
+            // column's width.
+            Func<string, string> width = column => Regex.Match(carol.Html, ">" + column + "</td><td[^>]*><input[^>]*name=\"([^\"]*\\$TextWidth)\"").Groups[1].Value;
+            Match delete = Regex.Match(carol.Html, ">Due Date</td>[\\s\\S]*?__doPostBack\\(&#39;([^&]*)&#39;,&#39;(Delete\\$\\d+)&#39;\\)");
+            Form.Post(carol, "__EVENTTARGET", delete.Groups[1].Value, "__EVENTARGUMENT", delete.Groups[2].Value, width("Description"), "240");
+            Form.Post(carol, Name(carol, "_btnSave"), "Save", width("Name"), "");
             carol.Get("Bugs.aspx");
             Assert.Matches("Estimate Time[\\s\\S]*Description[\\s\\S]*Actual Time", carol.Html);
             Assert.Contains("width:240px;", carol.Html);

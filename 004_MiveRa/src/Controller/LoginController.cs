@@ -77,7 +77,7 @@ namespace MiveRa.Controller
         public void SetUserState(User curUser)
         {
             if (!curUser.Active)
-                throw new BLLException("Your login ID is deactivated.<br>Contact your admin to re-activate it.");
+                throw new BLLException("Your login ID is deactivated. Contact your admin to re-activate it.");
 
             bool bRightEnabled = this._da.RightsEnabled;
 
