@@ -39,7 +39,7 @@ namespace NorroVik.Web
 
 		private void BindCtrl()
 		{
-			_lblError.Visible = true;
+			_lblError.Visible = false;
 			Categories categories = Controller.GetCategories(ProjectID);
 			_gridCats.DataSource = categories;
 			_gridCats.DataBind();

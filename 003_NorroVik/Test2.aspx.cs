@@ -37,6 +37,7 @@ public partial class Test2 : System.Web.UI.Page
 		CalendarCtrl.RegisterClientScript(this);
 		TimePickerCtrl.RegisterClientScript(this);
 		this.Load += new System.EventHandler(this.Page_Load);
+		base.OnInit(e);
 	}	
    
 	private void TestFieldValueGroup(Control form)

@@ -37,7 +37,7 @@ public partial class Admin_Projects : System.Web.UI.Page
     #region Private functions
     private void BindCtrl()
     {
-        _lblError.Visible = true;
+        _lblError.Visible = false;
 
         Projects allPrj = Controller.AllProjects;
         _gridPrjs.DataSource = allPrj;

@@ -37,7 +37,7 @@ public partial class Admin_Roles : System.Web.UI.Page
     #region Private functions
     private void BindCtrl()
     {
-        _lblError.Visible = true;        
+        _lblError.Visible = false;        
 
         Roles allRole = Controller.AllRoles;
         _gridRoles.DataSource = allRole;

@@ -43,9 +43,9 @@ public partial class Admin_Users : System.Web.UI.Page
 
     private void BindCtrl()
     {
-        // The label is made visible on every bind, so whatever text it holds from an earlier
-        // failed delete stays on screen.
-        _lblError.Visible = true;
+        // The label is hidden on every bind, so the text of an earlier failed delete does not stay
+        // on screen.
+        _lblError.Visible = false;
 
         Users users = this.Controller.AllUsers;
         _gridUsers.DataSource = users;

@@ -241,8 +241,8 @@ public partial class Admin_Workflow : System.Web.UI.Page
 
     protected void _btnSave_Click(object sender, EventArgs e)
     {
-        int cellCount = _gridFlow.Rows[1].Cells.Count;
-        TableCell cell = _gridFlow.Rows[1].Cells[cellCount - 1];
+        int cellCount = _gridFlow.Rows[0].Cells.Count;
+        TableCell cell = _gridFlow.Rows[0].Cells[cellCount - 1];
         int rowCount = _gridFlow.Rows.Count;
         Boolean[,] array = new Boolean[rowCount, rowCount];
         // Grid column j holds status j - 1 after the Name column, so array[i, j - 1] keeps the
