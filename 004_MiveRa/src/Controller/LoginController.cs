@@ -80,7 +80,7 @@ namespace MiveRa.Controller
             if (!curUser.Active)
             {
                 _UserState.CurUser = null;
-                throw new BLLException("Your login ID is deactivated.<br>Contact your admin to re-activate it.");
+                throw new BLLException("Your login ID is deactivated. Contact your admin to re-activate it.");
             }
 
             bool bRightEnabled = this._da.RightsEnabled;
