@@ -141,6 +141,7 @@ namespace BugTracker.Tests.Web
             WebSession refused = _site.LogIn("ulf", reset);
             Assert.EndsWith("/Login.aspx", refused.Url.AbsolutePath);
             Assert.Contains("Your login ID is deactivated.", refused.Html);
+            Assert.EndsWith("/Login.aspx", Returning(ulf).Url.AbsolutePath);
 
             Command(b, "_gridUsers", "Edit", "ulf");
             b.Submit(M + "_chkActivate", "on", M + "_btnSaveClose", "Save and Close");
@@ -148,11 +149,18 @@ namespace BugTracker.Tests.Web
 
             Command(b, "_gridUsers", "Delete", "ulf");
             Assert.DoesNotContain(_da.GetAllUsers().Cast<User>(), u => u.LoginName == "ulf");
-            // A browser that returns with the deleted user's login cookie is logged out.
+            // A browser that returns with the deleted user's login cookie is logged out, as one
+            // with a deactivated user's.
+            Assert.EndsWith("/Login.aspx", Returning(ulf).Url.AbsolutePath);
+        }
+
+        /// <summary>A new browser with the login cookie of the given one, on the site's root.</summary>
+        WebSession Returning(WebSession browser)
+        {
             var back = new WebSession(_site.BaseUri);
-            back.Cookies.Add(_site.BaseUri, ulf.Cookies.GetCookies(_site.BaseUri)[".IXRELORWEBBASEBUGTRACKER"]);
+            back.Cookies.Add(_site.BaseUri, browser.Cookies.GetCookies(_site.BaseUri)[".IXRELORWEBBASEBUGTRACKER"]);
             back.Get("");
-            Assert.EndsWith("/Login.aspx", back.Url.AbsolutePath);
+            return back;
         }
 
         [Fact]

@@ -65,8 +65,18 @@ namespace NorroVik {
 				}
 				string strCode = login.GetLoginUserRegCode();
 				regPreProc.PreProcess(ref strCode, state);
-				// User state must be set before tabs and allowed pages, which are built from it.
-				login.SetUserState(user);
+				// User state must be set before tabs and allowed pages, which are built from it. A
+				// user it refuses (deactivated, or without projects) is logged out the same way.
+				try
+				{
+					login.SetUserState(user);
+				}
+				catch (BLLException)
+				{
+					FormsAuthentication.SignOut();
+					Context.Request.Cookies.Remove(tktCookie.Name);
+					return;
+				}
 				state.SetUserTabs();
 				state.SetUserAllowedPages();
 				// Release the login controller before the code checks, which only use the string
