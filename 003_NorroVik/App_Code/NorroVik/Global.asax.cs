@@ -37,7 +37,7 @@ namespace NorroVik {
 			if (tktCookie != null)
 			{
 				// Decrypt throws on a damaged or foreign value, or gives null: the user is then
-				// logged out, and the cookie dropped, since SecureModule wants a user wherever it is.
+				// logged out.
 				FormsAuthenticationTicket ticket = null;
 				try
 				{
@@ -48,8 +48,7 @@ namespace NorroVik {
 				}
 				if (ticket == null)
 				{
-					FormsAuthentication.SignOut();
-					Context.Request.Cookies.Remove(tktCookie.Name);
+					LogOut(tktCookie);
 					return;
 				}
 				String strLoginName = ticket.Name;
@@ -59,8 +58,7 @@ namespace NorroVik {
 				// Unknown login name (a deleted user): logged out the same way.
 				if (user == null)
 				{
-					FormsAuthentication.SignOut();
-					Context.Request.Cookies.Remove(tktCookie.Name);
+					LogOut(tktCookie);
 					return;
 				}
 				string strCode = login.GetLoginUserRegCode();
@@ -73,8 +71,7 @@ namespace NorroVik {
 				}
 				catch (BLLException)
 				{
-					FormsAuthentication.SignOut();
-					Context.Request.Cookies.Remove(tktCookie.Name);
+					LogOut(tktCookie);
 					return;
 				}
 				state.SetUserTabs();
@@ -90,6 +87,15 @@ namespace NorroVik {
 				scv.TransformCode(state);
 				scv.CheckSeedCode(strCode, state);
 			}
+		}
+
+		/// <summary>
+		/// Logs out a browser whose login cookie gives no user: the cookie is expired and taken out
+		/// of this request, since SecureModule wants a user wherever it is.
+		/// </summary>
+		private void LogOut(HttpCookie tktCookie) {
+			FormsAuthentication.SignOut();
+			Context.Request.Cookies.Remove(tktCookie.Name);
 		}
 
 		protected void Application_BeginRequest(Object sender, EventArgs e) {
