@@ -16,7 +16,7 @@ namespace BugTracker.Tests.Access
             get
             {
                 DirectoryInfo d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-                while (!Directory.Exists(Path.Combine(d.FullName, "001_Admin")))
+                while (!Directory.Exists(Path.Combine(d.FullName, "NorroVik")))
                     d = d.Parent;
                 return d.FullName;
             }

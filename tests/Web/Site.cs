@@ -17,7 +17,7 @@ using Xunit;
 namespace BugTracker.Tests.Web
 {
     /// <summary>
-    /// The site started the README way (003_NorroVik/start-site) on a new database made the
+    /// The site started the README way (NorroVik/start-site) on a new database made the
     /// wizard's way, with sample data, at the place web.config names (Database), with the Admin
     /// password AdminPassword; shared by the web test classes of the collection "Site".
     /// </summary>
@@ -30,7 +30,7 @@ namespace BugTracker.Tests.Web
 
         public SiteFixture()
         {
-            string site = Path.Combine(AccessDb.RepoDir, "003_NorroVik");
+            string site = Path.Combine(AccessDb.RepoDir, "NorroVik");
             string cnn = Regex.Match(File.ReadAllText(Path.Combine(site, "web.config")),
                 "key=\"database_cnn_string\" value=\"([^\"]*)\"").Groups[1].Value;
             Database = Path.Combine(site, Regex.Match(cnn, "Data Source=([^;]*)").Groups[1].Value);

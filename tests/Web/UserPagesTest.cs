@@ -239,7 +239,7 @@ namespace BugTracker.Tests.Web
         public void EveryPageOpens()
         {
             WebSession admin = _site.LogIn("Admin", SiteFixture.AdminPassword);
-            string site = Path.Combine(AccessDb.RepoDir, "003_NorroVik") + "/";
+            string site = Path.Combine(AccessDb.RepoDir, "NorroVik") + "/";
             var failed = new List<string>();
             foreach (string file in Directory.GetFiles(site, "*.aspx", SearchOption.AllDirectories))
             {
