@@ -15,7 +15,7 @@
     <asp:GridView ID="_gridFlow" runat="server" AutoGenerateColumns="false" CssClass="RecordList" OnRowDataBound="_gridFlow_RowDataBound">
         <HeaderStyle CssClass="Workflow_header" />
         <RowStyle CssClass="Workflow_Row" />
-        <AlternatingRowStyle CssClass="Workflow_Row1" />
+        <AlternatingRowStyle CssClass="Workflow_AltRow" />
     </asp:GridView>
     <asp:Table ID="_Workflow" runat="server" Visible="false" />
     <p><asp:Button ID="_btnSave" runat="server" Text="Save" OnClick="_btnSave_Click" /></p>

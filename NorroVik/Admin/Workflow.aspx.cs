@@ -18,7 +18,7 @@ public partial class Admin_Workflow : System.Web.UI.Page
     /// </summary>
     protected ArrayList _StatusList;
     /// <summary>
-    /// Filled by GetWorkflow in CreateWorkflowTable1 and read by _gridFlow_RowDataBound. It must be
+    /// Filled by GetWorkflow in CreateWorkflowGrid and read by _gridFlow_RowDataBound. It must be
     /// set before the grid binds.
     /// </summary>
     protected Boolean[,] _Flow;
@@ -43,7 +43,7 @@ public partial class Admin_Workflow : System.Web.UI.Page
     /// 0 are labels, list[0] never gets checkboxes. With 4 statuses, rows 1–3 × columns 1–3 minus
     /// the diagonal give 6 checkboxes.
     /// </summary>
-    private void CreateColumn(int nRow, TableRow row, IDNames list, Boolean[,] flow)
+    private void CreateRow(int nRow, TableRow row, IDNames list, Boolean[,] flow)
     {
         if (nRow == 0)
         {
@@ -52,14 +52,14 @@ public partial class Admin_Workflow : System.Web.UI.Page
         else
         {
             // Data rows alternate styles: even rows use Workflow_Row and odd rows use
-            // Workflow_Row1.
+            // Workflow_AltRow.
             if (nRow % 2 == 0)
             {
                 row.CssClass = "Workflow_Row";
             }
             else
             {
-                row.CssClass = "Workflow_Row1";
+                row.CssClass = "Workflow_AltRow";
             }
         }
         for (int i = 0; i < list.Count; i++)
@@ -117,7 +117,7 @@ public partial class Admin_Workflow : System.Web.UI.Page
     /// Produces a grid of N status rows × (N + 1) columns: a Name column, then one checkbox column
     /// per status, in the same order as the rows.
     /// </summary>
-    private void CreateWorkflowTable1()
+    private void CreateWorkflowGrid()
     {
         ArrayList list = StatusList;
 
@@ -165,7 +165,7 @@ public partial class Admin_Workflow : System.Web.UI.Page
         for (int i = 0; i < list.Count; i++)
         {
             TableRow row = new TableRow();
-            CreateColumn(i, row, list, flow);
+            CreateRow(i, row, list, flow);
             _Workflow.Rows.Add(row);
         }
     }
@@ -234,7 +234,7 @@ public partial class Admin_Workflow : System.Web.UI.Page
     {
         if (!IsPostBack)
         {          
-            CreateWorkflowTable1();
+            CreateWorkflowGrid();
         }
     }
     #endregion
@@ -244,8 +244,8 @@ public partial class Admin_Workflow : System.Web.UI.Page
         int cellCount = _gridFlow.Rows[0].Cells.Count;
         TableCell cell = _gridFlow.Rows[0].Cells[cellCount - 1];
         int rowCount = _gridFlow.Rows.Count;
-        Boolean[,] array = new Boolean[rowCount, rowCount];
-        // Grid column j holds status j - 1 after the Name column, so array[i, j - 1] keeps the
+        Boolean[,] flow = new Boolean[rowCount, rowCount];
+        // Grid column j holds status j - 1 after the Name column, so flow[i, j - 1] keeps the
         // same [row status, column status] layout that _Flow was read in.
         for (int i = 0; i < _gridFlow.Rows.Count; i++)
         {
@@ -257,18 +257,18 @@ public partial class Admin_Workflow : System.Web.UI.Page
                 if (ctrl != null)
                 {
                     CheckBox cb = (CheckBox)ctrl;
-                    array[i, j-1] = cb.Checked;
+                    flow[i, j-1] = cb.Checked;
                 }
             }
         }
         long firstID = _dropFirstStatus.SelectedItemValue.ID;        
-        Controller.SetWorkflow(ListType, firstID, array);
+        Controller.SetWorkflow(ListType, firstID, flow);
     }
     private void _dropListType_SelectedIndexChanged(object sender, EventArgs e)
     {
         // Reset so the rebuild reads the matrix for the newly selected list type.
         _Flow = null;
-        CreateWorkflowTable1();
+        CreateWorkflowGrid();
     }
     protected void _gridFlow_RowDataBound(object sender, GridViewRowEventArgs e)
     {   
