@@ -141,8 +141,7 @@ public partial class Admin_Workflow : System.Web.UI.Page
         for (int i = 0; i < list.Count; i++)
         {
             FakeDataItem item = (FakeDataItem)list[i];
-            CheckBoxField boolField = CreateCheckBox(item.Name);
-            _gridFlow.Columns.Add(boolField);
+            _gridFlow.Columns.Add(CreateCheckBox(item.Name));
         }
         _gridFlow.DataSource = list;
         _gridFlow.DataBind();
@@ -175,9 +174,7 @@ public partial class Admin_Workflow : System.Web.UI.Page
         get
         {
             // The dropdown value is cast to the enum without a range check.
-            int nListType = Convert.ToInt32(_dropListType.SelectedValue);
-            EnumListType type = (EnumListType)nListType;            
-            return type;
+            return (EnumListType)Convert.ToInt32(_dropListType.SelectedValue);
         }
     }
 
@@ -197,8 +194,7 @@ public partial class Admin_Workflow : System.Web.UI.Page
             _StatusList = new ArrayList();
             foreach (IDName item in names)
             {
-                FakeDataItem data = new FakeDataItem(item);
-                _StatusList.Add(data);
+                _StatusList.Add(new FakeDataItem(item));
             }
             return _StatusList;
         }
@@ -281,15 +277,13 @@ public partial class Admin_Workflow : System.Web.UI.Page
         // Counts only cells holding controls, which are the checkbox columns. It therefore equals
         // the status index, skipping the Name column.
         int cellIndex = 0;
-        TableCellCollection cells = e.Row.Cells;
-        foreach (TableCell cell in cells)
+        foreach (TableCell cell in e.Row.Cells)
         {
             if (cell.Controls.Count == 0)
             {
                 continue;
             }
-            Control ctrl = cell.Controls[0];
-            CheckBox bx = (CheckBox)ctrl;
+            CheckBox bx = (CheckBox)cell.Controls[0];
             // CheckBoxField renders disabled checkboxes outside edit mode; enabling them lets the
             // administrator change the flow. _Flow must be at least as large as the status list in
             // both dimensions.
