@@ -7,7 +7,7 @@
     <h4>Members and roles</h4>
     <p>
         <asp:DropDownList ID="_dropNotAssignedUser" runat="server" />
-        <asp:Button ID="_btnAssignUser" runat="server" Text="Add Member" OnClick="_btnAssignPrj_Click" />
+        <asp:Button ID="_btnAssignUser" runat="server" Text="Add Member" OnClick="_btnAssignUser_Click" />
     </p>
     <asp:Label ID="_lblNoUser" runat="server" Text="No user is assigned to this project." />
     <asp:GridView ID="_gridPrjRole" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" CssClass="RecordList"

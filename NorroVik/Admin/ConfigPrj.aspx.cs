@@ -118,7 +118,7 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
         Controller.GetAssignedCategories(this.EditProjectID, this.AssignedUsers, this._EditCategories, out this._AssignedCategories);
 
         // build dynamic controls table
-        this.CreateWorkflowTable();
+        this.CreateCategoryTable();
     }
 
     // not assigned users are saved at ViewState for updateing dynamic new assigned prj
@@ -236,7 +236,7 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
     /// <summary>
     /// This is the core function for build transpose assignment table inside GridView
     /// </summary>
-    private void CreateWorkflowTable()
+    private void CreateCategoryTable()
     {
         ArrayList fakedUserList = this.FakedUserList;
 
@@ -297,16 +297,16 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
             for (int ind = 0; ind < this._gridCategory.Rows.Count; ind++)
             {
                 TableRow tRow = this._gridCategory.Rows[ind];
-                for (int ind1 = 1; ind1 < tRow.Cells.Count; ind1++)
+                for (int col = 1; col < tRow.Cells.Count; col++)
                 {
-                    TableCell atCell = tRow.Cells[ind1];
+                    TableCell atCell = tRow.Cells[col];
                     // Index 0 is read without checking the count; each category cell is expected
                     // to hold exactly one checkbox.
                     Control ctrl = (Control)atCell.Controls[0];
                     if (ctrl != null)
                     {
                         CheckBox chBox = (CheckBox)ctrl;
-                        AssignedCategories[ind, ind1 - 1] = chBox.Checked;
+                        AssignedCategories[ind, col - 1] = chBox.Checked;
                     }
                 }
             }
@@ -386,7 +386,7 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
 
     protected void Page_Load(object sender, EventArgs e)
     {
-        // Loaded on every request, postbacks included, because SaveConfig and CreateWorkflowTable
+        // Loaded on every request, postbacks included, because SaveConfig and CreateCategoryTable
         // need it and it is not kept across requests.
         this._EditCategories = Controller.GetProjectCategories(this.EditProjectID);
         Master.SubTitle = "Config Projects";
@@ -471,7 +471,7 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
         }
     }
 
-    protected void _btnAssignPrj_Click(object sender, EventArgs e)
+    protected void _btnAssignUser_Click(object sender, EventArgs e)
     {
         // remove selected item from NotAssignedProjects and assign to AssignedProjects
         long userID = Convert.ToInt64(this._dropNotAssignedUser.SelectedValue);
