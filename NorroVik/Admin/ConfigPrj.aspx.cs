@@ -206,8 +206,7 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
             if (ctrl != null)
             {
                 DropDownList dropRole = (DropDownList)ctrl;
-                long roleID = Convert.ToInt64(dropRole.SelectedValue);
-                RoleIDs[i] = roleID;
+                RoleIDs[i] = Convert.ToInt64(dropRole.SelectedValue);
             }
         }
     }
@@ -226,8 +225,7 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
             {
                 // One wrapper per assigned user, in the same order, so grid row i matches
                 // AssignedUsers[i] and row i of the category array.
-                FakeDataItem item = new FakeDataItem(aIDName);
-                _UserList.Add(item);
+                _UserList.Add(new FakeDataItem(aIDName));
             }
             return _UserList;
         }
@@ -302,7 +300,7 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
                     TableCell atCell = tRow.Cells[col];
                     // Index 0 is read without checking the count; each category cell is expected
                     // to hold exactly one checkbox.
-                    Control ctrl = (Control)atCell.Controls[0];
+                    Control ctrl = atCell.Controls[0];
                     if (ctrl != null)
                     {
                         CheckBox chBox = (CheckBox)ctrl;
@@ -365,15 +363,13 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
         int i = 0;
 
         // for the header drow and data row, 
-        TableCellCollection thisRowCells = e.Row.Cells;
-        foreach (TableCell aCell in thisRowCells)
+        foreach (TableCell aCell in e.Row.Cells)
         {
             // The name cell has no controls, so i counts category cells only, from 0.
             if (aCell.Controls.Count != 0)
             {
                 // because FakedUserList include a faked column as false, so it has one less column than this._AssignedCategories
-                Control ctrl = (Control)aCell.Controls[0];
-                CheckBox chBox = (CheckBox)ctrl;
+                CheckBox chBox = (CheckBox)aCell.Controls[0];
                 // CheckBoxField boxes are read-only when bound; enabling them lets the user change
                 // the assignment.
                 chBox.Enabled = true;
