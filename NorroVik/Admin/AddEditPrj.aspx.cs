@@ -85,12 +85,12 @@ public partial class Admin_AddEditPrj : System.Web.UI.Page
             prj.ID = EditProjectID;
         }
 
-        Versions list = Controller.EditVersions;
-        Categories cates = Controller.EditCategories;
+        Versions versions = Controller.EditVersions;
+        Categories categories = Controller.EditCategories;
 
         try
         {
-            if(!Controller.SaveProject(prj, list, cates))
+            if(!Controller.SaveProject(prj, versions, categories))
             {
                 SetErrorInfo("Save project failed.");
                 return false;
@@ -133,19 +133,19 @@ public partial class Admin_AddEditPrj : System.Web.UI.Page
     {
         get
         {
-            object v = this.ViewState["NotAssigned"];
-            if (v == null)
+            object cached = this.ViewState["NotAssigned"];
+            if (cached == null)
             {
                 long prjID = 0;
                 if (IsEditMode)
                 {
                     prjID = EditProjectID;
                 }
-                IDNames not = Controller.GetNotAssignedUsers(prjID);
-                this.ViewState["NotAssigned"] = not;
-                return not;
+                IDNames notAssigned = Controller.GetNotAssignedUsers(prjID);
+                this.ViewState["NotAssigned"] = notAssigned;
+                return notAssigned;
             }
-            return (IDNames)v;
+            return (IDNames)cached;
         }
     }
     /// <summary>
@@ -155,15 +155,15 @@ public partial class Admin_AddEditPrj : System.Web.UI.Page
     {
         get
         {
-            object v = this.ViewState["Assigned"];
-            if (v == null)
+            object cached = this.ViewState["Assigned"];
+            if (cached == null)
             {
                 long prjID = IsEditMode ? EditProjectID : 0;
-                IDNames ass = Controller.GetAssignedUsers(prjID);
-                this.ViewState["Assigned"] = ass;
-                return ass;
+                IDNames assigned = Controller.GetAssignedUsers(prjID);
+                this.ViewState["Assigned"] = assigned;
+                return assigned;
             }
-            return (IDNames)v;
+            return (IDNames)cached;
         }
     }
     #region Overrides Functions

@@ -167,8 +167,8 @@ public partial class Admin_AddEditUser : System.Web.UI.Page
         {
             // Both lists live in view state so assign and remove clicks can change them across
             // postbacks without going back to the database.
-            object obj = ViewState["NotAssigned"];
-            if (obj == null)
+            object cached = ViewState["NotAssigned"];
+            if (cached == null)
             {
                 // IsEditMode = false, id = 0, retrieve all projects
                 // IsEditMode = True, id = 0, 
@@ -183,7 +183,7 @@ public partial class Admin_AddEditUser : System.Web.UI.Page
                 ViewState["NotAssigned"] = notAssigned;
                 return notAssigned;
             }
-            return (IDNames)obj;
+            return (IDNames)cached;
         }
     }
 
@@ -191,8 +191,8 @@ public partial class Admin_AddEditUser : System.Web.UI.Page
     {
         get
         {
-            object obj = ViewState["Assigned"];
-            if (obj == null)
+            object cached = ViewState["Assigned"];
+            if (cached == null)
             {
                 // when add new user, we show not assigned projects (empty list)
                 long id = 0;
@@ -204,7 +204,7 @@ public partial class Admin_AddEditUser : System.Web.UI.Page
                 ViewState["Assigned"] = projs;
                 return projs;
             }
-            return (IDNames)obj;
+            return (IDNames)cached;
         }
     }
 

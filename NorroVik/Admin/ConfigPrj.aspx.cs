@@ -126,8 +126,8 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
     {
         get
         {
-            object obj = ViewState["NotAssigned"];
-            if (obj == null)
+            object cached = ViewState["NotAssigned"];
+            if (cached == null)
             {
                 // IsEditMode = false, id = 0, retrieve all projects
                 // IsEditMode = True, id = 0, 
@@ -142,7 +142,7 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
                 ViewState["NotAssigned"] = notAssigned;
                 return notAssigned;
             }
-            return (IDNames)obj;
+            return (IDNames)cached;
         }
     }
 
@@ -150,8 +150,8 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
     {
         get
         {
-            object obj = ViewState["Assigned"];
-            if (obj == null)
+            object cached = ViewState["Assigned"];
+            if (cached == null)
             {
                 // when add new project, we show not assigned user (empty list) unless rights is not enabled
                 // param "id=0" indicates a new project is being edited or saved
@@ -168,7 +168,7 @@ public partial class Admin_ConfigPrj: System.Web.UI.Page
                 ViewState["Assigned"] = users;
                 return users;
             }
-            return (IDNames)obj;
+            return (IDNames)cached;
         }
     }
 
