@@ -57,8 +57,7 @@ public partial class Admin_AddEditPrj : System.Web.UI.Page
             }
             try
             {
-                long lProdID = Convert.ToInt64(strID);
-                return lProdID;
+                return Convert.ToInt64(strID);
             }
             catch(System.Exception)
             {

@@ -359,14 +359,12 @@ public partial class Admin_AddEditRole : System.Web.UI.Page
     /// </summary>
     protected void _dropRightTemplate_SelectedIndexChanged(object sender, EventArgs e)
     {
-        int i = _dropRightTemplate.SelectedIndex;
-
         RightInfoList bugrights;
         RightInfoList featureRights;
         RightInfoList taskRights;
         RightInfoList managementRights;
 
-        Controller.GetRightInfoFromTemplate(i, out bugrights, out featureRights, out taskRights, out managementRights );
+        Controller.GetRightInfoFromTemplate(_dropRightTemplate.SelectedIndex, out bugrights, out featureRights, out taskRights, out managementRights );
 
         BindRightMiscCheckList(this._chkBug,  bugrights);
         BindRightCheckList(this._chkEditBug,  bugrights, false);

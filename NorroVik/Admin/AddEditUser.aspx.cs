@@ -235,8 +235,7 @@ public partial class Admin_AddEditUser : System.Web.UI.Page
             {
                 DropDownList dropRole = (DropDownList)ctrl;
                 // A row without a "dropRole" control leaves its role as 0.
-                long roleID = Convert.ToInt64(dropRole.SelectedValue);
-                RoleIDs[i] = roleID;
+                RoleIDs[i] = Convert.ToInt64(dropRole.SelectedValue);
             }
         }
     }

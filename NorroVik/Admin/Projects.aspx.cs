@@ -39,8 +39,7 @@ public partial class Admin_Projects : System.Web.UI.Page
     {
         _lblError.Visible = false;
 
-        Projects allPrj = Controller.AllProjects;
-        _gridPrjs.DataSource = allPrj;
+        _gridPrjs.DataSource = Controller.AllProjects;
         _gridPrjs.DataBind();
     }
     #endregion

@@ -39,8 +39,7 @@ public partial class Admin_Roles : System.Web.UI.Page
     {
         _lblError.Visible = false;        
 
-        Roles allRole = Controller.AllRoles;
-        _gridRoles.DataSource = allRole;
+        _gridRoles.DataSource = Controller.AllRoles;
         _gridRoles.DataBind();
     }
     #endregion
@@ -72,8 +71,7 @@ public partial class Admin_Roles : System.Web.UI.Page
         {
             // The stored rights setting is read once, on the first request. It decides the toggle
             // button text and whether the disabled notice shows.
-            Boolean bRightEnabled = Controller.RightsEnabled;
-            EnableRightsAssignment(bRightEnabled);
+            EnableRightsAssignment(Controller.RightsEnabled);
 
             BindCtrl();
         }

@@ -47,8 +47,7 @@ public partial class Admin_Users : System.Web.UI.Page
         // on screen.
         _lblError.Visible = false;
 
-        Users users = this.Controller.AllUsers;
-        _gridUsers.DataSource = users;
+        _gridUsers.DataSource = this.Controller.AllUsers;
         _gridUsers.DataBind();
     }
 
