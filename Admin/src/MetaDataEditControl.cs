@@ -173,11 +173,11 @@ namespace Admin
             // Moving up swaps display order with the entry just above. Example: selecting index 3
             // swaps entries 3 and 2, then selects 2 so the moved entry stays highlighted.
             MetaData anchor = g[index];
-            MetaData lower = g[index-1];
+            MetaData upper = g[index-1];
 
             try
             {
-                _da.SwapMetaDataDisplayOrder(anchor.ID, lower.ID);
+                _da.SwapMetaDataDisplayOrder(anchor.ID, upper.ID);
                 RefreshMetaDataGroup();
                 // Runs only if the swap succeeded; on failure the selection and lists are left as
                 // they were before the click.
