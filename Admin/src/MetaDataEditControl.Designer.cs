@@ -30,7 +30,7 @@ namespace Admin
             this._btnEditMetaData = new System.Windows.Forms.Button();
             this._btnDelMetaData = new System.Windows.Forms.Button();
             this.flowLayoutPanel2 = new System.Windows.Forms.FlowLayoutPanel();
-            this._btnGroup = new System.Windows.Forms.Button();
+            this._btnNewGroup = new System.Windows.Forms.Button();
             this._btnEditGroup = new System.Windows.Forms.Button();
             this.panel1 = new System.Windows.Forms.Panel();
             this._listGroup = new System.Windows.Forms.ListBox();
@@ -192,7 +192,7 @@ namespace Admin
             // 
             this.flowLayoutPanel2.AutoSize = true;
             this.flowLayoutPanel2.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.flowLayoutPanel2.Controls.Add(this._btnGroup);
+            this.flowLayoutPanel2.Controls.Add(this._btnNewGroup);
             this.flowLayoutPanel2.Controls.Add(this._btnEditGroup);
             this.flowLayoutPanel2.Dock = System.Windows.Forms.DockStyle.Fill;
             this.flowLayoutPanel2.Location = new System.Drawing.Point(3, 296);
@@ -200,15 +200,15 @@ namespace Admin
             this.flowLayoutPanel2.Size = new System.Drawing.Size(200, 29);
             this.flowLayoutPanel2.TabIndex = 7;
             // 
-            // _btnGroup
+            // _btnNewGroup
             // 
-            this._btnGroup.Location = new System.Drawing.Point(3, 3);
-            this._btnGroup.Name = "_btnGroup";
-            this._btnGroup.Size = new System.Drawing.Size(75, 23);
-            this._btnGroup.TabIndex = 4;
-            this._btnGroup.Text = "New Group";
-            this._btnGroup.UseVisualStyleBackColor = true;
-            this._btnGroup.Click += new System.EventHandler(this._btnGroup_Click);
+            this._btnNewGroup.Location = new System.Drawing.Point(3, 3);
+            this._btnNewGroup.Name = "_btnNewGroup";
+            this._btnNewGroup.Size = new System.Drawing.Size(75, 23);
+            this._btnNewGroup.TabIndex = 4;
+            this._btnNewGroup.Text = "New Group";
+            this._btnNewGroup.UseVisualStyleBackColor = true;
+            this._btnNewGroup.Click += new System.EventHandler(this._btnNewGroup_Click);
             // 
             // _btnEditGroup
             // 
@@ -277,7 +277,7 @@ namespace Admin
         private System.Windows.Forms.Button _btnAddMetaData;
         private System.Windows.Forms.Button _btnEditMetaData;
         private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel2;
-        private System.Windows.Forms.Button _btnGroup;
+        private System.Windows.Forms.Button _btnNewGroup;
         private System.Windows.Forms.Button _btnEditGroup;
         private System.Windows.Forms.Panel panel1;
         private System.Windows.Forms.ListBox _listGroup;

@@ -220,7 +220,7 @@ namespace Admin
             }
         }
 
-        private void _btnGroup_Click(object sender, EventArgs ev)
+        private void _btnNewGroup_Click(object sender, EventArgs ev)
         {
             GroupEditForm gef = new GroupEditForm();
             using (gef)

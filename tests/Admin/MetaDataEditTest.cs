@@ -113,7 +113,7 @@ namespace BugTracker.Tests.Admin
         {
             Ui.Run(() =>
             {
-                EditGroup("_btnGroup", "Extra");
+                EditGroup("_btnNewGroup", "Extra");
                 List("_listGroup").SelectedIndex = Groups.FindIndex(g => g.GroupName == "Extra");
                 EditGroup("_btnEditGroup", "Customer");
 
@@ -129,7 +129,7 @@ namespace BugTracker.Tests.Admin
             {
                 int count = Groups.Count;
 
-                Assert.Equal(new[] { "Meta Data Group", "Error" }, EditGroup("_btnGroup", Groups[0].GroupName));
+                Assert.Equal(new[] { "Meta Data Group", "Error" }, EditGroup("_btnNewGroup", Groups[0].GroupName));
                 Assert.Equal(count, Groups.Count);
             });
         }
@@ -181,7 +181,7 @@ namespace BugTracker.Tests.Admin
         {
             Ui.Run(() =>
             {
-                EditGroup("_btnGroup", "Extra");
+                EditGroup("_btnNewGroup", "Extra");
                 List("_listGroup").SelectedIndex = Groups.FindIndex(g => g.GroupName == "Extra");
                 AddColour();
                 List("_listMeta").SelectedIndex = 0;
