@@ -62,12 +62,12 @@ namespace Admin
         private System.Windows.Forms.Label label7;
         private System.Windows.Forms.TextBox txtRetypePwd;
         private System.Windows.Forms.Label label6;
-        private System.Windows.Forms.TextBox textBox4;
+        private System.Windows.Forms.TextBox txtUserNameHint;
         private System.Windows.Forms.Label label8;
         private System.Windows.Forms.TextBox txtAdminPwd;
         private System.Windows.Forms.CheckBox chkSampleData;
         private System.Windows.Forms.Label label13;
-        private System.Windows.Forms.TextBox textBox1;
+        private System.Windows.Forms.TextBox txtAdminUserName;
         private Gui.Wizard.WizardPage wpAccessLast;
         private Gui.Wizard.InfoContainer infoContainer2;
         private System.Windows.Forms.RichTextBox richTextBox1;
@@ -119,9 +119,9 @@ namespace Admin
             this.txtRetypePwd = new System.Windows.Forms.TextBox();
             this.label13 = new System.Windows.Forms.Label();
             this.label6 = new System.Windows.Forms.Label();
-            this.textBox4 = new System.Windows.Forms.TextBox();
+            this.txtUserNameHint = new System.Windows.Forms.TextBox();
             this.label8 = new System.Windows.Forms.Label();
-            this.textBox1 = new System.Windows.Forms.TextBox();
+            this.txtAdminUserName = new System.Windows.Forms.TextBox();
             this.txtAdminPwd = new System.Windows.Forms.TextBox();
             this.chkSampleData = new System.Windows.Forms.CheckBox();
             this.wpMsAccess = new Admin.Gui.Wizard.WizardPage();
@@ -325,9 +325,9 @@ namespace Admin
             this.wpAdminPwd.Controls.Add(this.txtRetypePwd);
             this.wpAdminPwd.Controls.Add(this.label13);
             this.wpAdminPwd.Controls.Add(this.label6);
-            this.wpAdminPwd.Controls.Add(this.textBox4);
+            this.wpAdminPwd.Controls.Add(this.txtUserNameHint);
             this.wpAdminPwd.Controls.Add(this.label8);
-            this.wpAdminPwd.Controls.Add(this.textBox1);
+            this.wpAdminPwd.Controls.Add(this.txtAdminUserName);
             this.wpAdminPwd.Controls.Add(this.txtAdminPwd);
             this.wpAdminPwd.Controls.Add(this.chkSampleData);
             this.wpAdminPwd.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -388,15 +388,15 @@ namespace Admin
             this.label6.TabIndex = 18;
             this.label6.Text = "Admin Password:";
             // 
-            // textBox4
+            // txtUserNameHint
             // 
-            this.textBox4.BorderStyle = System.Windows.Forms.BorderStyle.None;
-            this.textBox4.Location = new System.Drawing.Point(321, 120);
-            this.textBox4.Name = "textBox4";
-            this.textBox4.ReadOnly = true;
-            this.textBox4.Size = new System.Drawing.Size(151, 14);
-            this.textBox4.TabIndex = 19;
-            this.textBox4.Text = "User name is case sensitive.";
+            this.txtUserNameHint.BorderStyle = System.Windows.Forms.BorderStyle.None;
+            this.txtUserNameHint.Location = new System.Drawing.Point(321, 120);
+            this.txtUserNameHint.Name = "txtUserNameHint";
+            this.txtUserNameHint.ReadOnly = true;
+            this.txtUserNameHint.Size = new System.Drawing.Size(151, 14);
+            this.txtUserNameHint.TabIndex = 19;
+            this.txtUserNameHint.Text = "User name is case sensitive.";
             // 
             // label8
             // 
@@ -408,14 +408,14 @@ namespace Admin
             this.label8.TabIndex = 20;
             this.label8.Text = "Set Admin Password";
             // 
-            // textBox1
+            // txtAdminUserName
             // 
-            this.textBox1.Location = new System.Drawing.Point(156, 116);
-            this.textBox1.Name = "textBox1";
-            this.textBox1.ReadOnly = true;
-            this.textBox1.Size = new System.Drawing.Size(159, 21);
-            this.textBox1.TabIndex = 0;
-            this.textBox1.Text = "Admin";
+            this.txtAdminUserName.Location = new System.Drawing.Point(156, 116);
+            this.txtAdminUserName.Name = "txtAdminUserName";
+            this.txtAdminUserName.ReadOnly = true;
+            this.txtAdminUserName.Size = new System.Drawing.Size(159, 21);
+            this.txtAdminUserName.TabIndex = 0;
+            this.txtAdminUserName.Text = "Admin";
             // 
             // txtAdminPwd
             // 
