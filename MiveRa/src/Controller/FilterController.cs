@@ -24,8 +24,7 @@ namespace MiveRa.Controller
             {
                 // A new query runs on each get; callers that read this more than once should keep
                 // the result.
-                Filters _filters = DataAccess.GetUserBugFilters(UserState.CurUser.ID);
-                return _filters;
+                return DataAccess.GetUserBugFilters(UserState.CurUser.ID);
             }
         }
 
@@ -33,8 +32,7 @@ namespace MiveRa.Controller
         {
             get
             {
-                Filters _filters = DataAccess.GetUserFeatureFilters(UserState.CurUser.ID);
-                return _filters;
+                return DataAccess.GetUserFeatureFilters(UserState.CurUser.ID);
             }
         }
 
@@ -42,8 +40,7 @@ namespace MiveRa.Controller
         {
             get
             {
-                Filters _filters = DataAccess.GetUserTaskFilters(UserState.CurUser.ID);
-                return _filters;
+                return DataAccess.GetUserTaskFilters(UserState.CurUser.ID);
             }
         }
 
@@ -151,27 +148,24 @@ namespace MiveRa.Controller
                         // An unknown ListType falls back to the bug field lists.
                         case EnumListType.Bug:
                         default:
-                            IDNames LogicConds;
-                            IDNames Values;
-                            GetBugFieldValuesAndLogicConds(_meta, out LogicConds, out Values);
+                            IDNames bugLogicConds;
+                            IDNames bugValues;
+                            GetBugFieldValuesAndLogicConds(_meta, out bugLogicConds, out bugValues);
                             // GetByID is given c.PickListValue.ID, so a pick-list condition needs
                             // a PickListValue.
-                            IDName _id = Values.GetByID(c.PickListValue.ID);
-                            c.Value = _id;
+                            c.Value = bugValues.GetByID(c.PickListValue.ID);
                             break;
                         case EnumListType.Feature:
-                            IDNames LogicConds1;
-                            IDNames Values1;
-                            GetFeatureFieldValuesAndLogicConds(_meta, out LogicConds1, out Values1);
-                            IDName _id1 = Values1.GetByID(c.PickListValue.ID);
-                            c.Value = _id1;
+                            IDNames featureLogicConds;
+                            IDNames featureValues;
+                            GetFeatureFieldValuesAndLogicConds(_meta, out featureLogicConds, out featureValues);
+                            c.Value = featureValues.GetByID(c.PickListValue.ID);
                             break;
                         case EnumListType.Task:
-                            IDNames LogicConds2;
-                            IDNames Values2;
-                            GetTaskFieldValuesAndLogicConds(_meta, out LogicConds2, out Values2);
-                            IDName _id2 = Values2.GetByID(c.PickListValue.ID);
-                            c.Value = _id2;
+                            IDNames taskLogicConds;
+                            IDNames taskValues;
+                            GetTaskFieldValuesAndLogicConds(_meta, out taskLogicConds, out taskValues);
+                            c.Value = taskValues.GetByID(c.PickListValue.ID);
                             break;
                     }
                 }
@@ -184,8 +178,7 @@ namespace MiveRa.Controller
         {
             get
             {
-                MetaDatas _meta = DataAccess.GetSystemBugMetaDatas();
-                return _meta;
+                return DataAccess.GetSystemBugMetaDatas();
             }
         }
 
@@ -193,8 +186,7 @@ namespace MiveRa.Controller
         {
             get
             {
-                MetaDatas _meta = DataAccess.GetSystemFeatureMetaDatas();
-                return _meta;
+                return DataAccess.GetSystemFeatureMetaDatas();
             }
         }
 
@@ -202,8 +194,7 @@ namespace MiveRa.Controller
         {
             get
             {
-                MetaDatas _meta = DataAccess.GetSystemTaskMetaDatas();
-                return _meta;
+                return DataAccess.GetSystemTaskMetaDatas();
             }
         }
 
@@ -239,8 +230,7 @@ namespace MiveRa.Controller
 
         public Filter GetFilterDetail(long FilterID)
         {
-            Filter f = DataAccess.GetFilterDetail(FilterID);
-            return f;
+            return DataAccess.GetFilterDetail(FilterID);
         }
 
         /// <summary>
