@@ -107,8 +107,7 @@ namespace MiveRa.Controller
 				Projects all = _da.GetAllProjets();
 				foreach (Project proj in all)
 				{
-					IDName idname = new IDName(proj.ID, proj.Name);
-					projs.Add(idname);
+					projs.Add(new IDName(proj.ID, proj.Name));
 				}
 				return projs;
 			}

@@ -8,13 +8,11 @@ namespace MiveRa.Controller {
 		}
 
 		public override Attachments GetAttachments(long nRecID) {
-			Attachments attachments = _da.GetBugAttachments(nRecID);
-			return attachments;
+			return _da.GetBugAttachments(nRecID);
 		}
 
 		public override IDNames GetWorkflow(long nStatusID) {
-			IDNames idNames = _da.GetWorkflow(MiveRa.UI.EnumListType.Bug, nStatusID);
-			return idNames;
+			return _da.GetWorkflow(MiveRa.UI.EnumListType.Bug, nStatusID);
 		}
 
 		public Bug GetBug(long nBugID) {
@@ -63,15 +61,13 @@ namespace MiveRa.Controller {
 
 		public IDNames Severity {
 			get {
-				IDNames severities = _da.GetSeverity(); ;
-				return severities;
+				return _da.GetSeverity();
 			}
 		}
 
 		public IDNames Reproduced {
 			get {
-				IDNames reproduced = _da.GetReproduced();
-				return reproduced;
+				return _da.GetReproduced();
 			}
 		}
 

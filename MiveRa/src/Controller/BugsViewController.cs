@@ -98,8 +98,7 @@ namespace MiveRa.Controller
 		{
 			get
 			{
-				GridColumns cols = _da.GetUserVisibleBugColumns(_UserState.CurUser.ID);
-				return cols;
+				return _da.GetUserVisibleBugColumns(_UserState.CurUser.ID);
 			}
 		}
 
@@ -147,8 +146,7 @@ namespace MiveRa.Controller
 		/// <returns></returns>
 		public override MetaData GetCategoryMetaData()
 		{
-			MetaDatas metadatas = _da.GetSystemBugMetaDatas();
-			return metadatas.GetByFieldName(MiveRa.BLL.MetaData.BUG_CATEGORY_FLD);
+			return _da.GetSystemBugMetaDatas().GetByFieldName(MiveRa.BLL.MetaData.BUG_CATEGORY_FLD);
 		}
 
 		/// <summary>

@@ -14,16 +14,12 @@ namespace MiveRa.Controller
 
 		public override Attachments GetAttachments(long nRecID)
 		{
-			Attachments attachments = _da.GetFeatureAttachments(nRecID);
-
-			return attachments;
+			return _da.GetFeatureAttachments(nRecID);
 		}
 
 		public override IDNames GetWorkflow(long nStatusID)
 		{
-			IDNames wf = _da.GetWorkflow(EnumListType.Feature, nStatusID);
-
-			return wf;
+			return _da.GetWorkflow(EnumListType.Feature, nStatusID);
 		}
 
 		public Feature GetFeature(long nFeatureID)

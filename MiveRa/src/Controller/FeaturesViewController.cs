@@ -63,8 +63,7 @@ namespace MiveRa.Controller
 		{
 			get
 			{
-				GridColumns cols = _da.GetUserVisibleFeatureColumns(_UserState.CurUser.ID);
-				return cols;
+				return _da.GetUserVisibleFeatureColumns(_UserState.CurUser.ID);
 			}
 		}
 
@@ -92,8 +91,7 @@ namespace MiveRa.Controller
 
 		public override MetaData GetCategoryMetaData()
 		{
-			MetaDatas metaDatas = _da.GetSystemFeatureMetaDatas();
-			return metaDatas.GetByFieldName(MetaData.FEATURE_CATEGORY_FLD);
+			return _da.GetSystemFeatureMetaDatas().GetByFieldName(MetaData.FEATURE_CATEGORY_FLD);
 		}
 
 		public override MetaDatas MetaDatas

@@ -70,8 +70,7 @@ namespace MiveRa.Controller
 
 		public MiveRa.BLL.Categories GetProjectCategories( long nPrjID )
 		{
-			MiveRa.BLL.Categories cats = DataAccess.GetProjectCategories( nPrjID );
-			return cats;
+			return DataAccess.GetProjectCategories( nPrjID );
 		}
 		#region private funcs
 

@@ -29,7 +29,7 @@ namespace MiveRa.Controller
             return null;
         }
 
-        public IDNames Priority { get { IDNames ret = _da.GetPriority(); return ret; } }
+        public IDNames Priority { get { return _da.GetPriority(); } }
 
         /// <summary>
         /// Prepare user list for the "Assigned to" ,"AssignedBy", "CompeletedBy" drop list
@@ -75,7 +75,6 @@ namespace MiveRa.Controller
         public Categories GetCategories()
         {
             long nPrjID = _UserState.CurProjectID;
-            long AllProjectId = _da.AllProjectId;
 
             Categories list = _da.GetProjectCategories(nPrjID);
             list.Insert(0, new Category(_da.UnknownCatId, "Unknown"));
@@ -84,13 +83,11 @@ namespace MiveRa.Controller
 
         public IDNames GetUsersInProject(long nPrjID)
         {
-            IDNames ret = _da.GetUsersInProject(nPrjID);
-            return ret;
+            return _da.GetUsersInProject(nPrjID);
         }
         public Versions GetProjectVersions(long nPrjID)
         {
-            Versions ret = _da.GetProjectVersions(nPrjID);
-            return ret;
+            return _da.GetProjectVersions(nPrjID);
         }
 
         public IDNames GetUsersAssignedToCategory(long CatID)

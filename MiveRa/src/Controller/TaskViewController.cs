@@ -19,14 +19,12 @@ namespace MiveRa.Controller
 
         public override Attachments GetAttachments(long nRecID)
         {
-            Attachments atts = _da.GetTaskAttachments(nRecID);
-            return atts;
+            return _da.GetTaskAttachments(nRecID);
         }
 
         public override IDNames GetWorkflow(long nStatusID)
         {
-            IDNames ret = _da.GetWorkflow(EnumListType.Task, nStatusID);
-            return ret;
+            return _da.GetWorkflow(EnumListType.Task, nStatusID);
         }
 
         public Task GetTask(long nTaskID)

@@ -100,8 +100,7 @@ namespace MiveRa.Controller
 		{
 			get
 			{
-				GridColumns cols = _da.GetUserVisibleTaskColumns(_UserState.CurUser.ID);
-				return cols;
+				return _da.GetUserVisibleTaskColumns(_UserState.CurUser.ID);
 			}
 		}
 
@@ -150,8 +149,7 @@ namespace MiveRa.Controller
 		/// <returns></returns>
 		public override MetaData GetCategoryMetaData()
 		{
-			MetaDatas metadatas = _da.GetSystemTaskMetaDatas();
-			return metadatas.GetByFieldName(MiveRa.BLL.MetaData.TASK_CATEGORY_FLD);
+			return _da.GetSystemTaskMetaDatas().GetByFieldName(MiveRa.BLL.MetaData.TASK_CATEGORY_FLD);
 		}
 
 		/// <summary>

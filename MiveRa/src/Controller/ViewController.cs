@@ -112,8 +112,7 @@ namespace MiveRa.Controller
             get
             {
                 long prjID = _UserState.CurProjectID;
-                IDNames ret = _da.GetUsersInProject(prjID);
-                return ret;
+                return _da.GetUsersInProject(prjID);
             }
         }
 
