@@ -127,7 +127,7 @@ namespace MiveRa.Controller
 					condition.Operator = EnumOperator.Include;
 					if ( conds.Count>0 )
 					{
-						((Condition)conds[0]).Logic = EnumLogicAndOr.Or;
+						conds[0].Logic = EnumLogicAndOr.Or;
 						condition.Logic = EnumLogicAndOr.Or;
 					}
 					conds.Add( condition );
