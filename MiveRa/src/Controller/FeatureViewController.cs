@@ -116,8 +116,8 @@ namespace MiveRa.Controller
 			IDName curname = new IDName(_UserState.CurUser.ID, _UserState.CurUser.UserName);
 			Right right = _UserState.GetProjectRight(f.RequestedInPrj.ID);
 			MetaData metaDataStatus = MetaDatas.GetByFieldName(MetaData.FEATURE_STATUS_FLD);
-			MetaData metaDataData = MetaDatas.GetByFieldName(MetaData.FEATURE_REQUEST_BY_FLD);
-			return GetUsersForDropList(f.RequestedBy, curname, PrjUsers, right[metaDataStatus.ID], right[metaDataData.ID]);
+			MetaData metaDataRequestedBy = MetaDatas.GetByFieldName(MetaData.FEATURE_REQUEST_BY_FLD);
+			return GetUsersForDropList(f.RequestedBy, curname, PrjUsers, right[metaDataStatus.ID], right[metaDataRequestedBy.ID]);
 		}
 
 		public IDNames GetFinishedBy(Feature f, IDNames PrjUsers)
@@ -125,8 +125,8 @@ namespace MiveRa.Controller
 			IDName curname = new IDName(_UserState.CurUser.ID, _UserState.CurUser.UserName);
 			Right right = _UserState.GetProjectRight(f.RequestedInPrj.ID);
 			MetaData metaDataStatus = MetaDatas.GetByFieldName(MetaData.FEATURE_STATUS_FLD);
-			MetaData metaDataData = MetaDatas.GetByFieldName(MetaData.FEATURE_FINISH_BY_FLD);
-			return GetUsersForDropList(f.FinishedBy, curname, PrjUsers, right[metaDataStatus.ID], right[metaDataData.ID]);
+			MetaData metaDataFinishedBy = MetaDatas.GetByFieldName(MetaData.FEATURE_FINISH_BY_FLD);
+			return GetUsersForDropList(f.FinishedBy, curname, PrjUsers, right[metaDataStatus.ID], right[metaDataFinishedBy.ID]);
 		}
 
 		public void SaveAttachment(Feature f, Attachments attachments)

@@ -18,10 +18,10 @@ namespace MiveRa.Controller
 			get
 			{
 				MetaDatas metas = _da.GetSystemFeatureMetaDatas().SearchableMetaData;
-				MetaData na = new MetaData(EnumListType.Feature);
-				na.ID = 0;
-				na.DisplayName = "All";
-				metas.Insert(0, na);
+				MetaData allFields = new MetaData(EnumListType.Feature);
+				allFields.ID = 0;
+				allFields.DisplayName = "All";
+				metas.Insert(0, allFields);
 				return metas;
 			}
 		}

@@ -109,9 +109,9 @@ namespace MiveRa.Controller
             if (!(UserState.GetProjectRight(t.ForProject.ID).TaskEditAttachment))
                 throw new PrivilegeException();
 
-            foreach (Attachment a in attachments)
+            foreach (Attachment att in attachments)
             {
-                _da.InsertTaskAttachment(t.ID, a);
+                _da.InsertTaskAttachment(t.ID, att);
             }
         }
 
