@@ -18,10 +18,10 @@ namespace MiveRa.Controller
 			get
 			{
 				MetaDatas metas = _da.GetSystemFeatureMetaDatas().SearchableMetaData;
-				MetaData na = new MetaData(EnumListType.Feature);
-				na.ID = 0;
-				na.DisplayName = "All";
-				metas.Insert(0, na);
+				MetaData allFields = new MetaData(EnumListType.Feature);
+				allFields.ID = 0;
+				allFields.DisplayName = "All";
+				metas.Insert(0, allFields);
 				return metas;
 			}
 		}
@@ -63,8 +63,7 @@ namespace MiveRa.Controller
 		{
 			get
 			{
-				GridColumns cols = _da.GetUserVisibleFeatureColumns(_UserState.CurUser.ID);
-				return cols;
+				return _da.GetUserVisibleFeatureColumns(_UserState.CurUser.ID);
 			}
 		}
 
@@ -92,8 +91,7 @@ namespace MiveRa.Controller
 
 		public override MetaData GetCategoryMetaData()
 		{
-			MetaDatas metaDatas = _da.GetSystemFeatureMetaDatas();
-			return metaDatas.GetByFieldName(MetaData.FEATURE_CATEGORY_FLD);
+			return _da.GetSystemFeatureMetaDatas().GetByFieldName(MetaData.FEATURE_CATEGORY_FLD);
 		}
 
 		public override MetaDatas MetaDatas

@@ -70,8 +70,7 @@ namespace MiveRa.Controller
 
 		public MiveRa.BLL.Categories GetProjectCategories( long nPrjID )
 		{
-			MiveRa.BLL.Categories cats = DataAccess.GetProjectCategories( nPrjID );
-			return cats;
+			return DataAccess.GetProjectCategories( nPrjID );
 		}
 		#region private funcs
 
@@ -128,7 +127,7 @@ namespace MiveRa.Controller
 					condition.Operator = EnumOperator.Include;
 					if ( conds.Count>0 )
 					{
-						((Condition)conds[0]).Logic = EnumLogicAndOr.Or;
+						conds[0].Logic = EnumLogicAndOr.Or;
 						condition.Logic = EnumLogicAndOr.Or;
 					}
 					conds.Add( condition );
