@@ -143,7 +143,7 @@ public partial class Bugs : System.Web.UI.Page
     protected void DataGrid_Init(object sender, EventArgs e)
     {
         NorroVik.UserControls.DataList grid = (NorroVik.UserControls.DataList)sender;       // 不同的页面这个不同
-        GridColumns cols = ((ListViewController)Controller).VisibleColumns;        // 不同的页面这个不同
+        GridColumns cols = Controller.VisibleColumns;        // 不同的页面这个不同
         grid.NavigateUrlFormat = "AddEditBug.aspx?id={0}";
         grid.GridColumns = cols;
     }
@@ -162,7 +162,7 @@ public partial class Bugs : System.Web.UI.Page
 
         // 需要重新绑定版本和项目
         Master.AllProjects = userState.CurUserProjects;			// 填充项目列表中的项目
-        Master.PrjCategories = ((ListViewController)Controller).GetProjectCategories(nCurPrjID);	// 项目分类
+        Master.PrjCategories = Controller.GetProjectCategories(nCurPrjID);	// 项目分类
         Master.BindProjectPane(nCurPrjID, nCurVerID, userState.CurCategoryID);
         Master.BindCategories(userState.CurCategoryID);
 
@@ -175,7 +175,7 @@ public partial class Bugs : System.Web.UI.Page
         userState.DataAccess = Controller.DataAccess;
         userState.CurCategoryID = nCatID;
 
-        Master.PrjCategories = ((ListViewController)Controller).GetProjectCategories(userState.CurProjectID);	// 项目分类
+        Master.PrjCategories = Controller.GetProjectCategories(userState.CurProjectID);	// 项目分类
         Master.BindCategories(userState.CurCategoryID);
 
         this.BindData();
@@ -224,7 +224,7 @@ public partial class Bugs : System.Web.UI.Page
     protected void OnDelRecord(object sender, EventArgs eventArgs)
     {
         // 获取选择的记录
-        ((ListViewController)Controller).DeleteRecords(DataGrid.SelectedIDs);
+        Controller.DeleteRecords(DataGrid.SelectedIDs);
         this.BindData();            
     }
 }

@@ -250,7 +250,7 @@ public partial class SelColumns : System.Web.UI.Page
         if (_dropAvailableColumns.SelectedIndex < 0)
             return;
 
-        IDName idName = (IDName)_dropAvailableColumns.SelectedItemValue;
+        IDName idName = _dropAvailableColumns.SelectedItemValue;
         MetaDatas mds;
         EnumListType type = ListType;
         switch (type)
