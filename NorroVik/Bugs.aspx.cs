@@ -94,8 +94,7 @@ public partial class Bugs : System.Web.UI.Page
             listPage.FilterCtrl.DataBind();
 
             // 2.设置搜索控制信息和搜索命令
-            MetaDatas mtSearchFld = myController.SearchCtrlFields;
-            listPage.SearchCtrl.SystemMetaDatas = mtSearchFld;
+            listPage.SearchCtrl.SystemMetaDatas = myController.SearchCtrlFields;
             listPage.SearchCtrl.SearchKeyword = quickSearch;
             listPage.SearchCtrl.DataBind();
 
@@ -121,8 +120,7 @@ public partial class Bugs : System.Web.UI.Page
         
         if (myRight.BugRead)
         {
-            BugList bugList = this.Controller.GetRecords(nCurPage, DataGrid.CurrentSortColumn, cSet);
-            DataGrid.DataSource = bugList;
+            DataGrid.DataSource = this.Controller.GetRecords(nCurPage, DataGrid.CurrentSortColumn, cSet);
             DataGrid.DataBind();
         }
 

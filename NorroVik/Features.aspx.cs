@@ -121,8 +121,7 @@ public partial class Features : Page
             m.FilterCtrl.Filters = names;            
             m.FilterCtrl.DataBind();
 
-            MetaDatas metaDatas = ctrl.SearchCtrlFields;
-            m.SearchCtrl.SystemMetaDatas = metaDatas;            
+            m.SearchCtrl.SystemMetaDatas = ctrl.SearchCtrlFields;            
             m.SearchCtrl.SearchKeyword = kw;
             m.SearchCtrl.DataBind();
 
@@ -138,8 +137,7 @@ public partial class Features : Page
         
         long count = ctrl.GetRecordsCount(conds);
 
-        int nTotalPageNum = ctrl.GetTotalPageCount(count);
-        m.PagerCtrl.TotalPageNum = nTotalPageNum;
+        m.PagerCtrl.TotalPageNum = ctrl.GetTotalPageCount(count);
 
         // load current page with validation     
         int nPageIndex = userState.CurrentPageInFeatureView;
@@ -158,9 +156,8 @@ public partial class Features : Page
         // Without read rights the grid is not bound, but the record count is still shown.
         if (right.FeatureRead)
         {
-            FeatureList records = Controller.GetRecords(nPageIndex,
+            DataGrid.DataSource = Controller.GetRecords(nPageIndex,
                 DataGrid.CurrentSortColumn, conds);
-            DataGrid.DataSource = records;
             DataGrid.DataBind();
         }
 

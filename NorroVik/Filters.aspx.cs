@@ -160,9 +160,8 @@ public partial class Filters : System.Web.UI.Page
                 {
                     // The list type is passed on so the edit page knows which list the filter
                     // belongs to and can return to it.
-                    string str = String.Format("AddEditFilter.aspx?id={0}&lt={1}",
-                        filters[e.NewEditIndex].ID, (int)ListType);
-                    Response.Redirect(str);
+                    Response.Redirect(String.Format("AddEditFilter.aspx?id={0}&lt={1}",
+                        filters[e.NewEditIndex].ID, (int)ListType));
                 }
                 else
                 {
@@ -193,9 +192,8 @@ public partial class Filters : System.Web.UI.Page
     }
     protected void btnAdd_Click(object sender, EventArgs e)
     {
-        string str = String.Format("AddEditFilter.aspx?lt={0}",
-            (int)ListType);
-        Response.Redirect(str);
+        Response.Redirect(String.Format("AddEditFilter.aspx?lt={0}",
+            (int)ListType));
     }
 
     protected void ShowInfoMsg(string strInfo)

@@ -96,8 +96,7 @@ public partial class SelColumns : System.Web.UI.Page
             if ( ctrl != null)
             {
                 DropDownList dl = (DropDownList)ctrl;
-                string align = dl.SelectedValue;
-                col.Align = (EnumAlign)Convert.ToInt32(align);
+                col.Align = (EnumAlign)Convert.ToInt32(dl.SelectedValue);
             }
 
             ctrl = row.FindControl("TextWidth");
@@ -252,8 +251,7 @@ public partial class SelColumns : System.Web.UI.Page
 
         IDName idName = _dropAvailableColumns.SelectedItemValue;
         MetaDatas mds;
-        EnumListType type = ListType;
-        switch (type)
+        switch (ListType)
         {
             case EnumListType.Bug: mds = Controller.DataAccess.GetSystemBugMetaDatas(); break;
             case EnumListType.Feature: mds = Controller.DataAccess.GetSystemFeatureMetaDatas(); break;

@@ -97,8 +97,7 @@ public partial class Tasks : System.Web.UI.Page
             Master.FilterCtrl.Filters = filters;
             Master.FilterCtrl.DataBind();
 
-            MetaDatas fields = ctrl.SearchCtrlFields;
-            Master.SearchCtrl.SystemMetaDatas = fields;
+            Master.SearchCtrl.SystemMetaDatas = ctrl.SearchCtrlFields;
             Master.SearchCtrl.SearchKeyword = searchKeyword;
             Master.SearchCtrl.DataBind();
 
@@ -131,8 +130,7 @@ public partial class Tasks : System.Web.UI.Page
         // user without TaskRead sees totals but no rows.
         if (projectRight.TaskRead)
         {
-            TaskList bugs = Controller.GetRecords(nCurPage, DataGrid.CurrentSortColumn, conSet);
-            DataGrid.DataSource = bugs;
+            DataGrid.DataSource = Controller.GetRecords(nCurPage, DataGrid.CurrentSortColumn, conSet);
             DataGrid.DataBind();
         }
         // With no projects, add and delete are switched off after the rights-based call above,
