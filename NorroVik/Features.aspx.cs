@@ -101,8 +101,8 @@ public partial class Features : Page
         IUserState userState = ctrl.UserState;
         Right right = userState.CurProjectRight;
 
-        ListPage m = this.Master;
-        m.EnableControl(right.FeatureAdd, right.FeatureDelete);
+        ListPage listPage = this.Master;
+        listPage.EnableControl(right.FeatureAdd, right.FeatureDelete);
 
         long nCurPrjID = userState.CurProjectID;
         long nCurVerID = userState.CurVersionID;        
@@ -117,13 +117,13 @@ public partial class Features : Page
             // The -1 entry is a command rather than a filter; OnFilterSelected sends the user to
             // the filter editor when it is picked.
             names.Add(new IDName(-1, "Edit Filters..."));            
-            m.FilterCtrl.CurSelectedFilterID = nCurrentFilterId;
-            m.FilterCtrl.Filters = names;            
-            m.FilterCtrl.DataBind();
+            listPage.FilterCtrl.CurSelectedFilterID = nCurrentFilterId;
+            listPage.FilterCtrl.Filters = names;            
+            listPage.FilterCtrl.DataBind();
 
-            m.SearchCtrl.SystemMetaDatas = ctrl.SearchCtrlFields;            
-            m.SearchCtrl.SearchKeyword = kw;
-            m.SearchCtrl.DataBind();
+            listPage.SearchCtrl.SystemMetaDatas = ctrl.SearchCtrlFields;            
+            listPage.SearchCtrl.SearchKeyword = kw;
+            listPage.SearchCtrl.DataBind();
 
 
             Master.AllProjects = userState.CurUserProjects;
@@ -137,17 +137,17 @@ public partial class Features : Page
         
         long count = ctrl.GetRecordsCount(conds);
 
-        m.PagerCtrl.TotalPageNum = ctrl.GetTotalPageCount(count);
+        listPage.PagerCtrl.TotalPageNum = ctrl.GetTotalPageCount(count);
 
         // load current page with validation     
         int nPageIndex = userState.CurrentPageInFeatureView;
         // The pager checks the saved page number against TotalPageNum set just above, so that
         // total has to be assigned first.
-        m.PagerCtrl.ChangeCurPage(nPageIndex);
+        listPage.PagerCtrl.ChangeCurPage(nPageIndex);
 
         // update
-        nPageIndex = userState.CurrentPageInFeatureView = m.PagerCtrl.CurrentPage;
-        m.PagerCtrl.TotalRecords = count;
+        nPageIndex = userState.CurrentPageInFeatureView = listPage.PagerCtrl.CurrentPage;
+        listPage.PagerCtrl.TotalRecords = count;
 
         // load list control
         DataGrid.CurrentSortColumn = userState.CurSortColForFeatureList;
