@@ -48,7 +48,7 @@ namespace NorroVik.Web
 		private long ProjectID {
 			get {
 				string sKey = Request.Params["p"];
-				if ((sKey == null)) {
+				if (sKey == null) {
                     throw new Exception("Invalid parameter.");
 				}
 				return Convert.ToInt64(sKey);
@@ -119,11 +119,9 @@ namespace NorroVik.Web
 			if (e.Row.RowIndex < 0)
 				return;
 
-			int i = e.Row.RowIndex;
-
 			if (e.Row.Controls.Count > 0) {
 				Control ctrl = e.Row.Controls[e.Row.Controls.Count - 1];
-				if ((ctrl.Controls.Count >= 1)) {
+				if (ctrl.Controls.Count >= 1) {
 					WebControl delCtrl = (WebControl) ctrl;
 					NorroVik.Utils.RegisterConfirmBox(this, delCtrl);
 				}
