@@ -4,7 +4,7 @@
 <head runat="server"><title>Test</title></head>
 <body>
     <form id="form1" runat="server">
-        <asp:DataGrid ID="GridView1" runat="server" AutoGenerateColumns="false" AllowSorting="true">
+        <asp:DataGrid ID="DataGrid1" runat="server" AutoGenerateColumns="false" AllowSorting="true">
             <Columns><asp:BoundColumn DataField="!" HeaderText="Value" SortExpression="Value" /></Columns>
         </asp:DataGrid>
         <asp:TextBox ID="TextBox1" runat="server" />

@@ -16,7 +16,7 @@ public partial class Test : System.Web.UI.Page
       CalendarCtrl.RegisterClientScript(this);
 
       // The handler is attached before DataBind, so it runs for the header and for all ten rows.
-      GridView1.ItemDataBound += new DataGridItemEventHandler(GridView1_ItemDataBound);
+      DataGrid1.ItemDataBound += new DataGridItemEventHandler(DataGrid1_ItemDataBound);
 
       // Ten test strings, "abc0" to "abc9", give the grid rows to show.
       string[] strs = new string[10];
@@ -25,8 +25,8 @@ public partial class Test : System.Web.UI.Page
          strs[i] = "abc" + i;
       }
 
-      GridView1.DataSource = strs;
-      GridView1.DataBind();
+      DataGrid1.DataSource = strs;
+      DataGrid1.DataBind();
 
       createCustomCtrl();
 
@@ -109,7 +109,7 @@ public partial class Test : System.Web.UI.Page
          }          
    }
 
-   private void GridView1_ItemDataBound(object sender, DataGridItemEventArgs e)
+   private void DataGrid1_ItemDataBound(object sender, DataGridItemEventArgs e)
    {
        DataGridItem item = e.Item;
 
@@ -118,8 +118,8 @@ public partial class Test : System.Web.UI.Page
        if (item.ItemIndex == -1 && item.ItemType == ListItemType.Header)
        {
            item.Style.Add("text-decoration", "none");
-           WebControl pageCtrl = (WebControl)(item.Controls[0].Controls[0]);
-           pageCtrl.Style.Add("text-decoration", "none");
+           WebControl sortLink = (WebControl)(item.Controls[0].Controls[0]);
+           sortLink.Style.Add("text-decoration", "none");
        }
    }
 }

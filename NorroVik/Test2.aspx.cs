@@ -96,7 +96,7 @@ public partial class Test2 : System.Web.UI.Page
 		return grpCtrl;
 	}
 
-	protected void Button1_Click(object sender, EventArgs e)
+	protected void btnShowValues_Click(object sender, EventArgs e)
 	{
 		// m_group1 is only set during Page_Load, so this guards against a click that arrives
 		// before the group exists.
@@ -115,9 +115,9 @@ public partial class Test2 : System.Web.UI.Page
 		}
 	}
 
-	protected void Button2_Click(object sender, EventArgs e)
+	protected void btnSetValues_Click(object sender, EventArgs e)
 	{
-		// Unlike Button1_Click, this handler does not check for a missing group before using it.
+		// Unlike btnShowValues_Click, this handler does not check for a missing group before using it.
 		foreach (MetaData md in m_group1.MetaDataGroup)
 		{
 			FieldValueCtrl ctrl = m_group1.GetFieldValueCtrl(md);
