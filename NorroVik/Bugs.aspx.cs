@@ -94,8 +94,7 @@ public partial class Bugs : System.Web.UI.Page
             listPage.FilterCtrl.DataBind();
 
             // 2.设置搜索控制信息和搜索命令
-            MetaDatas mtSearchFld = myController.SearchCtrlFields;
-            listPage.SearchCtrl.SystemMetaDatas = mtSearchFld;
+            listPage.SearchCtrl.SystemMetaDatas = myController.SearchCtrlFields;
             listPage.SearchCtrl.SearchKeyword = quickSearch;
             listPage.SearchCtrl.DataBind();
 
@@ -121,8 +120,7 @@ public partial class Bugs : System.Web.UI.Page
         
         if (myRight.BugRead)
         {
-            BugList bugList = this.Controller.GetRecords(nCurPage, DataGrid.CurrentSortColumn, cSet);
-            DataGrid.DataSource = bugList;
+            DataGrid.DataSource = this.Controller.GetRecords(nCurPage, DataGrid.CurrentSortColumn, cSet);
             DataGrid.DataBind();
         }
 
@@ -143,7 +141,7 @@ public partial class Bugs : System.Web.UI.Page
     protected void DataGrid_Init(object sender, EventArgs e)
     {
         NorroVik.UserControls.DataList grid = (NorroVik.UserControls.DataList)sender;       // 不同的页面这个不同
-        GridColumns cols = ((ListViewController)Controller).VisibleColumns;        // 不同的页面这个不同
+        GridColumns cols = Controller.VisibleColumns;        // 不同的页面这个不同
         grid.NavigateUrlFormat = "AddEditBug.aspx?id={0}";
         grid.GridColumns = cols;
     }
@@ -162,7 +160,7 @@ public partial class Bugs : System.Web.UI.Page
 
         // 需要重新绑定版本和项目
         Master.AllProjects = userState.CurUserProjects;			// 填充项目列表中的项目
-        Master.PrjCategories = ((ListViewController)Controller).GetProjectCategories(nCurPrjID);	// 项目分类
+        Master.PrjCategories = Controller.GetProjectCategories(nCurPrjID);	// 项目分类
         Master.BindProjectPane(nCurPrjID, nCurVerID, userState.CurCategoryID);
         Master.BindCategories(userState.CurCategoryID);
 
@@ -175,7 +173,7 @@ public partial class Bugs : System.Web.UI.Page
         userState.DataAccess = Controller.DataAccess;
         userState.CurCategoryID = nCatID;
 
-        Master.PrjCategories = ((ListViewController)Controller).GetProjectCategories(userState.CurProjectID);	// 项目分类
+        Master.PrjCategories = Controller.GetProjectCategories(userState.CurProjectID);	// 项目分类
         Master.BindCategories(userState.CurCategoryID);
 
         this.BindData();
@@ -224,7 +222,7 @@ public partial class Bugs : System.Web.UI.Page
     protected void OnDelRecord(object sender, EventArgs eventArgs)
     {
         // 获取选择的记录
-        ((ListViewController)Controller).DeleteRecords(DataGrid.SelectedIDs);
+        Controller.DeleteRecords(DataGrid.SelectedIDs);
         this.BindData();            
     }
 }

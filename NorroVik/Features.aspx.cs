@@ -101,8 +101,8 @@ public partial class Features : Page
         IUserState userState = ctrl.UserState;
         Right right = userState.CurProjectRight;
 
-        ListPage m = this.Master;
-        m.EnableControl(right.FeatureAdd, right.FeatureDelete);
+        ListPage listPage = this.Master;
+        listPage.EnableControl(right.FeatureAdd, right.FeatureDelete);
 
         long nCurPrjID = userState.CurProjectID;
         long nCurVerID = userState.CurVersionID;        
@@ -117,14 +117,13 @@ public partial class Features : Page
             // The -1 entry is a command rather than a filter; OnFilterSelected sends the user to
             // the filter editor when it is picked.
             names.Add(new IDName(-1, "Edit Filters..."));            
-            m.FilterCtrl.CurSelectedFilterID = nCurrentFilterId;
-            m.FilterCtrl.Filters = names;            
-            m.FilterCtrl.DataBind();
+            listPage.FilterCtrl.CurSelectedFilterID = nCurrentFilterId;
+            listPage.FilterCtrl.Filters = names;            
+            listPage.FilterCtrl.DataBind();
 
-            MetaDatas metaDatas = ctrl.SearchCtrlFields;
-            m.SearchCtrl.SystemMetaDatas = metaDatas;            
-            m.SearchCtrl.SearchKeyword = kw;
-            m.SearchCtrl.DataBind();
+            listPage.SearchCtrl.SystemMetaDatas = ctrl.SearchCtrlFields;            
+            listPage.SearchCtrl.SearchKeyword = kw;
+            listPage.SearchCtrl.DataBind();
 
 
             Master.AllProjects = userState.CurUserProjects;
@@ -138,18 +137,17 @@ public partial class Features : Page
         
         long count = ctrl.GetRecordsCount(conds);
 
-        int nTotalPageNum = ctrl.GetTotalPageCount(count);
-        m.PagerCtrl.TotalPageNum = nTotalPageNum;
+        listPage.PagerCtrl.TotalPageNum = ctrl.GetTotalPageCount(count);
 
         // load current page with validation     
         int nPageIndex = userState.CurrentPageInFeatureView;
         // The pager checks the saved page number against TotalPageNum set just above, so that
         // total has to be assigned first.
-        m.PagerCtrl.ChangeCurPage(nPageIndex);
+        listPage.PagerCtrl.ChangeCurPage(nPageIndex);
 
         // update
-        nPageIndex = userState.CurrentPageInFeatureView = m.PagerCtrl.CurrentPage;
-        m.PagerCtrl.TotalRecords = count;
+        nPageIndex = userState.CurrentPageInFeatureView = listPage.PagerCtrl.CurrentPage;
+        listPage.PagerCtrl.TotalRecords = count;
 
         // load list control
         DataGrid.CurrentSortColumn = userState.CurSortColForFeatureList;
@@ -158,9 +156,8 @@ public partial class Features : Page
         // Without read rights the grid is not bound, but the record count is still shown.
         if (right.FeatureRead)
         {
-            FeatureList records = Controller.GetRecords(nPageIndex,
+            DataGrid.DataSource = Controller.GetRecords(nPageIndex,
                 DataGrid.CurrentSortColumn, conds);
-            DataGrid.DataSource = records;
             DataGrid.DataBind();
         }
 

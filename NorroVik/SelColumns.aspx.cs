@@ -96,8 +96,7 @@ public partial class SelColumns : System.Web.UI.Page
             if ( ctrl != null)
             {
                 DropDownList dl = (DropDownList)ctrl;
-                string align = dl.SelectedValue;
-                col.Align = (EnumAlign)Convert.ToInt32(align);
+                col.Align = (EnumAlign)Convert.ToInt32(dl.SelectedValue);
             }
 
             ctrl = row.FindControl("TextWidth");
@@ -250,10 +249,9 @@ public partial class SelColumns : System.Web.UI.Page
         if (_dropAvailableColumns.SelectedIndex < 0)
             return;
 
-        IDName idName = (IDName)_dropAvailableColumns.SelectedItemValue;
+        IDName idName = _dropAvailableColumns.SelectedItemValue;
         MetaDatas mds;
-        EnumListType type = ListType;
-        switch (type)
+        switch (ListType)
         {
             case EnumListType.Bug: mds = Controller.DataAccess.GetSystemBugMetaDatas(); break;
             case EnumListType.Feature: mds = Controller.DataAccess.GetSystemFeatureMetaDatas(); break;
