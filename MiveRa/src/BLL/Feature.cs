@@ -22,7 +22,7 @@ namespace MiveRa.BLL
             }
             set
             {
-                Values[FLD_ID].Set((long)value);
+                Values[FLD_ID].Set(value);
             }
         }
 

@@ -19,7 +19,7 @@ namespace MiveRa.BLL
 			{
 				case EnumDataType.Int:
 				default:
-					_value = (int)(0);
+					_value = 0;
 					break;
 				case EnumDataType.BigInt:
 					_value = (long)(0);
@@ -47,7 +47,7 @@ namespace MiveRa.BLL
 		public static FieldValue From ( int v )
 		{
 			FieldValue NewValue = new FieldValue( EnumDataType.Int );
-			((FieldValue)NewValue)._value = v;
+			NewValue._value = v;
 			return NewValue;
 		}
 
@@ -162,7 +162,7 @@ namespace MiveRa.BLL
 		
 		public override string ToString()
 		{
-			StringBuilder str = new StringBuilder();;
+			StringBuilder str = new StringBuilder();
 			switch( _dataType )
 			{
 				case EnumDataType.Bool:
@@ -183,7 +183,7 @@ namespace MiveRa.BLL
 				case EnumDataType.Date:
 					Date date = (Date)_value;
 					if ( date != Date.EmptyDate )
-						str.Append((string)date.ToString());
+						str.Append(date.ToString());
 					break;
 				case EnumDataType.DateTime:
 					DateTime dateTime = (DateTime)_value;
@@ -227,7 +227,7 @@ namespace MiveRa.BLL
 					case EnumDataType.Date:
 						Date date = (Date)_value;
 						strSqlValue = "'"+
-							((Date)date).DbDate.ToString("yyyy-MM-dd")
+							date.DbDate.ToString("yyyy-MM-dd")
 							+"'";
 						break;
 					case EnumDataType.DateTime:
@@ -271,7 +271,7 @@ namespace MiveRa.BLL
 						break;
 					case EnumDataType.Date:
 						Date date = (Date)_value;
-						strDispValue = ((Date)_value).ToString();
+						strDispValue = date.ToString();
 						break;
 					case EnumDataType.DateTime:
 						DateTime dateTime = (DateTime)_value;

@@ -126,7 +126,7 @@ namespace MiveRa.BLL
                 List<long> keys = new List<long>();
                 while (en.MoveNext())
                 {
-                    DictionaryEntry e = (DictionaryEntry)en.Entry;
+                    DictionaryEntry e = en.Entry;
                     keys.Add(Convert.ToInt64(e.Key));
                 }
                 return keys;
