@@ -282,8 +282,7 @@ namespace MiveRa.BLL
 				case EnumDataType.Date:
 					return DateValue.ToIntValue().ToString();
 				case EnumDataType.DateTime:
-					long lngValue = DateTimeValue.ToBinary();
-					return lngValue.ToString();
+					return DateTimeValue.ToBinary().ToString();
 			}
 			return GetSqlStringValue(queryBuilder);
 		}

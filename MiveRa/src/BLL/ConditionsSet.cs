@@ -42,8 +42,7 @@ namespace MiveRa.BLL
         {
             foreach (Conditions c in this)
             {
-                Conditions findedCond = null;
-                findedCond = c.FetchAssignedToConditions();
+                Conditions findedCond = c.FetchAssignedToConditions();
                 if (findedCond != null)
                     return findedCond;
             }

@@ -72,8 +72,7 @@ namespace MiveRa.BLL
 		/// <returns></returns>
 		public Date AddDays(int nDay)
 		{
-			DateTime dt = _Date.AddDays(nDay);
-			return new Date(dt);
+			return new Date(_Date.AddDays(nDay));
 		}
 
 		public static Date EmptyDate
@@ -234,11 +233,9 @@ namespace MiveRa.BLL
             DateTime dt;
             // The string must match the current format exactly; when it does not, the result is
             // the empty date instead of an exception.
-            bool ret = DateTime.TryParseExact(str, _dateFormat, CultureInfo.CurrentCulture, DateTimeStyles.AssumeLocal, out dt);
-            if (ret)
+            if (DateTime.TryParseExact(str, _dateFormat, CultureInfo.CurrentCulture, DateTimeStyles.AssumeLocal, out dt))
             {
-                Date d = new Date(dt);
-                return d;
+                return new Date(dt);
             }
 
             return Date.EmptyDate;

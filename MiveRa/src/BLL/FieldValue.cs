@@ -237,8 +237,7 @@ namespace MiveRa.BLL
 										+"'";
 						break;
 					case EnumDataType.Duration:
-						Duration csduration = (Duration)_value;
-						strSqlValue = csduration.TotalMinute.ToString();
+						strSqlValue = ((Duration)_value).TotalMinute.ToString();
 						break;
 					case EnumDataType.PickList:
 						strSqlValue = ((IDName)_value).ID.ToString();
@@ -279,12 +278,10 @@ namespace MiveRa.BLL
 										Time.ToString( dateTime.TimeOfDay) ;
 						break;
 					case EnumDataType.Duration:
-						Duration Duration = (Duration)_value;
-						strDispValue = Duration.ToString();
+						strDispValue = ((Duration)_value).ToString();
 						break;
 					case EnumDataType.PickList:
-						IDName ListValue = (IDName)_value;
-						strDispValue = ListValue.Name;
+						strDispValue = ((IDName)_value).Name;
 						break;
 				}
 				return strDispValue; 

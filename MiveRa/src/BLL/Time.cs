@@ -20,8 +20,7 @@ namespace MiveRa.BLL
 		/// </summary>
 		public Time()
 		{
-			DateTime dt = DateTime.Now;
-			_time =  dt.TimeOfDay;
+			_time = DateTime.Now.TimeOfDay;
 		}
 
 		/// <summary>
@@ -88,8 +87,7 @@ namespace MiveRa.BLL
 		public static Time Parse(string time)
 		{
 			// Only the time of day is kept. Text that cannot be parsed makes DateTime.Parse throw.
-			DateTime dt = DateTime.Parse(time);
-			return new Time(dt);
+			return new Time(DateTime.Parse(time));
 		}
 
 		public static string ToString(TimeSpan time)
@@ -114,8 +112,7 @@ namespace MiveRa.BLL
 					{
 						hour = 12;
 					}
-					string strTime = String.Format("{0:d2}:{1:d2} {2}", hour, time.Minutes, (time.Hours>=12)?"PM":"AM");
-					return strTime;
+					return String.Format("{0:d2}:{1:d2} {2}", hour, time.Minutes, (time.Hours>=12)?"PM":"AM");
 				}
 				case EnumTimeFormat.HOUR_24:
 				{

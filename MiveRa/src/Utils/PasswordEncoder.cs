@@ -14,9 +14,7 @@ namespace MiveRa.Utils
 			ASCIIEncoding asciiEncoding = new ASCIIEncoding();
 			byte[] pwdData = asciiEncoding.GetBytes(password);
 			System.Security.Cryptography.MD5CryptoServiceProvider md5Hasher = new System.Security.Cryptography.MD5CryptoServiceProvider();
-			byte[] encryptedDataB = md5Hasher.ComputeHash(pwdData);
-
-			return encryptedDataB;
+			return md5Hasher.ComputeHash(pwdData);
 		}
 
 		/// <param name="inputPassword">password the used inputted.</param>

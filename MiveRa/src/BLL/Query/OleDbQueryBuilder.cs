@@ -168,8 +168,7 @@ namespace MiveRa.BLL.Query {
 		}
 
 		string GetSortString(bool asc) {
-			string sortString = asc ? " ASC" : " DESC";
-			return sortString;
+			return asc ? " ASC" : " DESC";
 		}
 
 		void AppendOrderBy(StringBuilder sb, SortColumn sortBy) {

@@ -133,9 +133,7 @@ namespace MiveRa.BLL.Query
        
         private string GetSortString(bool asc)
         {
-            string sortDir = asc ? " ASC" : " DESC";
-
-            return sortDir;
+            return asc ? " ASC" : " DESC";
         }
 
         private void AppendOutterJoin(StringBuilder sb, MetaDatas meta, bool hasAssignedTo)
@@ -181,16 +179,14 @@ namespace MiveRa.BLL.Query
             sb.AppendLine("declare @startRow int");
             sb.AppendLine(@"SET @startRow = " + ((pageNbr - 1)*recPerPage + 1));
 
-            string str = @"DECLARE @PK bigint
+            sb.AppendLine(@"DECLARE @PK bigint
                 DECLARE @tblPK TABLE 
                 (
                     ID bigint identity(1,1),
 	                PK  bigint NOT NULL 
                 )
 
-                DECLARE PagingCursor CURSOR DYNAMIC READ_ONLY FOR ";
-
-            sb.AppendLine(str);
+                DECLARE PagingCursor CURSOR DYNAMIC READ_ONLY FOR ");
 
         }
 
