@@ -41,8 +41,8 @@ namespace MiveRa.BLL
 		{
 			get
 			{
-				object obj = _metaRightMap[metaDataId];
-				return obj == null ? false : (bool)obj;
+				object enabled = _metaRightMap[metaDataId];
+				return enabled == null ? false : (bool)enabled;
 			}
 		}
 
@@ -52,8 +52,8 @@ namespace MiveRa.BLL
 		/// </summary>
 		public void SetRight(long metaDataId, bool enable)
 		{
-			object obj = _metaRightMap[metaDataId];
-			if (obj != null)
+			object current = _metaRightMap[metaDataId];
+			if (current != null)
 				_metaRightMap[metaDataId] = enable;
 		}
 
@@ -309,17 +309,17 @@ namespace MiveRa.BLL
 		/// Sets every fixed flag and every registered field, and with them the derived BugEdit,
 		/// FeatureEdit and TaskEdit flags.
 		/// </summary>
-		public void SetAll(bool b)
+		public void SetAll(bool enable)
 		{
-			_bBugEdit = _bFeatureEdit = _bTaskEdit = b;
-			_bBugAdd =_bBugDelete =_bBugRead = _bBugAttachment = b;
-			_bFeatureAdd = _bFeatureDelete = _bFeatureAttachment = _bFeatureRead = b;
-			_bTaskAdd = _bTaskDelete = _bTaskRead = _bTaskAttachment = b;
-			_bEditCategory = b;
+			_bBugEdit = _bFeatureEdit = _bTaskEdit = enable;
+			_bBugAdd =_bBugDelete =_bBugRead = _bBugAttachment = enable;
+			_bFeatureAdd = _bFeatureDelete = _bFeatureAttachment = _bFeatureRead = enable;
+			_bTaskAdd = _bTaskDelete = _bTaskRead = _bTaskAttachment = enable;
+			_bEditCategory = enable;
             // Iterates a copied key list, because writing to a Hashtable while enumerating it
             // directly would throw.
             foreach (long key in this.Keys)
-                _metaRightMap[key] = b;
+                _metaRightMap[key] = enable;
 		}
 
 		/// <summary>

@@ -13,13 +13,13 @@ namespace MiveRa.BLL
 		public Versions(Versions vers)
 		{
 			Clear();
-			foreach (Version a in vers)
+			foreach (Version ver in vers)
 			{
-				Version t = new Version();
-				t.ID = a.ID;
-				t.Name = a.Name;
-				t.Description = a.Description;
-				this.Add(t);
+				Version copy = new Version();
+				copy.ID = ver.ID;
+				copy.Name = ver.Name;
+				copy.Description = ver.Description;
+				this.Add(copy);
 			}
 		}
 

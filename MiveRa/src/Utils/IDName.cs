@@ -43,8 +43,8 @@ namespace MiveRa.Utils
         {
             if (!(obj is IDName))
                 return false;
-            IDName i = (IDName)obj;
-            return ID == i.ID;
+            IDName other = (IDName)obj;
+            return ID == other.ID;
         }
 
         public override int GetHashCode()
