@@ -124,9 +124,9 @@ namespace NorroVik {
 		/// Form contents go into the event log with the error.
 		/// </summary>
 		private void LogException(Exception err) {
-			EventLog eventLog1 = new EventLog();
-			eventLog1.Source = strSourceName;
-			eventLog1.WriteEntry("MESSAGE: " + err.Message + "\nSOURCE: " + err.Source +"\nFORM: " + Request.Form.ToString() + "\nTARGETSITE: " +  err.TargetSite + "\nSTACKTRACE: " + err.StackTrace, EventLogEntryType.Error);
+			EventLog eventLog = new EventLog();
+			eventLog.Source = strSourceName;
+			eventLog.WriteEntry("MESSAGE: " + err.Message + "\nSOURCE: " + err.Source +"\nFORM: " + Request.Form.ToString() + "\nTARGETSITE: " +  err.TargetSite + "\nSTACKTRACE: " + err.StackTrace, EventLogEntryType.Error);
 		}
 
 		#region Web Form Designer generated code
