@@ -59,17 +59,16 @@ namespace NorroVik.UserControls
 		/// </summary>
 		public FieldValueCtrl GetFieldValueCtrl(string fieldName)
 		{
-			MetaData meta = _metaDatas.GetByFieldName(fieldName);
-			return GetFieldValueCtrl(meta);
+			return GetFieldValueCtrl(_metaDatas.GetByFieldName(fieldName));
 		}
 
 		public FieldValueCtrl GetFieldValueCtrl(MetaData m)
 		{
 			// The first group with a control for the field wins, so a field in two groups is only
 			// reached in the earlier one.
-			foreach (FieldValueGroupCtrl fldValueCtrl in _groupCtrlList)
+			foreach (FieldValueGroupCtrl groupCtrl in _groupCtrlList)
 			{
-				FieldValueCtrl fCtrl = fldValueCtrl.GetFieldValueCtrl(m);
+				FieldValueCtrl fCtrl = groupCtrl.GetFieldValueCtrl(m);
 				if (fCtrl != null)
 					return fCtrl;
 			}
@@ -81,10 +80,10 @@ namespace NorroVik.UserControls
 		/// </summary>
 		public UserSelectCtrl GetUserSelectCtrl()
 		{
-			foreach (FieldValueGroupCtrl fldValueCtrl in _groupCtrlList)
+			foreach (FieldValueGroupCtrl groupCtrl in _groupCtrlList)
 			{
-				if (fldValueCtrl.UserSelectCtrl != null)
-					return fldValueCtrl.UserSelectCtrl;
+				if (groupCtrl.UserSelectCtrl != null)
+					return groupCtrl.UserSelectCtrl;
 			}
 			return null;
 		}
@@ -94,7 +93,7 @@ namespace NorroVik.UserControls
 			MetaData meta = _metaDatas.GetByFieldName(fieldName);
 			// Unknown field names are ignored, but a known field with no control throws on the
 			// next call.
-			if (!(meta != null))
+			if (meta == null)
 			{
 				return;
 			}
@@ -124,8 +123,7 @@ namespace NorroVik.UserControls
 					if(m.Customizable)
 					{
 						FieldValueCtrl ctrl = GetFieldValueCtrl(m);
-						FieldValue val = rec.Values[m];
-						ctrl.SetValue(val);
+						ctrl.SetValue(rec.Values[m]);
 					}
 				}
 			}
@@ -133,7 +131,7 @@ namespace NorroVik.UserControls
 
 		public void SetRecordValueFromCtrl(RecordBase rec)
 		{
-			FieldValues fvs = rec.Values;
+			FieldValues fieldValues = rec.Values;
 			// Goes over every field in MetaDatas, not only the grouped ones; fields without a
 			// control are skipped.
 			foreach(MetaData meta in _metaDatas)
@@ -141,8 +139,7 @@ namespace NorroVik.UserControls
 				FieldValueCtrl ctrl = GetFieldValueCtrl(meta);
 				if(ctrl != null)
 				{
-					FieldValue fvl = ctrl.GetValue();
-					fvs.AddValue(meta, fvl);
+					fieldValues.AddValue(meta, ctrl.GetValue());
 				}
 			}
 		}
