@@ -42,8 +42,7 @@ namespace NorroVik
 				sBuilder.Append("');}\n");
 				sBuilder.Append("}</script>\n");
 
-				String className = sBuilder.ToString();		 
-				page.RegisterClientScriptBlock("ConfirmBox", className);
+				page.RegisterClientScriptBlock("ConfirmBox", sBuilder.ToString());
 			}		 
 			// Returning the confirm result makes Cancel stop the click and its postback.
 			ctrl.Attributes.Add("onclick", "return confirmOpt();");

@@ -70,8 +70,7 @@ namespace NorroVik.UserControls
 					_txtCalendar.Text = "";
 					return;
 				}
-				string strTxt = value.ToString();
-				_txtCalendar.Text = strTxt; 
+				_txtCalendar.Text = value.ToString();
 			}
 		}
 
@@ -90,9 +89,7 @@ namespace NorroVik.UserControls
 				// Needs a page; calling it with null throws.
 				string scriptPath = page.ResolveUrl("js\\CalendarControl.js");
 
-				string className = String.Format("<script type=\"text/javascript\" src=\"{0}\"></script>", scriptPath);
-
-				page.RegisterClientScriptBlock("CalendarControl", className);
+				page.RegisterClientScriptBlock("CalendarControl", String.Format("<script type=\"text/javascript\" src=\"{0}\"></script>", scriptPath));
 			}
 		}
 

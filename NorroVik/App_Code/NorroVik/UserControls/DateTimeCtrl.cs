@@ -33,8 +33,7 @@ namespace NorroVik.UserControls
 				int day = _calendar.Date.Day;
 				int hour = _timePicker.Time.Hours;
 				int min = _timePicker.Time.Minutes;
-				DateTime dt = new DateTime(year, month, day, hour, min, 0);
-				return dt;
+				return new DateTime(year, month, day, hour, min, 0);
 			}
 			set
 			{

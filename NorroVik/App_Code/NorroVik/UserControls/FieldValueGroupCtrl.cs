@@ -256,9 +256,7 @@ namespace NorroVik.UserControls
             {
                 return null;
             }
-            FieldValueCtrl ctrl = (FieldValueCtrl)_CtrlMap[meta];
-
-            return ctrl;
+            return (FieldValueCtrl)_CtrlMap[meta];
         }
         #endregion Creation/Add New Controls
 

@@ -35,8 +35,7 @@ namespace NorroVik.UserControls
 	        writer.Write ("<td class=\"FooterText\" align=\"center\">");
 	        // Resolved from the application root so the link works from pages in subfolders.
 	        string strabout	= this.Page.ResolveUrl("~/About.aspx");
-	        string str = string.Format ("<a href='{0}' class='FooterText'>About</a>", strabout);
-	        writer.Write (str);
+	        writer.Write (string.Format ("<a href='{0}' class='FooterText'>About</a>", strabout));
 	        writer.Write ("</td>");
 	        writer.RenderEndTag();
     		

@@ -263,8 +263,7 @@ namespace NorroVik.UserControls
 		protected void btnCurPageChanged(object sender, System.EventArgs e) 
 		{
 			LinkButton curBtn = (LinkButton)sender ;
-			string str = curBtn.CommandArgument;
-			int nCurPage = Convert.ToInt32(str) ; 
+			int nCurPage = Convert.ToInt32(curBtn.CommandArgument) ; 
 
 			ChangeCurPage(nCurPage);
 

@@ -55,9 +55,8 @@ namespace NorroVik.UserControls
             if (!page.ClientScript.IsClientScriptBlockRegistered("TimePickerControl"))
             {
                 string strjsURL = page.ResolveUrl("js\\TimePickerCtrl.js");
-                string mystr = string.Format("<script type=\"text/javascript\" src=\"{0}\"></script>",
-                                              strjsURL);
-                page.RegisterClientScriptBlock("TimePickerControl", mystr);
+                page.RegisterClientScriptBlock("TimePickerControl", string.Format("<script type=\"text/javascript\" src=\"{0}\"></script>",
+                                              strjsURL));
                                                  
             }   
         }
@@ -130,8 +129,7 @@ namespace NorroVik.UserControls
                 }
                 // Input is not checked here, so parse errors come from Time.Parse; blank input
                 // returns EmptyTime.
-                MiveRa.BLL.Time time = MiveRa.BLL.Time.Parse(_txtTime.Text);
-                return time;
+                return MiveRa.BLL.Time.Parse(_txtTime.Text);
             }
 
             set
