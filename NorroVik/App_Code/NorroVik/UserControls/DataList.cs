@@ -73,8 +73,7 @@ namespace NorroVik.UserControls
                 object o = ViewState["SortColumn"];
                 if (o != null)
                 {
-                    SortColumn col = (SortColumn)o;
-                    return col;
+                    return (SortColumn)o;
                 }
                 return null;
             }
@@ -182,12 +181,12 @@ namespace NorroVik.UserControls
 				{
 					// Only the first data column links to the record, using NavigateUrlFormat with
 					// the row's ID field. That property must be set before GridColumns.
-					Columns.Add(CreateLinkColumn((GridColumn)col));
+					Columns.Add(CreateLinkColumn(col));
 					++nFirstColumn;
 				}
 				else
 				{
-					Columns.Add(CreateColumn((GridColumn)col));
+					Columns.Add(CreateColumn(col));
 				}
 			}
 			//add a empty space
@@ -322,22 +321,21 @@ namespace NorroVik.UserControls
 		#endregion Create Command Button
 
 		#region Set Column Align
-		private void SetColumnAlign(DataGridColumn align, GridColumn col)
+		private void SetColumnAlign(DataGridColumn column, GridColumn col)
 		{
-			EnumAlign enumAlign = col.Align;
-            switch (enumAlign)
+            switch (col.Align)
             {
                 case EnumAlign.Right:
-                    align.HeaderStyle.HorizontalAlign = HorizontalAlign.Right;
-                    align.ItemStyle.HorizontalAlign = HorizontalAlign.Right;
+                    column.HeaderStyle.HorizontalAlign = HorizontalAlign.Right;
+                    column.ItemStyle.HorizontalAlign = HorizontalAlign.Right;
                     break;
                 case EnumAlign.Center:
-                    align.HeaderStyle.HorizontalAlign = HorizontalAlign.Center;
-                    align.ItemStyle.HorizontalAlign = HorizontalAlign.Center;
+                    column.HeaderStyle.HorizontalAlign = HorizontalAlign.Center;
+                    column.ItemStyle.HorizontalAlign = HorizontalAlign.Center;
                     break;
                 default:
-                    align.HeaderStyle.HorizontalAlign = HorizontalAlign.Left;
-                    align.ItemStyle.HorizontalAlign = HorizontalAlign.Left;
+                    column.HeaderStyle.HorizontalAlign = HorizontalAlign.Left;
+                    column.ItemStyle.HorizontalAlign = HorizontalAlign.Left;
                     break;
             }
         }
@@ -360,11 +358,11 @@ namespace NorroVik.UserControls
 		{
 			get
 			{
-				object pos = ViewState[HiddenID];
-				if(pos == null)
+				object ids = ViewState[HiddenID];
+				if(ids == null)
 					return string.Empty;
 				else
-					return (String)pos;
+					return (String)ids;
 			}
 			set
 			{
@@ -498,8 +496,7 @@ namespace NorroVik.UserControls
                 // With an ID of 0 or less the checkbox keeps a literal '{0}' as its id.
                 if( nID > 0 )
                 {
-                    string str = string.Format(cell.Text, nID);
-                    cell.Text = str;
+                    cell.Text = string.Format(cell.Text, nID);
                 }
 
                 if( record != null )
