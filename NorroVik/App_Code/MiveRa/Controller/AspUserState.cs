@@ -267,8 +267,7 @@ namespace MiveRa.Controller
         {
             get
             {
-                Object o = _Page.Session[_strVersions];
-                return (Versions)o;
+                return (Versions)_Page.Session[_strVersions];
             }
             set
             {
@@ -299,8 +298,7 @@ namespace MiveRa.Controller
         {
             get
             {
-                Object o = _Page.Session[_strEditProject];
-                return (Project)o;
+                return (Project)_Page.Session[_strEditProject];
             }
             set
             {
@@ -494,8 +492,7 @@ namespace MiveRa.Controller
         {
             get
             {
-                Object o = _Page.Session[_strEditCategories];
-                return (Categories)o;
+                return (Categories)_Page.Session[_strEditCategories];
             }
             set
             {
@@ -526,7 +523,7 @@ namespace MiveRa.Controller
         {
             get
             {
-                return _Page.Session[_strCurUser] == null ? false : true;
+                return _Page.Session[_strCurUser] != null;
             }
         }
 
@@ -710,8 +707,7 @@ namespace MiveRa.Controller
         {
             get
             {
-                Object o = _Page.Session[BUG_QUICKSEARCH];
-                return (QuickSearchKeyword)o;
+                return (QuickSearchKeyword)_Page.Session[BUG_QUICKSEARCH];
             }
             set
             {
@@ -723,8 +719,7 @@ namespace MiveRa.Controller
         {
             get
             {
-                Object o = _Page.Session[FEATURE_QUICKSEARCH];
-                return (QuickSearchKeyword)o;
+                return (QuickSearchKeyword)_Page.Session[FEATURE_QUICKSEARCH];
             }
             set
             {
@@ -736,8 +731,7 @@ namespace MiveRa.Controller
         {
             get
             {
-                Object o = _Page.Session[TASK_QUICKSEARCH];
-                return (QuickSearchKeyword)o;
+                return (QuickSearchKeyword)_Page.Session[TASK_QUICKSEARCH];
             }
             set
             {
