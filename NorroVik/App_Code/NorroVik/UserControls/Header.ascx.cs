@@ -46,9 +46,9 @@ namespace NorroVik.UserControls
         {
             get
             {
-                AspUserState u = new AspUserState(this.Page);
+                AspUserState userState = new AspUserState(this.Page);
 
-                return u.HasLogin ;
+                return userState.HasLogin ;
             }
         }
         /// <summary>
@@ -68,16 +68,16 @@ namespace NorroVik.UserControls
         		HtmlImage logoImg = new HtmlImage();
         	    logoImg.Src  = this.Page.ResolveUrl(@"~\images\logo.jpg");
         		
-        	TableRow tr3 = new TableRow();
-        	table.Rows.Add(tr3);
-        	tr3.Cells.Add(new TableCell());
+        	TableRow row = new TableRow();
+        	table.Rows.Add(row);
+        	row.Cells.Add(new TableCell());
         		
         		TableCell logoCell = new TableCell();
-        		tr3.Cells.Add(logoCell);
+        		row.Cells.Add(logoCell);
         		logoCell.Controls.Add(logoImg);
 
         		CreateMainCell();
-        		tr3.Cells.Add(mainCell);
+        		row.Cells.Add(mainCell);
 				
 				
         	this.Controls.Add(table);
@@ -106,16 +106,16 @@ namespace NorroVik.UserControls
             if(HasLogin)
             {
                 //we are in login state
-                Label l = new Label();
-                l.Text = "Welcome ";
-                mainCell.Controls.Add(l);
+                Label lblWelcome = new Label();
+                lblWelcome.Text = "Welcome ";
+                mainCell.Controls.Add(lblWelcome);
                 
-                AspUserState u = new AspUserState(this.Page);
-                Label l2 = new Label();
-                    l2.EnableViewState = false;
-                l2.Text = HttpUtility.HtmlEncode(u.CurUser.UserName);
-                l2.Font.Bold = true;
-                mainCell.Controls.Add(l2);
+                AspUserState userState = new AspUserState(this.Page);
+                Label lblUserName = new Label();
+                    lblUserName.EnableViewState = false;
+                lblUserName.Text = HttpUtility.HtmlEncode(userState.CurUser.UserName);
+                lblUserName.Font.Bold = true;
+                mainCell.Controls.Add(lblUserName);
                 mainCell.Controls.Add(new LiteralControl("<br>"));
                 mainCell.Controls.Add(new LiteralControl("["));
 
@@ -147,8 +147,8 @@ namespace NorroVik.UserControls
         private void btnLogout_Click(object sender, EventArgs e)
         {
             System.Web.Security.FormsAuthentication.SignOut();
-            AspUserState u = new AspUserState(this.Page);
-            u.CurUser = null;
+            AspUserState userState = new AspUserState(this.Page);
+            userState.CurUser = null;
 
             Response.Redirect( this.Page.ResolveUrl(@"~/Login.aspx") );
         }
