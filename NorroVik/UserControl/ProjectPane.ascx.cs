@@ -38,12 +38,12 @@ public partial class UserControl_ProjectPane : System.Web.UI.UserControl
     {
         get
         {
-            object obj = Session["SelProjectID"];
-            if (obj == null)
+            object id = Session["SelProjectID"];
+            if (id == null)
             {
                 return GlobalVars.AllProjectId;
             }
-            return (long)obj;
+            return (long)id;
         }
         set
         {
@@ -55,12 +55,12 @@ public partial class UserControl_ProjectPane : System.Web.UI.UserControl
     {
         get
         {
-            object obj = Session["SelVersionID"];
-            if (obj == null)
+            object id = Session["SelVersionID"];
+            if (id == null)
             {
                 return GlobalVars.AllVersionId;
             }
-            return (long)obj;
+            return (long)id;
         }
         set
         {
@@ -75,12 +75,12 @@ public partial class UserControl_ProjectPane : System.Web.UI.UserControl
     {
         get
         {
-            object obj = Session["SelCategoryID"];
-            if (obj == null)
+            object id = Session["SelCategoryID"];
+            if (id == null)
             {
                 return 0;
             }
-            return (long)obj;
+            return (long)id;
         }
         set
         {
@@ -141,19 +141,19 @@ public partial class UserControl_ProjectPane : System.Web.UI.UserControl
         }
 
         //Add 'All' project into projects list 
-        Project p1 = new Project();
-        p1.ID = GlobalVars.AllProjectId;
-        p1.Name = "All Projects";
-        p1.Versions = new Versions();
+        Project allProject = new Project();
+        allProject.ID = GlobalVars.AllProjectId;
+        allProject.Name = "All Projects";
+        allProject.Versions = new Versions();
         // The All entry is prepended only if the list doesn't already start with it, so repeated
         // calls on the same list add it once.
         if (_Projects.Count == 0)
         {
-            _Projects.Insert(0, p1);
+            _Projects.Insert(0, allProject);
         }
         else if (_Projects[0].ID != GlobalVars.AllProjectId)
         {
-            _Projects.Insert(0, p1);
+            _Projects.Insert(0, allProject);
         }
 
         dropProjects.DataSource = _Projects;
