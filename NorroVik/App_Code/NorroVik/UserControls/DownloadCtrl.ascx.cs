@@ -268,9 +268,9 @@ namespace NorroVik.UserControls
 		/// <param name="e"></param>
 		protected void btnDelete( object sender, System.Web.UI.ImageClickEventArgs e)
 		{
-			ImageButton btnDow = (ImageButton)sender ; 
-			long nAttachID = Convert.ToInt64( btnDow.CommandArgument ) ;
-			DeleteAttachment(nAttachID, btnDow.CommandName );
+			ImageButton btnDel = (ImageButton)sender ; 
+			long nAttachID = Convert.ToInt64( btnDel.CommandArgument ) ;
+			DeleteAttachment(nAttachID, btnDel.CommandName );
 
 			BindAttachment() ; 
 		}

@@ -50,7 +50,7 @@ namespace NorroVik.UserControls
             }
         }
 
-        public int FileNameWidth
+        public int FieldNameWidth
         {
             set
             {
