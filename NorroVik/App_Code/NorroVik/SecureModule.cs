@@ -33,14 +33,14 @@ namespace NorroVik
 			// Requests without the login cookie are not filtered here.
 			if (cookie == null)
 				return;
-			int iFirstPos;
+			int iLastPos;
 			string strFilePath = context.Request.FilePath;
-			iFirstPos = strFilePath.LastIndexOf('.');
-			if (iFirstPos == -1)
+			iLastPos = strFilePath.LastIndexOf('.');
+			if (iLastPos == -1)
 				return;
 			string strExtPath;//extended path, like .xml, .asa, etc.
 			string strAspx;
-			strFilePath = strFilePath.Substring(iFirstPos + 1);
+			strFilePath = strFilePath.Substring(iLastPos + 1);
 			strExtPath = strFilePath;
 			strAspx = "aspx";
 
@@ -49,14 +49,14 @@ namespace NorroVik
 			if (String.Compare(strExtPath, strAspx, true) != 0)
 				return;
 
-			string strFirstPath = context.Request.CurrentExecutionFilePath;
-			iFirstPos= strFirstPath.LastIndexOf('\\');
-			if (iFirstPos == -1 )
-				iFirstPos = strFirstPath.LastIndexOf('/');
+			string strExecPath = context.Request.CurrentExecutionFilePath;
+			iLastPos= strExecPath.LastIndexOf('\\');
+			if (iLastPos == -1 )
+				iLastPos = strExecPath.LastIndexOf('/');
 			
 			// Only the file name is checked, so pages with the same name in different folders
 			// share one rule.
-			string strPageName = strFirstPath.Substring(iFirstPos + 1);
+			string strPageName = strExecPath.Substring(iLastPos + 1);
 
 			AspUserState state = new AspUserState(new System.Web.UI.Page());
 			if (state.IsPageAllowd(strPageName) == false)
