@@ -38,16 +38,14 @@ namespace MiveRa.DAL
 				IDatabase dbAccess = new SqlDatabase();
 				dbAccess.Connect(dbparam.ConnectionString);		//connec to the current opened database
 
-				IDataAccess dataAccess = new SqlDataAccess(dbAccess);
-				return dataAccess;
+				return new SqlDataAccess(dbAccess);
 			}
 			else if (dbType == DatabaseType.MSACCESS)
 			{
 				IDatabase dbAccess = new OleDatabase();
 				dbAccess.Connect(dbparam.ConnectionString);
 
-				IDataAccess dataAccess = new OleDbDataAccess(dbAccess);
-				return dataAccess;
+				return new OleDbDataAccess(dbAccess);
 			}
 
 			// Any database type other than SQL Server or Access is treated as a configuration

@@ -51,8 +51,7 @@ namespace MiveRa.DAL
         /// 
         public void AccessConnect(string strAccessFileName)
         {
-            string _cnnstr = FormatCnnString(strAccessFileName);
-            _cnn = new OleDbConnection(_cnnstr);
+            _cnn = new OleDbConnection(FormatCnnString(strAccessFileName));
             _cnn.Open();
         }
 
@@ -71,10 +70,8 @@ namespace MiveRa.DAL
                 strAccessFileName += ".mdb";
             }
             // This is the Jet 4.0 OLE DB provider, which reads .mdb files only.
-            string _cnnstr = string.Format(
+            return string.Format(
                 "Provider=Microsoft.Jet.OLEDB.4.0;Data Source={0};", strAccessFileName);
-
-            return _cnnstr;
         }
 
 
@@ -88,8 +85,7 @@ namespace MiveRa.DAL
             // ADOX Catalog.Create creates the empty database file. It fails if the file already
             // exists.
             Catalog database = new Catalog();
-            string _cnnstr = FormatCnnString(strAccessFileName);
-            database.Create(_cnnstr);
+            database.Create(FormatCnnString(strAccessFileName));
         }
 
 

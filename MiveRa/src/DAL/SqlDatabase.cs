@@ -15,8 +15,7 @@ namespace MiveRa.DAL {
 		}
 
 		public void Connect(string strServerName, string strLogin, string strPwd, string strDatabase) {
-			string cnn = FormatCnnString(strServerName, strDatabase, strLogin, strPwd);
-			_cnn = new SqlConnection(cnn);
+			_cnn = new SqlConnection(FormatCnnString(strServerName, strDatabase, strLogin, strPwd));
 			_cnn.Open();
 		}
 
@@ -54,7 +53,7 @@ namespace MiveRa.DAL {
 			string cnnString;
 			if (loginId.Trim().Length > 0) {
 				cnnString = string.Format("Initial Catalog={1};Data Source={0};User={2};Password={3}",
-					serverName, databaseName, (object)loginId, (object)pwd);
+					serverName, databaseName, loginId, pwd);
 			} else {
 				cnnString = string.Format("Initial Catalog={1};Data Source={0};Trusted_Connection=Yes",
 					serverName, databaseName);
