@@ -855,8 +855,7 @@ namespace MiveRa.DAL
 
 				// The procedure must return an int, because the cast fails for any other numeric
 				// type.
-				int iRet = (int)cmd.ExecuteScalar();
-				return iRet == 1 ? true : false;
+				return (int)cmd.ExecuteScalar() == 1;
 			}
 			catch (Exception e)
 			{
@@ -1244,8 +1243,7 @@ namespace MiveRa.DAL
 				// A return of -1 from the procedure means the role name is already in use.
 				if (ret == -1)	// role name duplicated
 				{
-					string msg = "Cannot add new role because role name " + role.Name + " already exists.";
-					throw new BLLException(msg);
+					throw new BLLException("Cannot add new role because role name " + role.Name + " already exists.");
 				}
 				role.ID = ReadIdentityParam(cmd, "@RoleID");
 			}
@@ -1274,8 +1272,7 @@ namespace MiveRa.DAL
 				ret = cmd.ExecuteNonQuery();
 				if (ret == -1)
 				{
-					string msg = "Cannot update role because Role Name " + role.Name + " already exists.";
-					throw new DALException(msg);
+					throw new DALException("Cannot update role because Role Name " + role.Name + " already exists.");
 				}
 			}
 			catch (Exception e)
@@ -1417,8 +1414,7 @@ namespace MiveRa.DAL
 				// reader on the same connection.
 				foreach (Project p in prjs)
 				{
-					Right right = GetRoleRight(p.Role.ID);
-					p.Role.Right = right;
+					p.Role.Right = GetRoleRight(p.Role.ID);
 				}				
 			}
 			catch (Exception e)
@@ -2052,7 +2048,7 @@ namespace MiveRa.DAL
                 while (dr.Read())
                 {
                     IDName col = new IDName();
-                    col.ID = (Convert.ToInt64(dr.GetValue(0)));
+                    col.ID = Convert.ToInt64(dr.GetValue(0));
                     col.Name = dr.GetString(1);
                     cols.Add(col);
                 }
@@ -2145,8 +2141,7 @@ namespace MiveRa.DAL
                 {
                     trans.Rollback();
                 }
-                string ex = "execute sql failed" + strSql;
-                throw new Exception(ex, e);
+                throw new Exception("execute sql failed" + strSql, e);
 			}
 
 			return ret > 0;
@@ -2474,8 +2469,7 @@ namespace MiveRa.DAL
             }
             // GetValue plus Convert is used instead of GetInt64 so that int, smallint and bigint
             // columns are all accepted.
-            object o = dr.GetValue(order);
-            return Convert.ToInt64(o);
+            return Convert.ToInt64(dr.GetValue(order));
         }
 
         private static string GetString(IDataReader dr, MetaData m)
@@ -2542,16 +2536,13 @@ namespace MiveRa.DAL
                         val = FieldValue.FromBigString(GetString(dr, m));
                         break;
                     case EnumDataType.Date:
-                        Date dt = new Date((GetDateTime(dr, m)));
-                        val = FieldValue.From(dt);
+                        val = FieldValue.From(new Date(GetDateTime(dr, m)));
                         break;
                     case EnumDataType.DateTime:
-                        DateTime val2 = GetDateTime(dr, m);
-                        val = FieldValue.From(val2);
+                        val = FieldValue.From(GetDateTime(dr, m));
                         break;
                     case EnumDataType.Duration:
-                        Duration dur = new Duration(GetInt64(dr, m));
-                        val = FieldValue.From(dur);
+                        val = FieldValue.From(new Duration(GetInt64(dr, m)));
                         break;
                     // A pick-list field is read as two columns, the id under its own field name
                     // and the display text under LinkedValueFieldAlias; the query must select
@@ -2651,8 +2642,7 @@ namespace MiveRa.DAL
             {
                 IDbCommand cmd = _db.CreateTxtCommand(strSql);
                 // A direct cast needs the count to come back as int; a bigint count would throw.
-                int nRet = (int)cmd.ExecuteScalar();
-                return nRet;
+                return (int)cmd.ExecuteScalar();
             }
             catch (Exception e)
             {
@@ -2718,8 +2708,7 @@ namespace MiveRa.DAL
 			try
 			{
                 IDbCommand cmd = _db.CreateTxtCommand(strSql);
-				int nRet = (int)cmd.ExecuteScalar();
-				return nRet;
+				return (int)cmd.ExecuteScalar();
 			}
 			catch (Exception e)
 			{
@@ -2785,8 +2774,7 @@ namespace MiveRa.DAL
 			try
 			{
                 IDbCommand cmd = _db.CreateTxtCommand(strSql);
-				int nRet = (int)cmd.ExecuteScalar();
-				return nRet;
+				return (int)cmd.ExecuteScalar();
 			}
 			catch (Exception e)
 			{
@@ -3106,9 +3094,7 @@ namespace MiveRa.DAL
 			cmd.Parameters.Clear();
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = "select @@IDENTITY";
-			object result = cmd.ExecuteScalar();
-
-			return Convert.ToInt64(result);
+			return Convert.ToInt64(cmd.ExecuteScalar());
 		}
 
 		/// <summary>
@@ -3126,8 +3112,7 @@ namespace MiveRa.DAL
 		/// <returns>if success or failed</returns>
 		public bool InsertMetaData(MetaData meta, long GroupId, int DisplayOrder)
 		{
-			int ret = InsertMetaDataTable(meta, GroupId, DisplayOrder, null);
-			return ret > 0;
+			return InsertMetaDataTable(meta, GroupId, DisplayOrder, null) > 0;
 		}
 
 		/// <summary>
@@ -3544,9 +3529,8 @@ namespace MiveRa.DAL
 
 			if (dr.Read())
 			{
-				long ID = _db.GetInt64(dr, 0);
 				meta = new MetaData(
-					ID,
+					_db.GetInt64(dr, 0),
 					dr.GetString(1),
 					dr.GetString(2),
 					(EnumDataType)dr.GetInt32(3),
@@ -4232,8 +4216,7 @@ namespace MiveRa.DAL
 				{
 					Condition con = new Condition();
 					con.ID = _db.GetInt64(dr, 0);
-					long MetaDataID = _db.GetInt64(dr, 1);
-					con.ConditionMetaData = GetMetaDataById(MetaDataID);
+					con.ConditionMetaData = GetMetaDataById(_db.GetInt64(dr, 1));
 					if (con.ConditionMetaData != null)
 					{
 						con.Operator = (EnumOperator)dr.GetInt16(3);
@@ -4241,7 +4224,7 @@ namespace MiveRa.DAL
 						// Logic is read as a byte and Operator as a short; these must match the
 						// column types returned by the procedure, or the typed getters throw.
 						con.Logic = (EnumLogicAndOr)dr.GetByte(5);
-						con.Sequence = (short)dr.GetInt16(6);
+						con.Sequence = dr.GetInt16(6);
 						conditions.Add(con);
 					}
 				}
@@ -4273,18 +4256,15 @@ namespace MiveRa.DAL
                     cond.Value = strVal.Equals("1");
                     break;
                 case EnumDataType.Date:
-                    Date d = Date.Parse(long.Parse(strVal));
-                    cond.Value = d;
+                    cond.Value = Date.Parse(long.Parse(strVal));
                     break;
                 case EnumDataType.DateTime:
                     // DateTime values are stored as the number produced by DateTime.ToBinary, so
                     // they come back with the same kind and ticks.
-                    DateTime d1 = DateTime.FromBinary(long.Parse(strVal));
-                    cond.Value = d1;
+                    cond.Value = DateTime.FromBinary(long.Parse(strVal));
                     break;
                 case EnumDataType.Duration:
-                    Duration d2 = new Duration(Convert.ToInt32(strVal));
-                    cond.Value = d2;
+                    cond.Value = new Duration(Convert.ToInt32(strVal));
                     break;
                 case EnumDataType.BigInt:
                     cond.Value = Convert.ToInt64(strVal);
@@ -4597,8 +4577,7 @@ namespace MiveRa.DAL
 				IDbCommand cmd = _db.CreateTxtCommand(strSql);
 				object ret = cmd.ExecuteScalar();
 				// A missing [system] row reads as false.
-				bool r = ret != null && (bool)ret;
-				return r;
+				return ret != null && (bool)ret;
 			}
 		}
 
