@@ -2017,17 +2017,17 @@ namespace MiveRa.DAL
 		{
 			// 1, 2 and 3 are the list-type codes for bug, feature and task, the same codes used by
 			// the filter methods.
-			return InsertUserVisibleColumns(UserID, Cols, 1);
+			return InsertUserVisibleColumns(UserID, Cols, (int)EnumListType.Bug);
 		}
 
 		public bool InsertUserVisibleFeatureColumns(long UserID, SVisibleColumn[] Cols)
 		{
-			return InsertUserVisibleColumns(UserID, Cols, 2);
+			return InsertUserVisibleColumns(UserID, Cols, (int)EnumListType.Feature);
 		}
 
 		public bool InsertUserVisibleTaskColumns(long UserID, SVisibleColumn[] Cols)
 		{
-			return InsertUserVisibleColumns(UserID, Cols, 3);
+			return InsertUserVisibleColumns(UserID, Cols, (int)EnumListType.Task);
 		}
 
         /// <summary>
@@ -3872,17 +3872,17 @@ namespace MiveRa.DAL
         /// <returns>true: success, flase:failed</returns>
         public bool InsertBugFilter(Filter filter, long CreatedByUserID)
         {
-            return InsertFilter(filter, CreatedByUserID, 1);
+            return InsertFilter(filter, CreatedByUserID, (short)EnumListType.Bug);
         }
 
         public bool InsertFeatureFilter(Filter filter, long CreatedByUserID)
         {
-            return InsertFilter(filter, CreatedByUserID, 2);
+            return InsertFilter(filter, CreatedByUserID, (short)EnumListType.Feature);
         }
 
         public bool InsertTaskFilter(Filter filter, long CreatedByUserID)
         {
-            return InsertFilter(filter, CreatedByUserID, 3);
+            return InsertFilter(filter, CreatedByUserID, (short)EnumListType.Task);
         }
 
         /// <summary>
@@ -4135,17 +4135,17 @@ namespace MiveRa.DAL
 
         public Filters GetUserBugFilters(long UserID)
         {
-            return GetUserFilters(UserID, 1);
+            return GetUserFilters(UserID, (short)EnumListType.Bug);
         }
 
         public Filters GetUserFeatureFilters(long UserID)
         {
-            return GetUserFilters(UserID, 2);
+            return GetUserFilters(UserID, (short)EnumListType.Feature);
         }
 
         public Filters GetUserTaskFilters(long UserID)
         {
-            return GetUserFilters(UserID, 3);
+            return GetUserFilters(UserID, (short)EnumListType.Task);
         }
 
         private long GetUserDefaultFilterID(long UserID, short ListType)
@@ -4172,17 +4172,17 @@ namespace MiveRa.DAL
 
         public long GetDefaultUserBugFilterID(long UserID)
         {
-            return GetUserDefaultFilterID(UserID, 1);
+            return GetUserDefaultFilterID(UserID, (short)EnumListType.Bug);
         }
 
         public long GetDefaultUserFeatureFilterID(long UserID)
         {
-            return GetUserDefaultFilterID(UserID, 2);
+            return GetUserDefaultFilterID(UserID, (short)EnumListType.Feature);
         }
 
         public long GetDefaultUserTaskFilterID(long UserID)
         {
-            return GetUserDefaultFilterID(UserID, 3);
+            return GetUserDefaultFilterID(UserID, (short)EnumListType.Task);
         }
 
 		// get MetaData by id
