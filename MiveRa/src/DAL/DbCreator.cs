@@ -209,33 +209,33 @@ namespace MiveRa.DAL
 			//
 			Role qaRole = new Role();
 			qaRole.Name = "QA Role";
-			RightInfoList list1, list2, list3, list4;
+			RightInfoList bugRights, featureRights, taskRights, managementRights;
 			
 			// Rights are built from template numbers 3, 2 and 4 as the callee defines them. The
 			// role is inserted first so that its ID exists before the right is tied to it.
-			AdminController.GetRightInfoFromTemplate(3, _da, out list1, out list2, out list3, out list4);
-			Right qaR = AdminController.GetRight(list1, list2, list3, list4);
+			AdminController.GetRightInfoFromTemplate(3, _da, out bugRights, out featureRights, out taskRights, out managementRights);
+			Right right = AdminController.GetRight(bugRights, featureRights, taskRights, managementRights);
 			_da.InsertRole(qaRole);
-			qaR.RoleID = qaRole.ID;
-			_da.UpdateRoleRight(qaR);
+			right.RoleID = qaRole.ID;
+			_da.UpdateRoleRight(right);
 
-			Role de = new Role();
-			de.Name = "Developer Role";
-			AdminController.GetRightInfoFromTemplate(2, _da, out list1, out list2, out list3, out list4);
-			qaR = AdminController.GetRight(list1, list2, list3, list4);
+			Role devRole = new Role();
+			devRole.Name = "Developer Role";
+			AdminController.GetRightInfoFromTemplate(2, _da, out bugRights, out featureRights, out taskRights, out managementRights);
+			right = AdminController.GetRight(bugRights, featureRights, taskRights, managementRights);
 
-			_da.InsertRole(de);
-			qaR.RoleID = de.ID;
-			_da.UpdateRoleRight(qaR);
+			_da.InsertRole(devRole);
+			right.RoleID = devRole.ID;
+			_da.UpdateRoleRight(right);
 
-			Role ma = new Role();
-			ma.Name = "Manager Role";
-			AdminController.GetRightInfoFromTemplate(4, _da, out list1, out list2, out list3, out list4);
-			qaR = AdminController.GetRight(list1, list2, list3, list4); 
+			Role managerRole = new Role();
+			managerRole.Name = "Manager Role";
+			AdminController.GetRightInfoFromTemplate(4, _da, out bugRights, out featureRights, out taskRights, out managementRights);
+			right = AdminController.GetRight(bugRights, featureRights, taskRights, managementRights); 
 
-			_da.InsertRole(ma);
-			qaR.RoleID = ma.ID;
-			_da.UpdateRoleRight(qaR);
+			_da.InsertRole(managerRole);
+			right.RoleID = managerRole.ID;
+			_da.UpdateRoleRight(right);
 
 			//
 			// create project
@@ -283,10 +283,10 @@ namespace MiveRa.DAL
 			long[] roleids = new long[]{ qaRole.ID, qaRole.ID};
 			_da.AssignUserToProjects(alice.ID, projs, roleids);
 
-			roleids = new long[]{ de.ID, de.ID};
+			roleids = new long[]{ devRole.ID, devRole.ID};
 			_da.AssignUserToProjects(bob.ID, projs, roleids);
 
-			roleids = new long[]{ ma.ID, ma.ID};
+			roleids = new long[]{ managerRole.ID, managerRole.ID};
 			_da.AssignUserToProjects(carol.ID, projs, roleids);
 
 			//

@@ -2843,9 +2843,9 @@ namespace MiveRa.DAL
                 {
                     // Calling GetBytes with a null buffer returns the total length of the field,
                     // which is used to size the array before the bytes are read.
-                    long l = dr.GetBytes(0, 0, null, 0, 0);
-                    byte[] arr = new byte[l];
-                    dr.GetBytes(0, 0, arr, 0, (int)l);
+                    long nLength = dr.GetBytes(0, 0, null, 0, 0);
+                    byte[] arr = new byte[nLength];
+                    dr.GetBytes(0, 0, arr, 0, (int)nLength);
                     dr.Close();
                     return arr;
                 }
@@ -4293,7 +4293,7 @@ namespace MiveRa.DAL
 				_db.AddInt64Param(cmd, "@ID", FilterID);
 
 				short sListType = 0;
-				long LongUserID = 0;
+				long CreatedByUserID = 0;
 
 				IDataReader dr = cmd.ExecuteReader();
 				if (dr.Read())
@@ -4303,12 +4303,12 @@ namespace MiveRa.DAL
 					filter.Description = dr.GetString(2);
 					filter.Public = dr.GetBoolean(3);
 					sListType = Convert.ToInt16(dr.GetValue(4));
-					LongUserID = _db.GetInt64(dr, 5);
+					CreatedByUserID = _db.GetInt64(dr, 5);
 				}
 				dr.Close();
 				// The default is looked up for the filter's creator and list type. If the filter
 				// is missing, both stay 0 and the lookup runs for user 0.
-				long DefaultID = GetUserDefaultFilterID(LongUserID, sListType);
+				long DefaultID = GetUserDefaultFilterID(CreatedByUserID, sListType);
 				filter.Default = (filter.ID == DefaultID);
 			}
 			catch (Exception e)
