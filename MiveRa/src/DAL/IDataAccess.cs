@@ -385,9 +385,9 @@ namespace MiveRa.DAL
         IDNames GetFeatureAssignedToUsers(long FeatureID);
 
         /// <summary>
-        /// The second argument holds user IDs, whatever its name says.
+        /// Sets which users the task is assigned to.
         /// </summary>
-        bool AssignTaskToUser(long TaskID, long[] TaskIDs);
+        bool AssignTaskToUser(long TaskID, long[] UserIDs);
         IDNames GetTaskAssignedToUsers(long TaskID);
         #endregion
         #region For bug meta data, Table: DD_BugTable, DD_BugGroup,DD_PickListValue
