@@ -123,7 +123,7 @@ namespace Admin
                 DbCreator creator = new DbCreator(new SqlDataAccess(db));
                 creator.ExecuteScript(Properties.Resources.SqlServer_Tables);
                 creator.ExecuteScript(Properties.Resources.SqlServer_Procedures);
-                creator.ChangeAdminPassword(adminPassword);
+                creator.AddInitialData(adminPassword);
                 if (addSampleData)
                     creator.AddSampleData();
             }

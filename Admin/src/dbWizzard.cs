@@ -1015,7 +1015,7 @@ namespace Admin
                 aCreator.ExecuteScript(Properties.Resources.Access_SpWorkflow);
 
                 // This uses the password already checked by ValidateAdminPwd.
-                aCreator.ChangeAdminPassword(txtAdminPwd.Text);
+                aCreator.AddInitialData(txtAdminPwd.Text);
 
                 if (chkSampleData.Checked)
                     aCreator.AddSampleData();

@@ -2,7 +2,7 @@
 -- SqlServer_Procedures.sql. Batches are separated by a line holding only GO.
 --
 -- The reserved rows (the Unknown bug, feature and task status, the Unknown user, the All project
--- and its All version, the Unknown category) are written by DbCreator.ChangeAdminPassword as the
+-- and its All version, the Unknown category) are written by DbCreator.AddInitialData as the
 -- first row of their table, so IDENTITY(0,1) gives them id 0, the id SqlDataAccess returns for
 -- AllProjectId, AllVersionId, UnknownUserId and UnknownCatId. The next rows follow from 1: the
 -- Admin user is 1 and the status "New" is 1. DbCreator also writes the metadata, pick list

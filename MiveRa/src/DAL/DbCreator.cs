@@ -154,7 +154,7 @@ namespace MiveRa.DAL
 		/// and the filters last because they look up the status IDs inserted earlier. If no user
 		/// has LoginName "Admin", the password is left unchanged.
 		/// </summary>
-		public void ChangeAdminPassword(string AdminPwd)
+		public void AddInitialData(string AdminPwd)
 		{
 			AddSystemData();
 			addPrerequisiteData();
