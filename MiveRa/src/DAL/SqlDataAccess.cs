@@ -855,8 +855,7 @@ namespace MiveRa.DAL
 
 				// The procedure must return an int, because the cast fails for any other numeric
 				// type.
-				int iRet = (int)cmd.ExecuteScalar();
-				return iRet == 1 ? true : false;
+				return (int)cmd.ExecuteScalar() == 1;
 			}
 			catch (Exception e)
 			{
@@ -1244,8 +1243,7 @@ namespace MiveRa.DAL
 				// A return of -1 from the procedure means the role name is already in use.
 				if (ret == -1)	// role name duplicated
 				{
-					string msg = "Cannot add new role because role name " + role.Name + " already exists.";
-					throw new BLLException(msg);
+					throw new BLLException("Cannot add new role because role name " + role.Name + " already exists.");
 				}
 				role.ID = ReadIdentityParam(cmd, "@RoleID");
 			}
@@ -1274,8 +1272,7 @@ namespace MiveRa.DAL
 				ret = cmd.ExecuteNonQuery();
 				if (ret == -1)
 				{
-					string msg = "Cannot update role because Role Name " + role.Name + " already exists.";
-					throw new DALException(msg);
+					throw new DALException("Cannot update role because Role Name " + role.Name + " already exists.");
 				}
 			}
 			catch (Exception e)
@@ -1417,8 +1414,7 @@ namespace MiveRa.DAL
 				// reader on the same connection.
 				foreach (Project p in prjs)
 				{
-					Right right = GetRoleRight(p.Role.ID);
-					p.Role.Right = right;
+					p.Role.Right = GetRoleRight(p.Role.ID);
 				}				
 			}
 			catch (Exception e)
@@ -2021,17 +2017,17 @@ namespace MiveRa.DAL
 		{
 			// 1, 2 and 3 are the list-type codes for bug, feature and task, the same codes used by
 			// the filter methods.
-			return InsertUserVisibleColumns(UserID, Cols, 1);
+			return InsertUserVisibleColumns(UserID, Cols, (int)EnumListType.Bug);
 		}
 
 		public bool InsertUserVisibleFeatureColumns(long UserID, SVisibleColumn[] Cols)
 		{
-			return InsertUserVisibleColumns(UserID, Cols, 2);
+			return InsertUserVisibleColumns(UserID, Cols, (int)EnumListType.Feature);
 		}
 
 		public bool InsertUserVisibleTaskColumns(long UserID, SVisibleColumn[] Cols)
 		{
-			return InsertUserVisibleColumns(UserID, Cols, 3);
+			return InsertUserVisibleColumns(UserID, Cols, (int)EnumListType.Task);
 		}
 
         /// <summary>
@@ -2052,7 +2048,7 @@ namespace MiveRa.DAL
                 while (dr.Read())
                 {
                     IDName col = new IDName();
-                    col.ID = (Convert.ToInt64(dr.GetValue(0)));
+                    col.ID = Convert.ToInt64(dr.GetValue(0));
                     col.Name = dr.GetString(1);
                     cols.Add(col);
                 }
@@ -2145,8 +2141,7 @@ namespace MiveRa.DAL
                 {
                     trans.Rollback();
                 }
-                string ex = "execute sql failed" + strSql;
-                throw new Exception(ex, e);
+                throw new Exception("execute sql failed" + strSql, e);
 			}
 
 			return ret > 0;
@@ -2474,8 +2469,7 @@ namespace MiveRa.DAL
             }
             // GetValue plus Convert is used instead of GetInt64 so that int, smallint and bigint
             // columns are all accepted.
-            object o = dr.GetValue(order);
-            return Convert.ToInt64(o);
+            return Convert.ToInt64(dr.GetValue(order));
         }
 
         private static string GetString(IDataReader dr, MetaData m)
@@ -2542,16 +2536,13 @@ namespace MiveRa.DAL
                         val = FieldValue.FromBigString(GetString(dr, m));
                         break;
                     case EnumDataType.Date:
-                        Date dt = new Date((GetDateTime(dr, m)));
-                        val = FieldValue.From(dt);
+                        val = FieldValue.From(new Date(GetDateTime(dr, m)));
                         break;
                     case EnumDataType.DateTime:
-                        DateTime val2 = GetDateTime(dr, m);
-                        val = FieldValue.From(val2);
+                        val = FieldValue.From(GetDateTime(dr, m));
                         break;
                     case EnumDataType.Duration:
-                        Duration dur = new Duration(GetInt64(dr, m));
-                        val = FieldValue.From(dur);
+                        val = FieldValue.From(new Duration(GetInt64(dr, m)));
                         break;
                     // A pick-list field is read as two columns, the id under its own field name
                     // and the display text under LinkedValueFieldAlias; the query must select
@@ -2651,8 +2642,7 @@ namespace MiveRa.DAL
             {
                 IDbCommand cmd = _db.CreateTxtCommand(strSql);
                 // A direct cast needs the count to come back as int; a bigint count would throw.
-                int nRet = (int)cmd.ExecuteScalar();
-                return nRet;
+                return (int)cmd.ExecuteScalar();
             }
             catch (Exception e)
             {
@@ -2718,8 +2708,7 @@ namespace MiveRa.DAL
 			try
 			{
                 IDbCommand cmd = _db.CreateTxtCommand(strSql);
-				int nRet = (int)cmd.ExecuteScalar();
-				return nRet;
+				return (int)cmd.ExecuteScalar();
 			}
 			catch (Exception e)
 			{
@@ -2785,8 +2774,7 @@ namespace MiveRa.DAL
 			try
 			{
                 IDbCommand cmd = _db.CreateTxtCommand(strSql);
-				int nRet = (int)cmd.ExecuteScalar();
-				return nRet;
+				return (int)cmd.ExecuteScalar();
 			}
 			catch (Exception e)
 			{
@@ -2855,9 +2843,9 @@ namespace MiveRa.DAL
                 {
                     // Calling GetBytes with a null buffer returns the total length of the field,
                     // which is used to size the array before the bytes are read.
-                    long l = dr.GetBytes(0, 0, null, 0, 0);
-                    byte[] arr = new byte[l];
-                    dr.GetBytes(0, 0, arr, 0, (int)l);
+                    long nLength = dr.GetBytes(0, 0, null, 0, 0);
+                    byte[] arr = new byte[nLength];
+                    dr.GetBytes(0, 0, arr, 0, (int)nLength);
                     dr.Close();
                     return arr;
                 }
@@ -3106,9 +3094,7 @@ namespace MiveRa.DAL
 			cmd.Parameters.Clear();
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = "select @@IDENTITY";
-			object result = cmd.ExecuteScalar();
-
-			return Convert.ToInt64(result);
+			return Convert.ToInt64(cmd.ExecuteScalar());
 		}
 
 		/// <summary>
@@ -3126,8 +3112,7 @@ namespace MiveRa.DAL
 		/// <returns>if success or failed</returns>
 		public bool InsertMetaData(MetaData meta, long GroupId, int DisplayOrder)
 		{
-			int ret = InsertMetaDataTable(meta, GroupId, DisplayOrder, null);
-			return ret > 0;
+			return InsertMetaDataTable(meta, GroupId, DisplayOrder, null) > 0;
 		}
 
 		/// <summary>
@@ -3544,9 +3529,8 @@ namespace MiveRa.DAL
 
 			if (dr.Read())
 			{
-				long ID = _db.GetInt64(dr, 0);
 				meta = new MetaData(
-					ID,
+					_db.GetInt64(dr, 0),
 					dr.GetString(1),
 					dr.GetString(2),
 					(EnumDataType)dr.GetInt32(3),
@@ -3888,17 +3872,17 @@ namespace MiveRa.DAL
         /// <returns>true: success, flase:failed</returns>
         public bool InsertBugFilter(Filter filter, long CreatedByUserID)
         {
-            return InsertFilter(filter, CreatedByUserID, 1);
+            return InsertFilter(filter, CreatedByUserID, (short)EnumListType.Bug);
         }
 
         public bool InsertFeatureFilter(Filter filter, long CreatedByUserID)
         {
-            return InsertFilter(filter, CreatedByUserID, 2);
+            return InsertFilter(filter, CreatedByUserID, (short)EnumListType.Feature);
         }
 
         public bool InsertTaskFilter(Filter filter, long CreatedByUserID)
         {
-            return InsertFilter(filter, CreatedByUserID, 3);
+            return InsertFilter(filter, CreatedByUserID, (short)EnumListType.Task);
         }
 
         /// <summary>
@@ -4151,17 +4135,17 @@ namespace MiveRa.DAL
 
         public Filters GetUserBugFilters(long UserID)
         {
-            return GetUserFilters(UserID, 1);
+            return GetUserFilters(UserID, (short)EnumListType.Bug);
         }
 
         public Filters GetUserFeatureFilters(long UserID)
         {
-            return GetUserFilters(UserID, 2);
+            return GetUserFilters(UserID, (short)EnumListType.Feature);
         }
 
         public Filters GetUserTaskFilters(long UserID)
         {
-            return GetUserFilters(UserID, 3);
+            return GetUserFilters(UserID, (short)EnumListType.Task);
         }
 
         private long GetUserDefaultFilterID(long UserID, short ListType)
@@ -4188,17 +4172,17 @@ namespace MiveRa.DAL
 
         public long GetDefaultUserBugFilterID(long UserID)
         {
-            return GetUserDefaultFilterID(UserID, 1);
+            return GetUserDefaultFilterID(UserID, (short)EnumListType.Bug);
         }
 
         public long GetDefaultUserFeatureFilterID(long UserID)
         {
-            return GetUserDefaultFilterID(UserID, 2);
+            return GetUserDefaultFilterID(UserID, (short)EnumListType.Feature);
         }
 
         public long GetDefaultUserTaskFilterID(long UserID)
         {
-            return GetUserDefaultFilterID(UserID, 3);
+            return GetUserDefaultFilterID(UserID, (short)EnumListType.Task);
         }
 
 		// get MetaData by id
@@ -4232,8 +4216,7 @@ namespace MiveRa.DAL
 				{
 					Condition con = new Condition();
 					con.ID = _db.GetInt64(dr, 0);
-					long MetaDataID = _db.GetInt64(dr, 1);
-					con.ConditionMetaData = GetMetaDataById(MetaDataID);
+					con.ConditionMetaData = GetMetaDataById(_db.GetInt64(dr, 1));
 					if (con.ConditionMetaData != null)
 					{
 						con.Operator = (EnumOperator)dr.GetInt16(3);
@@ -4241,7 +4224,7 @@ namespace MiveRa.DAL
 						// Logic is read as a byte and Operator as a short; these must match the
 						// column types returned by the procedure, or the typed getters throw.
 						con.Logic = (EnumLogicAndOr)dr.GetByte(5);
-						con.Sequence = (short)dr.GetInt16(6);
+						con.Sequence = dr.GetInt16(6);
 						conditions.Add(con);
 					}
 				}
@@ -4273,18 +4256,15 @@ namespace MiveRa.DAL
                     cond.Value = strVal.Equals("1");
                     break;
                 case EnumDataType.Date:
-                    Date d = Date.Parse(long.Parse(strVal));
-                    cond.Value = d;
+                    cond.Value = Date.Parse(long.Parse(strVal));
                     break;
                 case EnumDataType.DateTime:
                     // DateTime values are stored as the number produced by DateTime.ToBinary, so
                     // they come back with the same kind and ticks.
-                    DateTime d1 = DateTime.FromBinary(long.Parse(strVal));
-                    cond.Value = d1;
+                    cond.Value = DateTime.FromBinary(long.Parse(strVal));
                     break;
                 case EnumDataType.Duration:
-                    Duration d2 = new Duration(Convert.ToInt32(strVal));
-                    cond.Value = d2;
+                    cond.Value = new Duration(Convert.ToInt32(strVal));
                     break;
                 case EnumDataType.BigInt:
                     cond.Value = Convert.ToInt64(strVal);
@@ -4313,7 +4293,7 @@ namespace MiveRa.DAL
 				_db.AddInt64Param(cmd, "@ID", FilterID);
 
 				short sListType = 0;
-				long LongUserID = 0;
+				long CreatedByUserID = 0;
 
 				IDataReader dr = cmd.ExecuteReader();
 				if (dr.Read())
@@ -4323,12 +4303,12 @@ namespace MiveRa.DAL
 					filter.Description = dr.GetString(2);
 					filter.Public = dr.GetBoolean(3);
 					sListType = Convert.ToInt16(dr.GetValue(4));
-					LongUserID = _db.GetInt64(dr, 5);
+					CreatedByUserID = _db.GetInt64(dr, 5);
 				}
 				dr.Close();
 				// The default is looked up for the filter's creator and list type. If the filter
 				// is missing, both stay 0 and the lookup runs for user 0.
-				long DefaultID = GetUserDefaultFilterID(LongUserID, sListType);
+				long DefaultID = GetUserDefaultFilterID(CreatedByUserID, sListType);
 				filter.Default = (filter.ID == DefaultID);
 			}
 			catch (Exception e)
@@ -4597,8 +4577,7 @@ namespace MiveRa.DAL
 				IDbCommand cmd = _db.CreateTxtCommand(strSql);
 				object ret = cmd.ExecuteScalar();
 				// A missing [system] row reads as false.
-				bool r = ret != null && (bool)ret;
-				return r;
+				return ret != null && (bool)ret;
 			}
 		}
 
