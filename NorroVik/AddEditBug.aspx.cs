@@ -72,12 +72,12 @@ public partial class AddEditBug : System.Web.UI.Page, IFieldValueGroupPopulater
 
         if (!IsClientScriptBlockRegistered("ButtonClose"))
         {
-            string BugDetail = this.ResolveUrl("Bugs.aspx");
+            string bugsUrl = this.ResolveUrl("Bugs.aspx");
 
             StringBuilder sb = new StringBuilder();
             sb.Append("<script type=\"text/javascript\">");
             sb.Append("function OnBtnClose(){location.pathname = \"");
-            sb.Append(BugDetail);
+            sb.Append(bugsUrl);
             sb.Append("\";}");
             sb.Append("</script>");
             string bc = sb.ToString();
@@ -132,7 +132,7 @@ public partial class AddEditBug : System.Web.UI.Page, IFieldValueGroupPopulater
         // so for edit the bug which category is not in dropdown list , should add it to the list
         FieldValueCtrl categoryCtrl = _groupTable.GetFieldValueCtrl(MetaData.BUG_CATEGORY_FLD);
         PickList categoryPickCtrl = categoryCtrl.GetAsPickList();
-        int catagoryMaxValue = categoryPickCtrl.Items.Count;
+        int nDropItemCount = categoryPickCtrl.Items.Count;
         int index = 0;
         foreach (ListItem item in categoryPickCtrl.Items)
         {
@@ -142,7 +142,7 @@ public partial class AddEditBug : System.Web.UI.Page, IFieldValueGroupPopulater
             }
             index++;
         }
-        if (index == catagoryMaxValue)
+        if (index == nDropItemCount)
         {
             // this editing bug  didn't belong to any category of the Project
             bug.Category.ID = 0;
@@ -335,16 +335,16 @@ public partial class AddEditBug : System.Web.UI.Page, IFieldValueGroupPopulater
 
         MetaDatas metas = Controller.MetaDatas;
         FieldValueCtrl ctrl = _groupTable.GetFieldValueCtrl(metas.GetByFieldName(MetaData.BUG_REPORTED_BY_FLD));
-        PickList reportedByCtrl = ctrl.GetAsPickList();
+        PickList pickList = ctrl.GetAsPickList();
 
 
         ctrlAttachment.ListType = EnumListType.Bug;
 
         this.Load += new System.EventHandler(this.Page_Load);
         ctrl = _groupTable.GetFieldValueCtrl(MetaData.BUG_CATEGORY_FLD);
-        reportedByCtrl = ctrl.GetAsPickList();
-        reportedByCtrl.AutoPostBack = true;
-        reportedByCtrl.SelectedIndexChanged +=
+        pickList = ctrl.GetAsPickList();
+        pickList.AutoPostBack = true;
+        pickList.SelectedIndexChanged +=
             new EventHandler(dropCategory_SelectedIndexChanged);
         
         InitializeComponent();
@@ -495,11 +495,11 @@ public partial class AddEditBug : System.Web.UI.Page, IFieldValueGroupPopulater
             User curUser = Controller.UserState.CurUser;
             if (meta.FieldName.Equals(MetaData.BUG_STATUS_FLD))
             {
-                IDNames users = Controller.GetWorkflow(0);
-                FieldValueCtrl ctrl = groupCtrl.CreateAndAddNewFieldValueCtrl(meta, users);
-                if (users.Count > 0)
+                IDNames statuses = Controller.GetWorkflow(0);
+                FieldValueCtrl ctrl = groupCtrl.CreateAndAddNewFieldValueCtrl(meta, statuses);
+                if (statuses.Count > 0)
                 {
-                    ctrl.SetValue(FieldValue.From(users[0]));
+                    ctrl.SetValue(FieldValue.From(statuses[0]));
                 }
             }
             else if (meta.FieldName.Equals(MetaData.BUG_REPORTED_IN_PRJ_FLD))

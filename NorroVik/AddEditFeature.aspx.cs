@@ -428,18 +428,18 @@ namespace NorroVik.Web
 		private
 		void dropReportedInPrj_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			FieldValueCtrl projectCtrl = _groupTable.GetFieldValueCtrl(MetaData.FEATURE_REQUEST_IN_PRJ_FLD);
+			FieldValueCtrl valueCtrl = _groupTable.GetFieldValueCtrl(MetaData.FEATURE_REQUEST_IN_PRJ_FLD);
 
-			if (projectCtrl == null)
+			if (valueCtrl == null)
 				return;
 
-			PickList projectLst = projectCtrl.GetAsPickList();
+			PickList projectLst = valueCtrl.GetAsPickList();
 			long nPrjID = projectLst.SelectedItemValue.ID;
 			InitProjectCategoryDropListByProjectID(nPrjID);
 			EnableControlByRightAndMode();
 			if (nPrjID > 0) {
-				projectCtrl = _groupTable.GetFieldValueCtrl(MetaData.FEATURE_CATEGORY_FLD);
-				projectCtrl.GetAsPickList().AutoPostBack = Controller.IfAnyCategoryAssignedToProject(nPrjID);
+				valueCtrl = _groupTable.GetFieldValueCtrl(MetaData.FEATURE_CATEGORY_FLD);
+				valueCtrl.GetAsPickList().AutoPostBack = Controller.IfAnyCategoryAssignedToProject(nPrjID);
 			}
 		}
 

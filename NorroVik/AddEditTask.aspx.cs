@@ -55,10 +55,10 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 		else if (EditMode == true)
 		{
 			// A missing or non-numeric id throws here; zero or a negative id loads no attachments.
-			long rid = Convert.ToInt64(Request.QueryString["id"]);
-			if (rid > 0)
+			long nTaskID = Convert.ToInt64(Request.QueryString["id"]);
+			if (nTaskID > 0)
 			{
-				ctrlAttachment.Attachments = Controller.GetAttachments(rid);
+				ctrlAttachment.Attachments = Controller.GetAttachments(nTaskID);
 			}
 
 		}
@@ -129,12 +129,12 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 		_groupTable.SetSelectedValue(MetaData.TASK_CATEGORY_FLD, t.Category);
 		
 		//status
-		IDNames statues = c.GetWorkflow(t.Status.ID);
+		IDNames values = c.GetWorkflow(t.Status.ID);
 		// The workflow gives the statuses reachable from the current one. The current status goes
 		// first when missing so the drop list can still show it.
-		if (statues.Contains(t.Status) == false)
-			statues.Insert(0, t.Status);
-		_groupTable.SetDropListValues(MetaData.TASK_STATUS_FLD, statues, t.Status);
+		if (values.Contains(t.Status) == false)
+			values.Insert(0, t.Status);
+		_groupTable.SetDropListValues(MetaData.TASK_STATUS_FLD, values, t.Status);
 		
 		
 		//get right for current user and project
@@ -152,12 +152,12 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 		_groupTable.SetSelectedValue(MetaData.TASK_VER_FLD, t.ForVersion);
 		
 		//assignedby
-		statues = c.GetAssignedBy(t, users);
-		_groupTable.SetDropListValues(MetaData.TASK_ASSIGNED_BY_FLD, statues, t.AssignedBy);
+		values = c.GetAssignedBy(t, users);
+		_groupTable.SetDropListValues(MetaData.TASK_ASSIGNED_BY_FLD, values, t.AssignedBy);
 		
 		//Completed by
-		statues = c.GetCompletedBy(t, users);
-		_groupTable.SetDropListValues(MetaData.TASK_COMPLETED_BY, statues, t.CompeletedBy);
+		values = c.GetCompletedBy(t, users);
+		_groupTable.SetDropListValues(MetaData.TASK_COMPLETED_BY, values, t.CompeletedBy);
 		
 		
 		//users
@@ -267,11 +267,11 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 
 	#region IFieldValueGroupPopulater Members
 	//Calle by MetaDataGroup to create controls based on each field.
-	void IFieldValueGroupPopulater.PopulateGroup(FieldValueGroupCtrl ctrl, MetaDataGroup g)
+	void IFieldValueGroupPopulater.PopulateGroup(FieldValueGroupCtrl ctrl, MetaDataGroup group)
 	{
-		ctrl.SetMetaDataGroup(g);
+		ctrl.SetMetaDataGroup(group);
 		//how to create controls for each filed of a group.
-		foreach (MetaData md in g)
+		foreach (MetaData md in group)
 		{
 			if (md.IsID())
 				continue;
@@ -284,8 +284,8 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 			else if (!md.Customizable)
 			{
 				// Fixed list fields get defaults from the current project and user.
-				Project p = Controller.CurProject;
-				IDNames vers = p.Versions.AsIdNames();
+				Project curProject = Controller.CurProject;
+				IDNames vers = curProject.Versions.AsIdNames();
 				User user = Controller.UserState.CurUser;
 				if (md.FieldName.Equals(MetaData.TASK_STATUS_FLD))
 				{
@@ -299,11 +299,11 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 				{
 					IDNames prjs = Controller.UserProjects;
 					FieldValueCtrl fvCtrl = ctrl.CreateAndAddNewFieldValueCtrl(md, prjs);
-					fvCtrl.SetValue(FieldValue.From(p));
+					fvCtrl.SetValue(FieldValue.From(curProject));
 				}
 				else if (md.FieldName.Equals(MetaData.TASK_VER_FLD))
 				{
-					IDNames forvers = Controller.GetForVers(p.Versions);
+					IDNames forvers = Controller.GetForVers(curProject.Versions);
 					FieldValueCtrl fvCtrl = ctrl.CreateAndAddNewFieldValueCtrl(md, forvers);
 					IDName cur = forvers.GetByID(Controller.UserState.CurVersionID);
 					// If the session's version is not in the list, cur is null and is passed on as
@@ -335,7 +335,7 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 				}
 				else if (md.FieldName.Equals(MetaData.TASK_CATEGORY_FLD))
 				{
-					IDNames categories = Controller.GetCategories(p.ID);
+					IDNames categories = Controller.GetCategories(curProject.ID);
 					FieldValueCtrl fvCtrl = ctrl.CreateAndAddNewFieldValueCtrl(md, categories);
 					IDName cur = categories.GetByID(Controller.UserState.CurCategoryID);
 					if (cur != null)
@@ -343,7 +343,7 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 				}
 				else if (md.IsAssignedTo())//ctrlAssignedTo
 				{
-					IDNames users = Controller.GetUsersInProject(p.ID);
+					IDNames users = Controller.GetUsersInProject(curProject.ID);
 					
 					UserSelectCtrl ctrlAssignedTo = new UserSelectCtrl();
 					ctrlAssignedTo.DataSource = users;
