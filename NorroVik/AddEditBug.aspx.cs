@@ -80,8 +80,7 @@ public partial class AddEditBug : System.Web.UI.Page, IFieldValueGroupPopulater
             sb.Append(bugsUrl);
             sb.Append("\";}");
             sb.Append("</script>");
-            string bc = sb.ToString();
-            RegisterClientScriptBlock("ButtonClose", bc);
+            RegisterClientScriptBlock("ButtonClose", sb.ToString());
             btnClose.Attributes.Add("onclick", "OnBtnClose();");
         }
 

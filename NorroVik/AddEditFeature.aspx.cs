@@ -166,8 +166,7 @@ namespace NorroVik.Web
 			UserSelectCtrl userCtrl = _groupTable.GetUserSelectCtrl();
 			userCtrl.DataSource = users;
 			userCtrl.DataBind();
-			IDNames asignedToUsers = Controller.GetFeatureAssignedToUsers(feature.ID);
-			userCtrl.SelectedUsers = asignedToUsers;
+			userCtrl.SelectedUsers = Controller.GetFeatureAssignedToUsers(feature.ID);
 
 			_groupTable.SetCustomizableFieldsValueFromRecord(feature);
 
@@ -345,8 +344,7 @@ namespace NorroVik.Web
 
 			long[] aUserIDs = new long[users.Count];
 			for (int i = 0; i < users.Count; i++) {
-				IDName user = users[i];
-				aUserIDs[i] = user.ID;
+				aUserIDs[i] = users[i].ID;
 			}
 
 			if (!(EditMode)) {
