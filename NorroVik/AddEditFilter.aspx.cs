@@ -182,12 +182,12 @@ public partial class AddEditFilter : Page
         _ConditionCtrl.SelectedField = fld;
 
         IDNames oper;
-        IDNames logic;
+        IDNames values;
         EnumListType type = ListType;
-        Controller.GetFieldValuesAndLogicConds(fld, out oper, out logic, type);
+        Controller.GetFieldValuesAndLogicConds(fld, out oper, out values, type);
 
-        _ConditionCtrl.Conditions = oper;
-        _ConditionCtrl.ListValues = logic;
+        _ConditionCtrl.Operators = oper;
+        _ConditionCtrl.ListValues = values;
 
         bool bLocked = fld.IsAssignedTo();
 
@@ -358,35 +358,35 @@ public partial class AddEditFilter : Page
     {
         int idx = e.NewEditIndex;
         Condition cond = EditConditions[idx];
-        MetaDatas bug_fields = CondMetaDatas;
-        MetaData fld = bug_fields.GetByID(cond.FieldMetaDataID);
+        MetaDatas fldCol = CondMetaDatas;
+        MetaData fld = fldCol.GetByID(cond.FieldMetaDataID);
         if (fld == null)
         {
             throw new Exception("Cannot find a propery metadata.");
         }
        
-        _ConditionCtrl.FieldNames = bug_fields;
+        _ConditionCtrl.FieldNames = fldCol;
         _ConditionCtrl.SelectedField = fld;
 
         IDNames oper;
-        IDNames logic;
+        IDNames values;
         EnumListType type = ListType;
-        Controller.GetFieldValuesAndLogicConds(fld, out oper, out logic, type);
+        Controller.GetFieldValuesAndLogicConds(fld, out oper, out values, type);
 
         EditCondIndex = idx;
         // NewEditIndex is a row number here, so this is always false: the editor goes into update
         // mode.
         _ConditionCtrl.AddNewConditionMode = (idx==-1);
-        _ConditionCtrl.Conditions = oper;
-        _ConditionCtrl.ListValues = logic;
+        _ConditionCtrl.Operators = oper;
+        _ConditionCtrl.ListValues = values;
 
         // Only the first condition has its logic unlocked, because the logic joins a condition to
         // the one before it.
-        bool bLogicLocked = (EditConditions.Count > 0) && (idx > 0);
+        bool bShowLogic = (EditConditions.Count > 0) && (idx > 0);
         
         bool bLocked = fld.IsAssignedTo();     
 
-        _ConditionCtrl.CreateControl(bLogicLocked, bLocked == false);
+        _ConditionCtrl.CreateControl(bShowLogic, bLocked == false);
 
         // Assigned-to fields always use And.
         _ConditionCtrl.SelectedLogic = (bLocked) ? EnumLogicAndOr.And : cond.Logic;

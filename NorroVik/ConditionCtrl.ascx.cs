@@ -46,7 +46,7 @@ public partial class ConditionCtrl : System.Web.UI.UserControl
             _dropFldName.DataSource = metadatas;
         }
     }
-    public IDNames Conditions
+    public IDNames Operators
     {
         get
         {
