@@ -56,8 +56,7 @@ public partial class AddEditCat : System.Web.UI.Page
     {
         get
         {
-            String str = Request.Params["id"];
-            return (str != null);
+            return (Request.Params["id"] != null);
         }
     }
 

@@ -77,8 +77,7 @@ public partial class AddEditFilter : Page
         {
             try
             {
-                long newId = System.Convert.ToInt64(Request.Params["id"]);
-                return newId;
+                return System.Convert.ToInt64(Request.Params["id"]);
             }
             catch (Exception)
             {
@@ -183,8 +182,7 @@ public partial class AddEditFilter : Page
 
         IDNames oper;
         IDNames values;
-        EnumListType type = ListType;
-        Controller.GetFieldValuesAndLogicConds(fld, out oper, out values, type);
+        Controller.GetFieldValuesAndLogicConds(fld, out oper, out values, ListType);
 
         _ConditionCtrl.Operators = oper;
         _ConditionCtrl.ListValues = values;
@@ -219,12 +217,11 @@ public partial class AddEditFilter : Page
 
     protected void InitCondGrid()
     {
-        bool bAdd = IsAdd;
         Conditions conds = null;
 
         // In edit mode conditions are loaded from the store only on the first request; after that
         // the ViewState copy holds the user's changes.
-        if (bAdd)
+        if (IsAdd)
         {
             conds = EditConditions;
         }
@@ -236,9 +233,7 @@ public partial class AddEditFilter : Page
             }
             else
             {
-                long filterID = FilterID;
-                EnumListType type = ListType;
-                conds = Controller.GetFilterConditions(filterID, type);
+                conds = Controller.GetFilterConditions(FilterID, ListType);
                 EditConditions = conds;
             }           
         }
@@ -370,8 +365,7 @@ public partial class AddEditFilter : Page
 
         IDNames oper;
         IDNames values;
-        EnumListType type = ListType;
-        Controller.GetFieldValuesAndLogicConds(fld, out oper, out values, type);
+        Controller.GetFieldValuesAndLogicConds(fld, out oper, out values, ListType);
 
         EditCondIndex = idx;
         // NewEditIndex is a row number here, so this is always false: the editor goes into update
@@ -429,8 +423,7 @@ public partial class AddEditFilter : Page
 
     protected void _gridConditions_RowDeleting(object sender, GridViewDeleteEventArgs e)
     {        
-        int idx = e.RowIndex;        
-        EditConditions.RemoveAt(idx);
+        EditConditions.RemoveAt(e.RowIndex);
         _ConditionCtrl.AddNewConditionMode = true;
         InitCondControls();
     }
@@ -459,8 +452,7 @@ public partial class AddEditFilter : Page
 
     protected void _btnCancel_Click(object sender, EventArgs e)
     {
-        string url = string.Format("Filters.aspx?lt={0}", (int)ListType);
-        Response.Redirect(url);
+        Response.Redirect(string.Format("Filters.aspx?lt={0}", (int)ListType));
     }
 
     /// <summary>
@@ -486,7 +478,6 @@ public partial class AddEditFilter : Page
             Controller.SaveFilter(filter, ListType);
         }
 
-        string url = string.Format("Filters.aspx?lt={0}", (int)ListType);
-        Response.Redirect(url);
+        Response.Redirect(string.Format("Filters.aspx?lt={0}", (int)ListType));
     }
 }

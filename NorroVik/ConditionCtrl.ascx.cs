@@ -232,8 +232,7 @@ public partial class ConditionCtrl : System.Web.UI.UserControl
             // An empty or non-numeric selection falls back to Equal.
             try
             {
-                int iOperator = Convert.ToInt32(_dropOperator.SelectedValue);
-                return (EnumOperator)iOperator;
+                return (EnumOperator)Convert.ToInt32(_dropOperator.SelectedValue);
             }
             catch (Exception)
             {
@@ -242,8 +241,7 @@ public partial class ConditionCtrl : System.Web.UI.UserControl
         }
         set
         {
-            int iOp = (int)value;
-            _dropOperator.SelectedValue = iOp.ToString();
+            _dropOperator.SelectedValue = ((int)value).ToString();
         }
     }
 
@@ -254,8 +252,7 @@ public partial class ConditionCtrl : System.Web.UI.UserControl
             // An empty or non-numeric selection falls back to the Add value.
             try
             {
-                int iLogc = Convert.ToInt32(_dropLogic.SelectedValue);
-                return (EnumLogicAndOr)iLogc;
+                return (EnumLogicAndOr)Convert.ToInt32(_dropLogic.SelectedValue);
             }
             catch (Exception)
             {
@@ -264,10 +261,9 @@ public partial class ConditionCtrl : System.Web.UI.UserControl
         }
         set
         {
-            int iLogic = (int)value;
             // Mono keeps the posted index and refuses a different value at the next DataBind.
             _dropLogic.SelectedIndex = -1;
-            _dropLogic.SelectedValue = iLogic.ToString();
+            _dropLogic.SelectedValue = ((int)value).ToString();
         }
 
     }
