@@ -91,11 +91,11 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 		if (EditMode == true)
 		{
 			long id = Convert.ToInt64(Request.QueryString["id"]);
-			Task t = Controller.GetTask(id);
-			if (t != null)
+			Task task = Controller.GetTask(id);
+			if (task != null)
 			{
-				SetControlValueByTask(t);
-				if (!Controller.HasAccessToProject(t.ForProject.ID))
+				SetControlValueByTask(task);
+				if (!Controller.HasAccessToProject(task.ForProject.ID))
 					return;
 			}
 
@@ -109,55 +109,55 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 	/// Fills every field from an existing task. If the user has no access to its project, the save
 	/// buttons are disabled and the fields stay at their defaults.
 	/// </summary>
-	private void SetControlValueByTask(Task t)
+	private void SetControlValueByTask(Task task)
 	{
-		TaskViewController c = this.Controller;
+		TaskViewController controller = this.Controller;
 		
 		//get the right for the project of the bug.
-		if (!c.HasAccessToProject(t.ForProject.ID))
+		if (!controller.HasAccessToProject(task.ForProject.ID))
 		{
 			btnSaveAdd.Enabled = btnSaveAdd1.Enabled = false;
 			btnSaveClose.Enabled = btnSaveClose1.Enabled = false;
 			return;
 		}
 
-		Projects userProjects = c.UserState.CurUserProjects;
+		Projects userProjects = controller.UserState.CurUserProjects;
 		
-		InitProjectDropListByProjectID(t.ForProject.ID);
+		InitProjectDropListByProjectID(task.ForProject.ID);
 		
 		//set the category.
-		_groupTable.SetSelectedValue(MetaData.TASK_CATEGORY_FLD, t.Category);
+		_groupTable.SetSelectedValue(MetaData.TASK_CATEGORY_FLD, task.Category);
 		
 		//status
-		IDNames values = c.GetWorkflow(t.Status.ID);
+		IDNames values = controller.GetWorkflow(task.Status.ID);
 		// The workflow gives the statuses reachable from the current one. The current status goes
 		// first when missing so the drop list can still show it.
-		if (values.Contains(t.Status) == false)
-			values.Insert(0, t.Status);
-		_groupTable.SetDropListValues(MetaData.TASK_STATUS_FLD, values, t.Status);
+		if (values.Contains(task.Status) == false)
+			values.Insert(0, task.Status);
+		_groupTable.SetDropListValues(MetaData.TASK_STATUS_FLD, values, task.Status);
 		
 		
 		//get right for current user and project
-		c.UserState.GetProjectRight(t.ForProject.ID);
+		controller.UserState.GetProjectRight(task.ForProject.ID);
 		
-		IDName curUser = new IDName(c.UserState.CurUser.ID, c.UserState.CurUser.UserName);
-		long nCurProjID = t.ForProject.ID;
+		IDName curUser = new IDName(controller.UserState.CurUser.ID, controller.UserState.CurUser.UserName);
+		long nCurProjID = task.ForProject.ID;
 		// Users come from the task's project, which may differ from the session's current project.
-		IDNames users = c.GetUsersInProject(nCurProjID);
+		IDNames users = controller.GetUsersInProject(nCurProjID);
 		
 		//projectID
-		_groupTable.SetSelectedValue(MetaData.TASK_PRJ_FLD, t.ForProject);
+		_groupTable.SetSelectedValue(MetaData.TASK_PRJ_FLD, task.ForProject);
 		
 		//forversion
-		_groupTable.SetSelectedValue(MetaData.TASK_VER_FLD, t.ForVersion);
+		_groupTable.SetSelectedValue(MetaData.TASK_VER_FLD, task.ForVersion);
 		
 		//assignedby
-		values = c.GetAssignedBy(t, users);
-		_groupTable.SetDropListValues(MetaData.TASK_ASSIGNED_BY_FLD, values, t.AssignedBy);
+		values = controller.GetAssignedBy(task, users);
+		_groupTable.SetDropListValues(MetaData.TASK_ASSIGNED_BY_FLD, values, task.AssignedBy);
 		
 		//Completed by
-		values = c.GetCompletedBy(t, users);
-		_groupTable.SetDropListValues(MetaData.TASK_COMPLETED_BY, values, t.CompeletedBy);
+		values = controller.GetCompletedBy(task, users);
+		_groupTable.SetDropListValues(MetaData.TASK_COMPLETED_BY, values, task.CompeletedBy);
 		
 		
 		//users
@@ -165,12 +165,12 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 		usCtrl.DataSource = users;
 		usCtrl.DataBind();
 		//set the users assigned to bug
-		usCtrl.SelectedUsers = c.GetTaskAssignedToUsers(t.ID);
+		usCtrl.SelectedUsers = controller.GetTaskAssignedToUsers(task.ID);
 
 		// Customizable fields are set last, after the fixed fields and user list are bound.
-		_groupTable.SetCustomizableFieldsValueFromRecord(t);
+		_groupTable.SetCustomizableFieldsValueFromRecord(task);
 		
-		ctrlAttachment.Attachments = Controller.GetAttachments(t.ID);
+		ctrlAttachment.Attachments = Controller.GetAttachments(task.ID);
 	}
 	
 	//Invoked when the project selection is changed.
@@ -497,11 +497,11 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 	/// </summary>
 	private void SaveTask()
 	{
-		Task t = new Task();
-		t.Values.AddValue(Controller.MetaDatas.GetByFieldName(MetaData.FEATURE_ID_FLD), FieldValue.From(0L));
+		Task task = new Task();
+		task.Values.AddValue(Controller.MetaDatas.GetByFieldName(MetaData.FEATURE_ID_FLD), FieldValue.From(0L));
 		
 		//all the fieldvalues are contolled by the controlTable.
-		_groupTable.SetRecordValueFromCtrl(t);
+		_groupTable.SetRecordValueFromCtrl(task);
 		
 		//Get the selected users in the listbox
 		UserSelectCtrl usCtrl = _groupTable.GetUserSelectCtrl();
@@ -512,35 +512,35 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 			nSelectedUserIDs[i] = selectedUserNames[i].ID;
 		}
 
-		TaskViewController c = this.Controller;
+		TaskViewController controller = this.Controller;
 		// Access is checked on the project chosen in the form.
-		if (!c.HasAccessToProject(t.ForProject.ID))
+		if (!controller.HasAccessToProject(task.ForProject.ID))
 			return;
 		
 		if (EditMode == false)
 		{
-			c.InsertTask(t);
+			controller.InsertTask(task);
 		}
 		else
 		{
-			t.ID = Convert.ToInt64(Request.QueryString["id"]);
+			task.ID = Convert.ToInt64(Request.QueryString["id"]);
 			
 			// For edits, access is also checked on the stored task's project, so a task cannot be
 			// changed by pointing the id at another project's task.
-			Task existing = c.GetTask(t.ID);
-			if (existing == null || !c.HasAccessToProject(existing.ForProject.ID))
+			Task existing = controller.GetTask(task.ID);
+			if (existing == null || !controller.HasAccessToProject(existing.ForProject.ID))
 				return;
 			
-			c.SaveTask(t);
+			controller.SaveTask(task);
 			
 		}
 		
-		if (t.ID > 0)//save successful
+		if (task.ID > 0)//save successful
 		{
-			c.AssignTaskToUser(t, nSelectedUserIDs,
-				c.IfAnyCategoryAssignedToProject(t.ForProject.ID));
+			controller.AssignTaskToUser(task, nSelectedUserIDs,
+				controller.IfAnyCategoryAssignedToProject(task.ForProject.ID));
 			
-			ctrlAttachment.SaveAttachments(t.ID, c.DataAccess, EnumListType.Task);
+			ctrlAttachment.SaveAttachments(task.ID, controller.DataAccess, EnumListType.Task);
 		}
 	}
 	
