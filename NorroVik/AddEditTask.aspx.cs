@@ -206,14 +206,14 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 		if (crtProj == null)
 			return;
 		
-		Right rt = crtProj.Role.Right;
+		Right right = crtProj.Role.Right;
 		MetaDatas allMetaDats = this.Controller.MetaDatas;
 		
 		//submit button
-		btnSaveAdd.Enabled = btnSaveAdd1.Enabled = rt.TaskAdd;
+		btnSaveAdd.Enabled = btnSaveAdd1.Enabled = right.TaskAdd;
 		// Save-and-add needs the TaskAdd right; save-and-close saves the task, so it needs TaskAdd
 		// in new mode and TaskEdit in edit mode.
-		btnSaveClose.Enabled = btnSaveClose1.Enabled = EditMode ? rt.TaskEdit : rt.TaskAdd;
+		btnSaveClose.Enabled = btnSaveClose1.Enabled = EditMode ? right.TaskEdit : right.TaskAdd;
 		
 		{
 			//status
@@ -221,37 +221,37 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 			FieldValueCtrl fvCtrl = _groupTable.GetFieldValueCtrl(MetaData.TASK_STATUS_FLD);
 			// Each field's right is looked up by its metadata ID, so every field name used here
 			// must exist in MetaDatas.
-			fvCtrl.Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_STATUS_FLD).ID];
+			fvCtrl.Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_STATUS_FLD).ID];
 			
 			//category
 			fvCtrl = _groupTable.GetFieldValueCtrl(MetaData.TASK_CATEGORY_FLD);
-			fvCtrl.Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_CATEGORY_FLD).ID];
+			fvCtrl.Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_CATEGORY_FLD).ID];
 			
 			//project
 			fvCtrl = _groupTable.GetFieldValueCtrl(MetaData.TASK_PRJ_FLD);
-			fvCtrl.Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_PRJ_FLD).ID];
+			fvCtrl.Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_PRJ_FLD).ID];
 			
 			//ver
 			fvCtrl = _groupTable.GetFieldValueCtrl(MetaData.TASK_VER_FLD);
-			fvCtrl.Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_VER_FLD).ID];
+			fvCtrl.Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_VER_FLD).ID];
 			
 			//assignedby
 			fvCtrl = _groupTable.GetFieldValueCtrl(MetaData.TASK_ASSIGNED_BY_FLD);
-			fvCtrl.Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_ASSIGNED_BY_FLD).ID];
+			fvCtrl.Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_ASSIGNED_BY_FLD).ID];
 
 			//completed by
 			fvCtrl = _groupTable.GetFieldValueCtrl(MetaData.TASK_COMPLETED_BY);
-			fvCtrl.Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_COMPLETED_BY).ID];
+			fvCtrl.Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_COMPLETED_BY).ID];
 			
 			//moified by
 			fvCtrl = _groupTable.GetFieldValueCtrl(MetaData.TASK_MOIDFIED_BY_FLD);
-			fvCtrl.Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_MOIDFIED_BY_FLD).ID];
+			fvCtrl.Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_MOIDFIED_BY_FLD).ID];
 			
 			//user select ctrl
-			_groupTable.GetUserSelectCtrl().Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_ASSIGNED_TO_FLD).ID];
+			_groupTable.GetUserSelectCtrl().Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_ASSIGNED_TO_FLD).ID];
 
 			//attachment
-			ctrlAttachment.Enabled = rt.TaskEditAttachment;
+			ctrlAttachment.Enabled = right.TaskEditAttachment;
 
 			//The field values of customizable fields.
 			foreach (MetaData md in allMetaDats)
@@ -259,7 +259,7 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 				if (md.Customizable)
 				{
 					fvCtrl = _groupTable.GetFieldValueCtrl(md);
-					fvCtrl.Enabled = rt[md.ID];
+					fvCtrl.Enabled = right[md.ID];
 				}
 			}
 		}
