@@ -166,8 +166,7 @@ namespace NorroVik.Web
 			UserSelectCtrl userCtrl = _groupTable.GetUserSelectCtrl();
 			userCtrl.DataSource = users;
 			userCtrl.DataBind();
-			IDNames asignedToUsers = Controller.GetFeatureAssignedToUsers(feature.ID);
-			userCtrl.SelectedUsers = asignedToUsers;
+			userCtrl.SelectedUsers = Controller.GetFeatureAssignedToUsers(feature.ID);
 
 			_groupTable.SetCustomizableFieldsValueFromRecord(feature);
 
@@ -345,8 +344,7 @@ namespace NorroVik.Web
 
 			long[] aUserIDs = new long[users.Count];
 			for (int i = 0; i < users.Count; i++) {
-				IDName user = users[i];
-				aUserIDs[i] = user.ID;
+				aUserIDs[i] = users[i].ID;
 			}
 
 			if (!(EditMode)) {
@@ -428,18 +426,18 @@ namespace NorroVik.Web
 		private
 		void dropReportedInPrj_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			FieldValueCtrl projectCtrl = _groupTable.GetFieldValueCtrl(MetaData.FEATURE_REQUEST_IN_PRJ_FLD);
+			FieldValueCtrl valueCtrl = _groupTable.GetFieldValueCtrl(MetaData.FEATURE_REQUEST_IN_PRJ_FLD);
 
-			if (projectCtrl == null)
+			if (valueCtrl == null)
 				return;
 
-			PickList projectLst = projectCtrl.GetAsPickList();
+			PickList projectLst = valueCtrl.GetAsPickList();
 			long nPrjID = projectLst.SelectedItemValue.ID;
 			InitProjectCategoryDropListByProjectID(nPrjID);
 			EnableControlByRightAndMode();
 			if (nPrjID > 0) {
-				projectCtrl = _groupTable.GetFieldValueCtrl(MetaData.FEATURE_CATEGORY_FLD);
-				projectCtrl.GetAsPickList().AutoPostBack = Controller.IfAnyCategoryAssignedToProject(nPrjID);
+				valueCtrl = _groupTable.GetFieldValueCtrl(MetaData.FEATURE_CATEGORY_FLD);
+				valueCtrl.GetAsPickList().AutoPostBack = Controller.IfAnyCategoryAssignedToProject(nPrjID);
 			}
 		}
 

@@ -77,8 +77,7 @@ public partial class AddEditFilter : Page
         {
             try
             {
-                long newId = System.Convert.ToInt64(Request.Params["id"]);
-                return newId;
+                return System.Convert.ToInt64(Request.Params["id"]);
             }
             catch (Exception)
             {
@@ -182,12 +181,11 @@ public partial class AddEditFilter : Page
         _ConditionCtrl.SelectedField = fld;
 
         IDNames oper;
-        IDNames logic;
-        EnumListType type = ListType;
-        Controller.GetFieldValuesAndLogicConds(fld, out oper, out logic, type);
+        IDNames values;
+        Controller.GetFieldValuesAndLogicConds(fld, out oper, out values, ListType);
 
-        _ConditionCtrl.Conditions = oper;
-        _ConditionCtrl.ListValues = logic;
+        _ConditionCtrl.Operators = oper;
+        _ConditionCtrl.ListValues = values;
 
         bool bLocked = fld.IsAssignedTo();
 
@@ -219,12 +217,11 @@ public partial class AddEditFilter : Page
 
     protected void InitCondGrid()
     {
-        bool bAdd = IsAdd;
         Conditions conds = null;
 
         // In edit mode conditions are loaded from the store only on the first request; after that
         // the ViewState copy holds the user's changes.
-        if (bAdd)
+        if (IsAdd)
         {
             conds = EditConditions;
         }
@@ -236,9 +233,7 @@ public partial class AddEditFilter : Page
             }
             else
             {
-                long filterID = FilterID;
-                EnumListType type = ListType;
-                conds = Controller.GetFilterConditions(filterID, type);
+                conds = Controller.GetFilterConditions(FilterID, ListType);
                 EditConditions = conds;
             }           
         }
@@ -358,35 +353,34 @@ public partial class AddEditFilter : Page
     {
         int idx = e.NewEditIndex;
         Condition cond = EditConditions[idx];
-        MetaDatas bug_fields = CondMetaDatas;
-        MetaData fld = bug_fields.GetByID(cond.FieldMetaDataID);
+        MetaDatas fldCol = CondMetaDatas;
+        MetaData fld = fldCol.GetByID(cond.FieldMetaDataID);
         if (fld == null)
         {
             throw new Exception("Cannot find a propery metadata.");
         }
        
-        _ConditionCtrl.FieldNames = bug_fields;
+        _ConditionCtrl.FieldNames = fldCol;
         _ConditionCtrl.SelectedField = fld;
 
         IDNames oper;
-        IDNames logic;
-        EnumListType type = ListType;
-        Controller.GetFieldValuesAndLogicConds(fld, out oper, out logic, type);
+        IDNames values;
+        Controller.GetFieldValuesAndLogicConds(fld, out oper, out values, ListType);
 
         EditCondIndex = idx;
         // NewEditIndex is a row number here, so this is always false: the editor goes into update
         // mode.
         _ConditionCtrl.AddNewConditionMode = (idx==-1);
-        _ConditionCtrl.Conditions = oper;
-        _ConditionCtrl.ListValues = logic;
+        _ConditionCtrl.Operators = oper;
+        _ConditionCtrl.ListValues = values;
 
         // Only the first condition has its logic unlocked, because the logic joins a condition to
         // the one before it.
-        bool bLogicLocked = (EditConditions.Count > 0) && (idx > 0);
+        bool bShowLogic = (EditConditions.Count > 0) && (idx > 0);
         
         bool bLocked = fld.IsAssignedTo();     
 
-        _ConditionCtrl.CreateControl(bLogicLocked, bLocked == false);
+        _ConditionCtrl.CreateControl(bShowLogic, bLocked == false);
 
         // Assigned-to fields always use And.
         _ConditionCtrl.SelectedLogic = (bLocked) ? EnumLogicAndOr.And : cond.Logic;
@@ -429,8 +423,7 @@ public partial class AddEditFilter : Page
 
     protected void _gridConditions_RowDeleting(object sender, GridViewDeleteEventArgs e)
     {        
-        int idx = e.RowIndex;        
-        EditConditions.RemoveAt(idx);
+        EditConditions.RemoveAt(e.RowIndex);
         _ConditionCtrl.AddNewConditionMode = true;
         InitCondControls();
     }
@@ -459,8 +452,7 @@ public partial class AddEditFilter : Page
 
     protected void _btnCancel_Click(object sender, EventArgs e)
     {
-        string url = string.Format("Filters.aspx?lt={0}", (int)ListType);
-        Response.Redirect(url);
+        Response.Redirect(string.Format("Filters.aspx?lt={0}", (int)ListType));
     }
 
     /// <summary>
@@ -486,7 +478,6 @@ public partial class AddEditFilter : Page
             Controller.SaveFilter(filter, ListType);
         }
 
-        string url = string.Format("Filters.aspx?lt={0}", (int)ListType);
-        Response.Redirect(url);
+        Response.Redirect(string.Format("Filters.aspx?lt={0}", (int)ListType));
     }
 }

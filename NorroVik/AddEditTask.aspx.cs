@@ -55,10 +55,10 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 		else if (EditMode == true)
 		{
 			// A missing or non-numeric id throws here; zero or a negative id loads no attachments.
-			long rid = Convert.ToInt64(Request.QueryString["id"]);
-			if (rid > 0)
+			long nTaskID = Convert.ToInt64(Request.QueryString["id"]);
+			if (nTaskID > 0)
 			{
-				ctrlAttachment.Attachments = Controller.GetAttachments(rid);
+				ctrlAttachment.Attachments = Controller.GetAttachments(nTaskID);
 			}
 
 		}
@@ -91,11 +91,11 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 		if (EditMode == true)
 		{
 			long id = Convert.ToInt64(Request.QueryString["id"]);
-			Task t = Controller.GetTask(id);
-			if (t != null)
+			Task task = Controller.GetTask(id);
+			if (task != null)
 			{
-				SetControlValueByTask(t);
-				if (!Controller.HasAccessToProject(t.ForProject.ID))
+				SetControlValueByTask(task);
+				if (!Controller.HasAccessToProject(task.ForProject.ID))
 					return;
 			}
 
@@ -109,55 +109,55 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 	/// Fills every field from an existing task. If the user has no access to its project, the save
 	/// buttons are disabled and the fields stay at their defaults.
 	/// </summary>
-	private void SetControlValueByTask(Task t)
+	private void SetControlValueByTask(Task task)
 	{
-		TaskViewController c = this.Controller;
+		TaskViewController controller = this.Controller;
 		
 		//get the right for the project of the bug.
-		if (!c.HasAccessToProject(t.ForProject.ID))
+		if (!controller.HasAccessToProject(task.ForProject.ID))
 		{
 			btnSaveAdd.Enabled = btnSaveAdd1.Enabled = false;
 			btnSaveClose.Enabled = btnSaveClose1.Enabled = false;
 			return;
 		}
 
-		Projects userProjects = c.UserState.CurUserProjects;
+		Projects userProjects = controller.UserState.CurUserProjects;
 		
-		InitProjectDropListByProjectID(t.ForProject.ID);
+		InitProjectDropListByProjectID(task.ForProject.ID);
 		
 		//set the category.
-		_groupTable.SetSelectedValue(MetaData.TASK_CATEGORY_FLD, t.Category);
+		_groupTable.SetSelectedValue(MetaData.TASK_CATEGORY_FLD, task.Category);
 		
 		//status
-		IDNames statues = c.GetWorkflow(t.Status.ID);
+		IDNames values = controller.GetWorkflow(task.Status.ID);
 		// The workflow gives the statuses reachable from the current one. The current status goes
 		// first when missing so the drop list can still show it.
-		if (statues.Contains(t.Status) == false)
-			statues.Insert(0, t.Status);
-		_groupTable.SetDropListValues(MetaData.TASK_STATUS_FLD, statues, t.Status);
+		if (values.Contains(task.Status) == false)
+			values.Insert(0, task.Status);
+		_groupTable.SetDropListValues(MetaData.TASK_STATUS_FLD, values, task.Status);
 		
 		
 		//get right for current user and project
-		c.UserState.GetProjectRight(t.ForProject.ID);
+		controller.UserState.GetProjectRight(task.ForProject.ID);
 		
-		IDName curUser = new IDName(c.UserState.CurUser.ID, c.UserState.CurUser.UserName);
-		long nCurProjID = t.ForProject.ID;
+		IDName curUser = new IDName(controller.UserState.CurUser.ID, controller.UserState.CurUser.UserName);
+		long nCurProjID = task.ForProject.ID;
 		// Users come from the task's project, which may differ from the session's current project.
-		IDNames users = c.GetUsersInProject(nCurProjID);
+		IDNames users = controller.GetUsersInProject(nCurProjID);
 		
 		//projectID
-		_groupTable.SetSelectedValue(MetaData.TASK_PRJ_FLD, t.ForProject);
+		_groupTable.SetSelectedValue(MetaData.TASK_PRJ_FLD, task.ForProject);
 		
 		//forversion
-		_groupTable.SetSelectedValue(MetaData.TASK_VER_FLD, t.ForVersion);
+		_groupTable.SetSelectedValue(MetaData.TASK_VER_FLD, task.ForVersion);
 		
 		//assignedby
-		statues = c.GetAssignedBy(t, users);
-		_groupTable.SetDropListValues(MetaData.TASK_ASSIGNED_BY_FLD, statues, t.AssignedBy);
+		values = controller.GetAssignedBy(task, users);
+		_groupTable.SetDropListValues(MetaData.TASK_ASSIGNED_BY_FLD, values, task.AssignedBy);
 		
 		//Completed by
-		statues = c.GetCompletedBy(t, users);
-		_groupTable.SetDropListValues(MetaData.TASK_COMPLETED_BY, statues, t.CompeletedBy);
+		values = controller.GetCompletedBy(task, users);
+		_groupTable.SetDropListValues(MetaData.TASK_COMPLETED_BY, values, task.CompeletedBy);
 		
 		
 		//users
@@ -165,12 +165,12 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 		usCtrl.DataSource = users;
 		usCtrl.DataBind();
 		//set the users assigned to bug
-		usCtrl.SelectedUsers = c.GetTaskAssignedToUsers(t.ID);
+		usCtrl.SelectedUsers = controller.GetTaskAssignedToUsers(task.ID);
 
 		// Customizable fields are set last, after the fixed fields and user list are bound.
-		_groupTable.SetCustomizableFieldsValueFromRecord(t);
+		_groupTable.SetCustomizableFieldsValueFromRecord(task);
 		
-		ctrlAttachment.Attachments = Controller.GetAttachments(t.ID);
+		ctrlAttachment.Attachments = Controller.GetAttachments(task.ID);
 	}
 	
 	//Invoked when the project selection is changed.
@@ -206,14 +206,14 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 		if (crtProj == null)
 			return;
 		
-		Right rt = crtProj.Role.Right;
+		Right right = crtProj.Role.Right;
 		MetaDatas allMetaDats = this.Controller.MetaDatas;
 		
 		//submit button
-		btnSaveAdd.Enabled = btnSaveAdd1.Enabled = rt.TaskAdd;
+		btnSaveAdd.Enabled = btnSaveAdd1.Enabled = right.TaskAdd;
 		// Save-and-add needs the TaskAdd right; save-and-close saves the task, so it needs TaskAdd
 		// in new mode and TaskEdit in edit mode.
-		btnSaveClose.Enabled = btnSaveClose1.Enabled = EditMode ? rt.TaskEdit : rt.TaskAdd;
+		btnSaveClose.Enabled = btnSaveClose1.Enabled = EditMode ? right.TaskEdit : right.TaskAdd;
 		
 		{
 			//status
@@ -221,37 +221,37 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 			FieldValueCtrl fvCtrl = _groupTable.GetFieldValueCtrl(MetaData.TASK_STATUS_FLD);
 			// Each field's right is looked up by its metadata ID, so every field name used here
 			// must exist in MetaDatas.
-			fvCtrl.Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_STATUS_FLD).ID];
+			fvCtrl.Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_STATUS_FLD).ID];
 			
 			//category
 			fvCtrl = _groupTable.GetFieldValueCtrl(MetaData.TASK_CATEGORY_FLD);
-			fvCtrl.Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_CATEGORY_FLD).ID];
+			fvCtrl.Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_CATEGORY_FLD).ID];
 			
 			//project
 			fvCtrl = _groupTable.GetFieldValueCtrl(MetaData.TASK_PRJ_FLD);
-			fvCtrl.Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_PRJ_FLD).ID];
+			fvCtrl.Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_PRJ_FLD).ID];
 			
 			//ver
 			fvCtrl = _groupTable.GetFieldValueCtrl(MetaData.TASK_VER_FLD);
-			fvCtrl.Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_VER_FLD).ID];
+			fvCtrl.Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_VER_FLD).ID];
 			
 			//assignedby
 			fvCtrl = _groupTable.GetFieldValueCtrl(MetaData.TASK_ASSIGNED_BY_FLD);
-			fvCtrl.Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_ASSIGNED_BY_FLD).ID];
+			fvCtrl.Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_ASSIGNED_BY_FLD).ID];
 
 			//completed by
 			fvCtrl = _groupTable.GetFieldValueCtrl(MetaData.TASK_COMPLETED_BY);
-			fvCtrl.Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_COMPLETED_BY).ID];
+			fvCtrl.Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_COMPLETED_BY).ID];
 			
 			//moified by
 			fvCtrl = _groupTable.GetFieldValueCtrl(MetaData.TASK_MOIDFIED_BY_FLD);
-			fvCtrl.Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_MOIDFIED_BY_FLD).ID];
+			fvCtrl.Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_MOIDFIED_BY_FLD).ID];
 			
 			//user select ctrl
-			_groupTable.GetUserSelectCtrl().Enabled = rt[allMetaDats.GetByFieldName(MetaData.TASK_ASSIGNED_TO_FLD).ID];
+			_groupTable.GetUserSelectCtrl().Enabled = right[allMetaDats.GetByFieldName(MetaData.TASK_ASSIGNED_TO_FLD).ID];
 
 			//attachment
-			ctrlAttachment.Enabled = rt.TaskEditAttachment;
+			ctrlAttachment.Enabled = right.TaskEditAttachment;
 
 			//The field values of customizable fields.
 			foreach (MetaData md in allMetaDats)
@@ -259,7 +259,7 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 				if (md.Customizable)
 				{
 					fvCtrl = _groupTable.GetFieldValueCtrl(md);
-					fvCtrl.Enabled = rt[md.ID];
+					fvCtrl.Enabled = right[md.ID];
 				}
 			}
 		}
@@ -267,11 +267,11 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 
 	#region IFieldValueGroupPopulater Members
 	//Calle by MetaDataGroup to create controls based on each field.
-	void IFieldValueGroupPopulater.PopulateGroup(FieldValueGroupCtrl ctrl, MetaDataGroup g)
+	void IFieldValueGroupPopulater.PopulateGroup(FieldValueGroupCtrl ctrl, MetaDataGroup group)
 	{
-		ctrl.SetMetaDataGroup(g);
+		ctrl.SetMetaDataGroup(group);
 		//how to create controls for each filed of a group.
-		foreach (MetaData md in g)
+		foreach (MetaData md in group)
 		{
 			if (md.IsID())
 				continue;
@@ -284,8 +284,8 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 			else if (!md.Customizable)
 			{
 				// Fixed list fields get defaults from the current project and user.
-				Project p = Controller.CurProject;
-				IDNames vers = p.Versions.AsIdNames();
+				Project curProject = Controller.CurProject;
+				IDNames vers = curProject.Versions.AsIdNames();
 				User user = Controller.UserState.CurUser;
 				if (md.FieldName.Equals(MetaData.TASK_STATUS_FLD))
 				{
@@ -299,11 +299,11 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 				{
 					IDNames prjs = Controller.UserProjects;
 					FieldValueCtrl fvCtrl = ctrl.CreateAndAddNewFieldValueCtrl(md, prjs);
-					fvCtrl.SetValue(FieldValue.From(p));
+					fvCtrl.SetValue(FieldValue.From(curProject));
 				}
 				else if (md.FieldName.Equals(MetaData.TASK_VER_FLD))
 				{
-					IDNames forvers = Controller.GetForVers(p.Versions);
+					IDNames forvers = Controller.GetForVers(curProject.Versions);
 					FieldValueCtrl fvCtrl = ctrl.CreateAndAddNewFieldValueCtrl(md, forvers);
 					IDName cur = forvers.GetByID(Controller.UserState.CurVersionID);
 					// If the session's version is not in the list, cur is null and is passed on as
@@ -335,7 +335,7 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 				}
 				else if (md.FieldName.Equals(MetaData.TASK_CATEGORY_FLD))
 				{
-					IDNames categories = Controller.GetCategories(p.ID);
+					IDNames categories = Controller.GetCategories(curProject.ID);
 					FieldValueCtrl fvCtrl = ctrl.CreateAndAddNewFieldValueCtrl(md, categories);
 					IDName cur = categories.GetByID(Controller.UserState.CurCategoryID);
 					if (cur != null)
@@ -343,7 +343,7 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 				}
 				else if (md.IsAssignedTo())//ctrlAssignedTo
 				{
-					IDNames users = Controller.GetUsersInProject(p.ID);
+					IDNames users = Controller.GetUsersInProject(curProject.ID);
 					
 					UserSelectCtrl ctrlAssignedTo = new UserSelectCtrl();
 					ctrlAssignedTo.DataSource = users;
@@ -497,11 +497,11 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 	/// </summary>
 	private void SaveTask()
 	{
-		Task t = new Task();
-		t.Values.AddValue(Controller.MetaDatas.GetByFieldName(MetaData.FEATURE_ID_FLD), FieldValue.From(0L));
+		Task task = new Task();
+		task.Values.AddValue(Controller.MetaDatas.GetByFieldName(MetaData.FEATURE_ID_FLD), FieldValue.From(0L));
 		
 		//all the fieldvalues are contolled by the controlTable.
-		_groupTable.SetRecordValueFromCtrl(t);
+		_groupTable.SetRecordValueFromCtrl(task);
 		
 		//Get the selected users in the listbox
 		UserSelectCtrl usCtrl = _groupTable.GetUserSelectCtrl();
@@ -512,35 +512,35 @@ public partial class AddEditTask : System.Web.UI.Page, IFieldValueGroupPopulater
 			nSelectedUserIDs[i] = selectedUserNames[i].ID;
 		}
 
-		TaskViewController c = this.Controller;
+		TaskViewController controller = this.Controller;
 		// Access is checked on the project chosen in the form.
-		if (!c.HasAccessToProject(t.ForProject.ID))
+		if (!controller.HasAccessToProject(task.ForProject.ID))
 			return;
 		
 		if (EditMode == false)
 		{
-			c.InsertTask(t);
+			controller.InsertTask(task);
 		}
 		else
 		{
-			t.ID = Convert.ToInt64(Request.QueryString["id"]);
+			task.ID = Convert.ToInt64(Request.QueryString["id"]);
 			
 			// For edits, access is also checked on the stored task's project, so a task cannot be
 			// changed by pointing the id at another project's task.
-			Task existing = c.GetTask(t.ID);
-			if (existing == null || !c.HasAccessToProject(existing.ForProject.ID))
+			Task existing = controller.GetTask(task.ID);
+			if (existing == null || !controller.HasAccessToProject(existing.ForProject.ID))
 				return;
 			
-			c.SaveTask(t);
+			controller.SaveTask(task);
 			
 		}
 		
-		if (t.ID > 0)//save successful
+		if (task.ID > 0)//save successful
 		{
-			c.AssignTaskToUser(t, nSelectedUserIDs,
-				c.IfAnyCategoryAssignedToProject(t.ForProject.ID));
+			controller.AssignTaskToUser(task, nSelectedUserIDs,
+				controller.IfAnyCategoryAssignedToProject(task.ForProject.ID));
 			
-			ctrlAttachment.SaveAttachments(t.ID, c.DataAccess, EnumListType.Task);
+			ctrlAttachment.SaveAttachments(task.ID, controller.DataAccess, EnumListType.Task);
 		}
 	}
 	
