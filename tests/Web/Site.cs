@@ -34,7 +34,6 @@ namespace BugTracker.Tests.Web
             string cnn = Regex.Match(File.ReadAllText(Path.Combine(site, "web.config")),
                 "key=\"database_cnn_string\" value=\"([^\"]*)\"").Groups[1].Value;
             Database = Path.Combine(site, Regex.Match(cnn, "Data Source=([^;]*)").Groups[1].Value);
-            Directory.CreateDirectory(Path.GetDirectoryName(Database));
             File.Delete(Database);
             AccessDb.Create(Database, AdminPassword, true);
             // A whole number field of bugs, added the Admin tool's way before the site reads the fields.
